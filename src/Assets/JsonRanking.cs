@@ -1,0 +1,217 @@
+using UnityEngine;
+
+using UnityEngine.UI;
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
+using System;
+using DG.Tweening;
+using UnityEngine.SceneManagement;
+
+public class Ranking : MonoBehaviour
+{
+    public int currentPage;
+
+    public RankType ranktype;
+
+    string s;
+
+    void Start()
+    {
+        transform.Find("Up").GetComponent<Button>().onClick.AddListener(() =>
+        {
+
+            Page(1);
+        });
+        transform.Find("Down").GetComponent<Button>().onClick.AddListener(() =>
+        {
+            Page(2);
+        });
+        transform.Find("First").GetComponent<Button>().onClick.AddListener(() =>
+        {
+            Page(3);
+        });
+        transform.Find("Last").GetComponent<Button>().onClick.AddListener(() =>
+        {
+            Page(4);
+        });
+        transform.Find("Rank1").GetComponent<Button>().onClick.AddListener(() =>
+        {
+            HelloBmob.manager.GetRank(RankType.RankLevel);
+        });
+        transform.Find("Rank2").GetComponent<Button>().onClick.AddListener(() =>
+        {
+            HelloBmob.manager.GetRank(RankType.RankCe);
+        });
+        transform.Find("Rank3").GetComponent<Button>().onClick.AddListener(() =>
+        {
+            HelloBmob.manager.GetRank(RankType.RankAnswer);
+        });
+        transform.Find("Rank4").GetComponent<Button>().onClick.AddListener(() =>
+        {
+            HelloBmob.manager.GetRank(RankType.RankPVP);
+        });
+        transform.Find("Rank5").GetComponent<Button>().onClick.AddListener(() =>
+        {
+            HelloBmob.manager.GetRank(RankType.RankEndless);
+        });
+    }
+
+    void Page(int pagetype)
+    {
+        switch (pagetype)
+        {
+            case 1:
+                currentPage--;
+                break;
+            case 2:
+                currentPage++;
+                break;
+            case 3:
+                currentPage = 1;
+                break;
+            case 4:
+                currentPage = 9;
+                break;
+        }
+        currentPage = Mathf.Clamp(currentPage, 1, 9);
+
+        int mAa = (currentPage - 1) * 12;
+        int mEe = mAa + 12;
+        if (currentPage >= 9 || mEe > 199)
+        {
+            mEe = mAa + 4;
+        }
+        int index = 0;
+
+        if (mAa < 0)
+        {
+            mAa = 0;
+        }
+
+        string lv = string.Empty;
+        string[] aa = Regex.Split(s, "#######", RegexOptions.IgnoreCase);
+        string ii = string.Empty;
+        int m = 0;
+        switch (ranktype)
+        {
+            case RankType.RankLevel:
+                m = 0;
+                ii = aa[m];
+                break;
+            case RankType.RankCe:
+                m = 1;
+                ii = aa[m];
+                break;
+            case RankType.RankAnswer:
+                m = 2;
+                ii = aa[m];
+                break;
+            case RankType.RankPVP:
+                m = 3;
+                ii = aa[m];
+                break;
+            case RankType.RankEndless:
+                m = 4;
+                ii = aa[m];
+                break;
+        }
+        List<RankPlayer> inRankPlayers = new List<RankPlayer>();
+        string[] bb = Regex.Split(ii, "PPP", RegexOptions.IgnoreCase);
+        foreach (var item in bb)
+        {
+            if (item.Length > 20)
+            {
+                inRankPlayers.Add(JsonUtility.FromJson(item, typeof(RankPlayer)) as RankPlayer);
+            }
+        }
+
+        List<string> nickname = new List<string>();
+        for (int i = mAa; i < mEe; i++)
+        {
+            index++;
+            if (i < inRankPlayers.Count)
+            {
+                var mb = inRankPlayers[i];
+                if (mb == null)
+                {
+                    mb = new RankPlayer(new Player());
+                }
+                switch (ranktype)
+                {
+                    case RankType.RankLevel:
+                        lv = mb.level.ToString();
+                        break;
+                    case RankType.RankCe:
+                        lv = mb.ce.ToString();
+                        break;
+                    case RankType.RankAnswer:
+                        lv = mb.answerScore.ToString();
+                        break;
+                    case RankType.RankPVP:
+                        lv = mb.pvpScore.ToString();
+                        break;
+                    case RankType.RankEndless:
+                        lv = mb.endlessScore.ToString();
+                        break;
+                }
+
+                transform.Find("Ranklist/RankItem" + index).GetComponent<Button>().onClick.RemoveAllListeners();
+                transform.Find("Ranklist/RankItem" + index).GetComponent<Button>().onClick.AddListener(() =>
+                {
+                    HelloBmob.manager.Copy(mb.id);
+                });
+
+                transform.Find("Ranklist/RankItem" + index + "/Level").GetComponent<Text>().text = (i + 1).ToString();
+
+                Sprite sp = Resources.Load<Sprite>((mb.iconpath >= 200 ? "icon/Girl/" : "icon/Boy/") + mb.iconpath);
+                if (sp == null)
+                {
+                    sp = Resources.Load<Sprite>("ps/icon");
+                }
+                transform.Find("Ranklist/RankItem" + index + "/Icon").GetComponent<Image>().sprite = sp;
+
+                if (nickname.Contains(mb.nickname))
+                {
+                    if (mb.nickname.Length > 4)
+                    {
+                        mb.nickname = mb.nickname.Substring(0, 3);
+                    }
+                    mb.nickname += "[" + i + "]";
+                }
+                nickname.Add(mb.nickname);
+
+                transform.Find("Ranklist/RankItem" + index + "/Name").GetComponent<Text>().text = mb.nickname;
+                transform.Find("Ranklist/RankItem" + index + "/Art").GetComponent<Text>().text = mb.artstr;
+                transform.Find("Ranklist/RankItem" + index + "/Grade").GetComponent<Text>().text = ((int)float.Parse(lv)).ToString();
+
+                transform.Find("Ranklist/RankItem" + index).gameObject.SetActive(true);
+            }
+            else
+            {
+                Transform tran = transform.Find("Ranklist/RankItem" + index);
+                if (tran != null)
+                {
+                    tran.gameObject.SetActive(false);
+                }
+            }
+        }
+        if (mEe % 12 != 0)
+        {
+            for (int i = mEe; i < 12 + mAa; i++)
+            {
+                index++;
+                transform.Find("Ranklist/RankItem" + index).gameObject.SetActive(false);
+            }
+        }
+    }
+
+    /// <summary>
+    /// 打开排行榜
+    /// </summary>
+    public void Open(string str)
+    {
+        gameObject.SetActive(true);
+        s= EncryptionCode.DecryptionRank(str);
+        Page(1);
+    }
+}

@@ -1,0 +1,122 @@
+using System;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+using System.IO.Compression;
+using UnityEngine;
+
+public class EncryptionCode
+{
+    /// <summary>
+    /// 加密
+    /// </summary>
+    public static string Encrypt(string originalValue)
+    {
+        const string key = "KEY_HERE";
+        //必须是8位长的字符串
+        const string vector = "IV__HERE";
+        using (var desProvider = new DESCryptoServiceProvider
+        {
+            Key = Encoding.UTF8.GetBytes(key),
+            IV = Encoding.UTF8.GetBytes(vector)
+        })
+        {
+            using (var cryptoTransform = desProvider.CreateEncryptor())
+            {
+                var array = Encoding.UTF8.GetBytes(originalValue);
+                using (var memoryStream = new MemoryStream())
+                {
+                    using (var cryptoStream = new CryptoStream(memoryStream, cryptoTransform,
+                        CryptoStreamMode.Write))
+                    {
+                        cryptoStream.Write(array, 0, array.Length);
+                        cryptoStream.FlushFinalBlock();
+                    }
+
+                    return Convert.ToBase64String(memoryStream.ToArray());
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// 解密
+    /// </summary>
+    public static string Decrypt(string zippedString)
+    {
+        if (string.IsNullOrEmpty(zippedString) || zippedString.Length==0)
+            return string.Empty;
+        byte[] _byte = Convert.FromBase64String(zippedString.ToString());
+        if (zippedString.Contains("H4sIAAAAAAA"))
+            return Encoding.UTF8.GetString(Decompress(_byte));
+        const string key = "KEY_HERE";// 密钥
+        const string vector = "IV__HERE";// 8位字符
+        using (DESCryptoServiceProvider desProvider = new DESCryptoServiceProvider
+        {
+            Key = Encoding.UTF8.GetBytes(key),
+            IV = Encoding.UTF8.GetBytes(vector)
+        })
+        {
+            using (ICryptoTransform transform = desProvider.CreateDecryptor())
+            {
+                byte[] array = Convert.FromBase64String(zippedString);
+                using (MemoryStream ms = new MemoryStream())
+                {
+                    using (CryptoStream cs = new CryptoStream(ms, transform, CryptoStreamMode.Write))
+                    {
+                        cs.Write(array, 0, array.Length);
+                        cs.FlushFinalBlock();
+                    }
+                    return Encoding.UTF8.GetString(ms.ToArray());
+
+                }
+            }
+        }
+    }
+    private static byte[] Compresss(byte[] rawData)
+    {
+        MemoryStream ms = new MemoryStream();
+        GZipStream compressedzipStream = new GZipStream(ms, CompressionMode.Compress, true);
+        compressedzipStream.Write(rawData, 0, rawData.Length);
+        compressedzipStream.Close();
+        return ms.ToArray();
+    }
+    private static byte[] Decompress(byte[] zippedData)
+    {
+        MemoryStream ms = new MemoryStream(zippedData);
+        GZipStream compressedzipStream = new GZipStream(ms, CompressionMode.Decompress);
+        MemoryStream outBuffer = new MemoryStream();
+        byte[] block = new byte[1024];
+        while (true)
+        {
+            int bytesRead = compressedzipStream.Read(block, 0, block.Length);
+            if (bytesRead <= 0)
+                break;
+            else
+                outBuffer.Write(block, 0, bytesRead);
+        }
+        compressedzipStream.Close();
+        return outBuffer.ToArray();
+    }
+    public static string EncryptionRank(string str)
+    {
+        str = str.Replace("nickname", "a").Replace("artstr", "b")
+        .Replace("pvpScore", "c").Replace("answerScore", "d")
+        .Replace("endlessScore", "e").Replace("level", "f").Replace("iconpath", "g")
+        .Replace("少林", "h").Replace("星宿", "i").Replace("天山", "j").Replace("明教", "k").Replace("慕容", "l").Replace("丐帮", "m");
+        return str;
+    }
+    public static string DecryptionRank(string str)
+    {
+        try
+        {
+            str = str.Replace("\"a\"", "\"nickname\"").Replace("\"b\"", "\"artstr\"")
+        .Replace("\"c\"", "\"pvpScore\"").Replace("\"d\"", "\"answerScore\"")
+        .Replace("\"e\"", "\"endlessScore\"").Replace("\"f\"", "\"level\"").Replace("\"g\"", "\"iconpath\"")
+        .Replace("\"h\"", "\"少林\"").Replace("\"i\"", "\"星宿\"").Replace("\"j\"", "\"天山\"").Replace("\"k\"", "\"明教\"")
+        .Replace("\"l\"", "\"慕容\"").Replace("\"m\"", "\"丐帮\"");
+        }
+        catch { }
+        return str;
+    }
+}

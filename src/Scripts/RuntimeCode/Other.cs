@@ -1,0 +1,1748 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class Other : MonoBehaviour
+{
+    // Token: 0x04000B28 RID: 2856
+    private Transform tran;
+
+    // Token: 0x04000B29 RID: 2857
+    private bool why;
+
+    // Token: 0x04000B2A RID: 2858
+    private Transform other;
+
+    // Token: 0x04000B2B RID: 2859
+    private Player player;
+
+    // Token: 0x04000B2C RID: 2860
+    private readonly int limitlv = 990;
+
+    // Token: 0x06000672 RID: 1650 RVA: 0x00031048 File Offset: 0x0002F248
+    public void Register()
+    {
+        tran = UIManager.manager.tran;
+        tran.Find("UpFunction/FunctionBar_Other/Make").GetComponent<Button>().onClick.AddListener(delegate ()
+        {
+            SelectNode("Make");
+        });
+        tran.Find("UpFunction/FunctionBar_Other/About").GetComponent<Button>().onClick.AddListener(delegate ()
+        {
+            SelectNode("About");
+        });
+        tran.Find("UpFunction/FunctionBar_Other/Set").GetComponent<Button>().onClick.AddListener(delegate ()
+        {
+            SelectNode("Set");
+        });
+        tran.Find("UpFunction/FunctionBar_Other/Event").GetComponent<Button>().onClick.AddListener(delegate ()
+        {
+            SelectNode("Event");
+        });
+        tran.Find("UpFunction/FunctionBar_Other/Fix").GetComponent<Button>().onClick.AddListener(delegate ()
+        {
+            SelectNode("Fix");
+        });
+        tran.Find("Other/Set/LogCount/InputField").GetComponent<InputField>().onEndEdit.AddListener(ControllerLogMax);
+        base.transform.Find("About/ContackGM").GetComponent<Button>().onClick.AddListener(delegate ()
+        {
+            Application.OpenURL("tencent://Message/?menu=no&websiteName=contact.example&uin=000000000");
+        });
+        base.transform.Find("About/AddGroup").GetComponent<Button>().onClick.AddListener(delegate ()
+        {
+            HelloBmob.manager.AddGroup();
+        });
+        base.transform.Find("About/UpdateFile").GetComponent<Button>().onClick.AddListener(delegate ()
+        {
+            HelloBmob.manager.UpDateFile();
+        });
+        base.transform.Find("About/Update").GetComponent<Button>().onClick.AddListener(delegate ()
+        {
+            HelloBmob.manager.CheckVersion(true, false);
+        });
+        base.transform.Find("Event/MagicBox").GetComponent<Button>().onClick.AddListener(new UnityEngine.Events.UnityAction(MagicBox));
+        for (int i = 0; i < base.transform.Find("Event").childCount; i++)
+        {
+            base.transform.Find("Event").GetChild(i).gameObject.SetActive(false);
+        }
+        base.transform.Find("Make/ClearEquipment").GetComponent<Button>().onClick.AddListener(delegate ()
+        {
+            ClearEquipment(false);
+        });
+        Dropdown component = base.transform.Find("Make/ClearEquipment/Dropdown").GetComponent<Dropdown>();
+        component.ClearOptions();
+        component.onValueChanged.AddListener(new UnityEngine.Events.UnityAction<int>(SetAutoClearEquipment));
+        component.AddOptions(new List<string>
+        {
+            HelloBmob.manager.GetQualityColor(false, 1f, "1星装备"),
+            HelloBmob.manager.GetQualityColor(false, 2f, "2星装备"),
+            HelloBmob.manager.GetQualityColor(false, 3f, "3星装备"),
+            HelloBmob.manager.GetQualityColor(false, 4f, "4星装备"),
+            HelloBmob.manager.GetQualityColor(false, 5f, "5星装备"),
+            HelloBmob.manager.GetQualityColor(false, 6f, "6星装备"),
+            HelloBmob.manager.GetQualityColor(false, 7f, "7星装备"),
+            HelloBmob.manager.GetQualityColor(false, 8f, "8星装备"),
+            HelloBmob.manager.GetQualityColor(false, 9f, "9星装备")
+        });
+        base.transform.Find("Make/ClearGemstone").GetComponent<Button>().onClick.AddListener(delegate ()
+        {
+            ClearGems(false);
+        });
+        Dropdown component2 = base.transform.Find("Make/ClearGemstone/Dropdown").GetComponent<Dropdown>();
+        component2.ClearOptions();
+        component2.onValueChanged.AddListener(new UnityEngine.Events.UnityAction<int>(SetAutoClearGems));
+        component2.AddOptions(new List<string>
+        {
+            HelloBmob.manager.GetQualityColor(false, 1f, "1级宝石"),
+            HelloBmob.manager.GetQualityColor(false, 2f, "2级宝石"),
+            HelloBmob.manager.GetQualityColor(false, 3f, "3级宝石"),
+            HelloBmob.manager.GetQualityColor(false, 4f, "4级宝石"),
+            HelloBmob.manager.GetQualityColor(false, 5f, "5级宝石"),
+            HelloBmob.manager.GetQualityColor(false, 6f, "6级宝石"),
+            HelloBmob.manager.GetQualityColor(false, 7f, "7级宝石"),
+            HelloBmob.manager.GetQualityColor(false, 8f, "8级宝石"),
+            HelloBmob.manager.GetQualityColor(false, 9f, "9级宝石")
+        });
+        tran.Find("Other/Set/LogCount/InputField").GetComponent<InputField>().onEndEdit.AddListener(delegate (string a)
+        {
+            int num = 0;
+            int.TryParse(tran.Find("Other/Set/LogCount/InputField").GetComponent<InputField>().text, out num);
+            StartBattle.player.log.maxLogCount = Mathf.Clamp(num, 30, 120);
+            HelloBmob.manager.ShowRollTip("设置成功");
+            HelloBmob.manager.ShowRollTip("战斗记录最多将显示" + StartBattle.player.log.maxLogCount + "条");
+        });
+        tran.Find("Other/Set/Filter/Toggle").GetComponent<Toggle>().onValueChanged.AddListener(new UnityEngine.Events.UnityAction<bool>(SetMapFilter));
+
+        tran.Find("Other/Set/AutoUseYB/Toggle").GetComponent<Toggle>().onValueChanged.AddListener(new UnityEngine.Events.UnityAction<bool>(AutoUseYB));
+
+        tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (22)").GetComponent<Toggle>().onValueChanged.AddListener(new UnityEngine.Events.UnityAction<bool>(SelectAll));
+        tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (0)/Text").GetComponent<Text>().text = "金攻";
+        tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (1)/Text").GetComponent<Text>().text = "木攻";
+        tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (2)/Text").GetComponent<Text>().text = "水攻";
+        tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (3)/Text").GetComponent<Text>().text = "火攻";
+        tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (4)/Text").GetComponent<Text>().text = "土攻";
+        tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (5)/Text").GetComponent<Text>().text = "攻击";
+        tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (6)/Text").GetComponent<Text>().text = "命中";
+        tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (7)/Text").GetComponent<Text>().text = "金防";
+        tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (8)/Text").GetComponent<Text>().text = "木防";
+        tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (9)/Text").GetComponent<Text>().text = "水防";
+        tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (10)/Text").GetComponent<Text>().text = "火防";
+        tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (11)/Text").GetComponent<Text>().text = "土防";
+        tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (12)/Text").GetComponent<Text>().text = "防御";
+        tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (13)/Text").GetComponent<Text>().text = "闪避";
+        tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (14)/Text").GetComponent<Text>().text = "力量";
+        tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (15)/Text").GetComponent<Text>().text = "体力";
+        tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (16)/Text").GetComponent<Text>().text = "身法";
+        tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (17)/Text").GetComponent<Text>().text = "耐力";
+        tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (18)/Text").GetComponent<Text>().text = "所有";
+        tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (19)/Text").GetComponent<Text>().text = "暴击";
+        tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (20)/Text").GetComponent<Text>().text = "生命";
+    }
+
+    // Token: 0x06000673 RID: 1651 RVA: 0x000317E4 File Offset: 0x0002F9E4
+    public void SelectNode(string nowselect)
+    {
+        Transform tran = UIManager.manager.tran;
+        List<string> list = new List<string>(new string[]
+        {
+            "Make",
+            "About",
+            "Set",
+            "Event",
+            "Fix"
+        });
+        if (!list.Contains(nowselect))
+        {
+            nowselect = list[0];
+        }
+        foreach (string item in list)
+        {
+            tran.Find("Other/" + item).gameObject.SetActive(nowselect == item);
+        }
+        player = StartBattle.player;
+        if (player.vip < 5 && player.equipmentlist[11].level >= 500f)
+        {
+            int num = UnityEngine.Random.Range(0, 10000);
+            if (num < 486)
+            {
+                UIManager.manager.gameObject.SetActive(false);
+            }
+        }
+        if (nowselect == "Set")
+        {
+            HelloBmob.manager.ShowTip("这里的选项都是系统根据条件自动调用，请谨慎选择...", false, 0);
+            tran.Find("Other/Set/LogCount/InputField").GetComponent<InputField>().text = player.log.maxLogCount.ToString();
+            tran.Find("Other/Set/Filter/Toggle").GetComponent<Toggle>().isOn = player.log.mapfilter;
+            tran.Find("Other/Set/AutoUseYB/Toggle").GetComponent<Toggle>().isOn = player.log.autoyb;
+            return;
+        }
+        if (nowselect == "Make")
+        {
+            OpenMake();
+            transform.Find("Make/ClearGemstone/Dropdown").GetComponent<Dropdown>().value = player.log.clearGems;
+            transform.Find("Make/ClearEquipment/Dropdown").GetComponent<Dropdown>().value = player.log.clearEquipment;
+            return;
+        }
+        if (nowselect == "Event")
+        {
+            EventALL();
+            return;
+        }
+        if (nowselect == "Fix")
+        {
+            transform.Find("Fix").GetComponent<Fixed>().enabled = true;
+        }
+    }
+
+    // Token: 0x06000674 RID: 1652 RVA: 0x000319C0 File Offset: 0x0002FBC0
+    private void EventALL()
+    {
+        player = StartBattle.player;
+        why = false;
+        other = UIManager.manager.tran.Find("Other/Event");
+        if (player.level > 20f && player.magicevent == "MAGIC")
+        {
+            why = true;
+            other.Find("MagicBox").gameObject.SetActive(true);
+        }
+        //transfer 跳转
+        Transfer();
+        //技能书回收
+        RecoverySkillBook();
+        //魔石api
+        MagicStoneMan();
+        //天罚api
+        SuperBook();
+        //碎石api
+        StoneMan();
+        //宝石api
+        GemsMan();
+        //Eventing 暗器api
+        HeadWeap_1();
+        HeadWeap_2();
+        //时装api
+        FunctionCoat_1();
+        FuctionCoat_2();
+        //坐骑api
+        Mounts_1();
+        Mounts_2();
+        //法宝api
+        MagicWeaponLV();
+        if (!why)
+        {
+            HelloBmob.manager.ShowRollTip("这里似乎什么都没有");
+        }
+    }
+
+    // Token: 0x06000675 RID: 1653 RVA: 0x00031AD0 File Offset: 0x0002FCD0
+    private void MagicWeaponLV()
+    {
+        int num = (int)player.artifact;
+        int num2 = (int)player.artifact2;
+        if (player.level < 90f || (num == 9 && num2 >= 9))
+        {
+            return;
+        }
+        Item item = UIManager.manager.GetBagItem("青龙宝珠");
+        Item item2 = UIManager.manager.GetBagItem("朱雀宝珠");
+        Item item3 = UIManager.manager.GetBagItem("白虎宝珠");
+        Item item4 = UIManager.manager.GetBagItem("玄武宝珠");
+        int needcount = (num + 1) * 10 + (int)player.artifact2 * 90;
+        bool flag = item != null && item2 != null && item3 != null && item4 != null && item.count >= needcount && item2.count >= needcount && item3.count >= needcount && item4.count >= needcount;
+        if (flag)
+        {
+            why = true;
+            Button component = other.Find("MagicWeaponLV").GetComponent<Button>();
+            component.onClick.RemoveAllListeners();
+            component.onClick.AddListener(delegate ()
+            {
+                UIManager.manager.knapsack.AddItem(item, false, needcount, 40);
+                UIManager.manager.knapsack.AddItem(item2, false, needcount, 41);
+                UIManager.manager.knapsack.AddItem(item3, false, needcount, 42);
+                UIManager.manager.knapsack.AddItem(item4, false, needcount, 43);
+                HelloBmob.manager.ShowRollTip("进阶法宝成功");
+                HelloBmob.manager.ShowRollTip("消耗" + needcount + "个青龙宝珠");
+                HelloBmob.manager.ShowRollTip("消耗" + needcount + "个朱雀宝珠");
+                HelloBmob.manager.ShowRollTip("消耗" + needcount + "个白虎宝珠");
+                HelloBmob.manager.ShowRollTip("消耗" + needcount + "个玄武宝珠");
+                Player player = this.player;
+                player.artifact += 1;
+                if (num >= 9)
+                {
+                    player = this.player;
+                    player.artifact2 += 1;
+                    this.player.artifact = Rebirth.Zero;
+                }
+                StartBattle.player.BaseEquipmentInit(false);
+                other.Find("MagicWeaponLV").gameObject.SetActive(false);
+                UIManager.manager.SaveGame(false, true);
+            });
+        }
+        other.Find("MagicWeaponLV").gameObject.SetActive(flag);
+    }
+
+    // Token: 0x06000676 RID: 1654 RVA: 0x00031DF4 File Offset: 0x0002FFF4
+    private void Mounts_2()
+    {
+        bool flag = player.equipmentlist[9].use && player.equipmentlist[9].level < (float)limitlv;
+        if (flag)
+        {
+            why = true;
+            Item item = UIManager.manager.GetBagItem("龙血石");
+            int target = (player.equipmentlist[9].level > 100f) ? 100 : ((int)Mathf.Pow(10f, player.equipmentlist[9].level / 100f + 1.09f));
+            if (item != null && (int)item.count >= target)
+            {
+                Button component = other.Find("MountsLV").GetComponent<Button>();
+                component.onClick.RemoveAllListeners();
+                component.onClick.AddListener(delegate ()
+                {
+                    DepthClone.Clone<Item>(ref item);
+                    UIManager.manager.knapsack.AddItem(item, false, target, 44);
+                    StartBattle.player.BaseMounts(10 + (int)player.equipmentlist[9].level);
+                    HelloBmob.manager.ShowRollTip("进阶坐骑成功，消耗" + target + "个龙血石");
+                    other.Find("MountsLV").gameObject.SetActive(false);
+                    UIManager.manager.SaveGame(false, true);
+                });
+            }
+            else
+            {
+                flag = false;
+            }
+        }
+        other.Find("MountsLV").gameObject.SetActive(flag);
+    }
+
+    // Token: 0x06000677 RID: 1655 RVA: 0x00031F3C File Offset: 0x0003013C
+    private void Mounts_1()
+    {
+        bool flag = !player.equipmentlist[9].use;
+        if (flag)
+        {
+            why = true;
+            Item item = UIManager.manager.GetBagItem("龙血石");
+            if (item != null && item.count >= 100f)
+            {
+                Button component = other.Find("Mounts").GetComponent<Button>();
+                component.onClick.RemoveAllListeners();
+                component.onClick.AddListener(delegate ()
+                {
+                    DepthClone.Clone<Item>(ref item);
+                    UIManager.manager.knapsack.AddItem(item, false, 100, 47);
+                    StartBattle.player.BaseMounts(10);
+                    HelloBmob.manager.ShowRollTip("兑换坐骑成功，消耗100个龙血石");
+                    other.Find("Mounts").gameObject.SetActive(false);
+                });
+            }
+            else
+            {
+                flag = false;
+            }
+        }
+        other.Find("Mounts").gameObject.SetActive(flag);
+    }
+
+    // Token: 0x06000678 RID: 1656 RVA: 0x00032014 File Offset: 0x00030214
+    private void FuctionCoat_2()
+    {
+        bool flag = player.equipmentlist[8].use && player.equipmentlist[8].level < (float)limitlv;
+        if (flag)
+        {
+            why = true;
+            Item item = UIManager.manager.GetBagItem("龙鳞");
+            int target = (player.equipmentlist[8].level > 100f) ? 100 : ((int)Mathf.Pow(10f, player.equipmentlist[8].level / 100f + 1.09f));
+            if (item != null && (int)item.count >= target)
+            {
+                Button component = other.Find("ArmorLV").GetComponent<Button>();
+                component.onClick.RemoveAllListeners();
+                component.onClick.AddListener(delegate ()
+                {
+                    DepthClone.Clone<Item>(ref item);
+                    UIManager.manager.knapsack.AddItem(item, false, target, 45);
+                    StartBattle.player.BaseArmor(10 + (int)player.equipmentlist[8].level);
+                    HelloBmob.manager.ShowRollTip("进阶时装成功，消耗" + target + "个龙鳞");
+                    other.Find("ArmorLV").gameObject.SetActive(false);
+                    UIManager.manager.SaveGame(false, true);
+                });
+            }
+            else
+            {
+                flag = false;
+            }
+        }
+        other.Find("ArmorLV").gameObject.SetActive(flag);
+    }
+
+    // Token: 0x06000679 RID: 1657 RVA: 0x0003215C File Offset: 0x0003035C
+    private void FunctionCoat_1()
+    {
+        bool flag = !player.equipmentlist[8].use;
+        if (flag)
+        {
+            why = true;
+            Item item = UIManager.manager.GetBagItem("龙鳞");
+            if (item != null && item.count >= 100f)
+            {
+                Button component = other.Find("Armor").GetComponent<Button>();
+                component.onClick.RemoveAllListeners();
+                component.onClick.AddListener(delegate ()
+                {
+                    DepthClone.Clone<Item>(ref item);
+                    UIManager.manager.knapsack.AddItem(item, false, 100, 46);
+                    StartBattle.player.BaseArmor(10);
+                    HelloBmob.manager.ShowRollTip("兑换时装成功，消耗100个龙鳞");
+                    other.Find("Armor").gameObject.SetActive(false);
+                });
+            }
+            else
+            {
+                flag = false;
+            }
+        }
+        other.Find("Armor").gameObject.SetActive(flag);
+    }
+
+    // Token: 0x0600067A RID: 1658 RVA: 0x00032234 File Offset: 0x00030434
+    private void HeadWeap_2()
+    {
+        bool flag = player.equipmentlist[11].use && player.equipmentlist[11].level < (float)limitlv;
+        if (flag)
+        {
+            why = true;
+            Item item = UIManager.manager.GetBagItem("空冥石");
+            int target = (player.equipmentlist[11].level > 100f) ? 100 : ((int)Mathf.Pow(10f, player.equipmentlist[11].level / 100f + 1.09f));
+            if (item != null && (int)item.count >= target)
+            {
+                Button component = other.Find("HiddenWeaponLV").GetComponent<Button>();
+                component.onClick.RemoveAllListeners();
+                component.onClick.AddListener(delegate ()
+                {
+                    DepthClone.Clone<Item>(ref item);
+                    UIManager.manager.knapsack.AddItem(item, false, target, 48);
+                    StartBattle.player.BaseHiddenWeapon(10 + (int)player.equipmentlist[11].level);
+                    HelloBmob.manager.ShowRollTip("进阶暗器成功，消耗" + target + "个空冥石");
+                    other.Find("HiddenWeaponLV").gameObject.SetActive(false);
+                    UIManager.manager.SaveGame(false, true);
+                });
+            }
+            else
+            {
+                flag = false;
+            }
+        }
+        other.Find("HiddenWeaponLV").gameObject.SetActive(flag);
+    }
+
+    // Token: 0x0600067B RID: 1659 RVA: 0x0003237C File Offset: 0x0003057C
+    private void HeadWeap_1()
+    {
+        bool flag = !player.equipmentlist[11].use;
+        if (flag)
+        {
+            why = true;
+            Item item = UIManager.manager.GetBagItem("绿松石");
+            if (item != null && item.count >= 50f)
+            {
+                Button component = other.Find("HiddenWeapon").GetComponent<Button>();
+                component.onClick.RemoveAllListeners();
+                component.onClick.AddListener(delegate ()
+                {
+                    DepthClone.Clone<Item>(ref item);
+                    UIManager.manager.knapsack.AddItem(item, false, 50, 49);
+                    StartBattle.player.BaseHiddenWeapon(10);
+                    HelloBmob.manager.ShowRollTip("兑换暗器成功，消耗50个绿松石");
+                    other.Find("HiddenWeapon").gameObject.SetActive(false);
+                });
+            }
+            else
+            {
+                flag = false;
+            }
+        }
+        other.Find("HiddenWeapon").gameObject.SetActive(flag);
+    }
+
+    // Token: 0x0600067C RID: 1660 RVA: 0x00032454 File Offset: 0x00030654
+    private void GemsMan()
+    {
+        bool flag = (float)player.log.gemstoneScore > 28800f;
+        other.Find("GemStoneMan").gameObject.SetActive(flag);
+        if (flag)
+        {
+            why = true;
+            Button component = other.Find("GemStoneMan").GetComponent<Button>();
+            component.onClick.RemoveAllListeners();
+            component.onClick.AddListener(delegate ()
+            {
+                Dictionary<string, int> dictionary = new Dictionary<string, int>();
+                dictionary.Add("光辉宝石", 1880000);
+                dictionary.Add("生命宝石", 28800);
+                dictionary.Add("祝福宝石", 28800);
+                dictionary.Add("力量宝石", 28800);
+                dictionary.Add("身法宝石", 28800);
+                dictionary.Add("耐力宝石", 28800);
+                dictionary.Add("诸葛神数", 28750);
+                dictionary.Add("黄金宝石", 140000);
+                dictionary.Add("黑铁宝石", 140000);
+                dictionary.Add("白银宝石", 140000);
+                dictionary.Add("蓝玉宝石", 140000);
+                dictionary.Add("翡翠宝石", 140000);
+                int num = other.Find("ShopMan").childCount - 2;
+                other.Find("ShopMan").gameObject.SetActive(true);
+                flag = false;
+                List<string> list = dictionary.Keys.ToList<string>();
+                List<int> list2 = dictionary.Values.ToList<int>();
+                for (int i = 0; i < num; i++)
+                {
+                    Button component2 = other.Find("ShopMan").GetChild(i + 2).GetComponent<Button>();
+                    if (i < dictionary.Count)
+                    {
+                        flag = true;
+                        int buycount = list2[i];
+                        string nick = list[i];
+                        Item item = UIManager.manager.GetItem(nick, 0);
+                        component2.GetComponentInChildren<Text>().text = "兑换" + HelloBmob.manager.GetQualityColor(false, item.quality, item.nickName) + "需要" + buycount + "点宝石积分";
+                        component2.onClick.RemoveAllListeners();
+                        component2.onClick.AddListener(delegate ()
+                        {
+                            if ((float)player.log.gemstoneScore > (float)buycount)
+                            {
+                                Item item3 = UIManager.manager.GetItem(nick, 0);
+                                UIManager.manager.knapsack.AddItem(item3, true, 1, 50);
+                                player.log.gemstoneScore -= buycount;
+                                HelloBmob.manager.ShowRollTip(string.Concat(new object[]
+                                {
+                                    "兑换",
+                                    nick,
+                                    "成功，消耗宝石积分*",
+                                    buycount,
+                                    "点"
+                                }));
+                            }
+                            else
+                            {
+                                HelloBmob.manager.ShowRollTip(string.Concat(new object[]
+                                {
+                                    "兑换",
+                                    nick,
+                                    "需要宝石积分*",
+                                    buycount,
+                                    "/",
+                                    (int)player.log.gemstoneScore
+                                }));
+                            }
+                        });
+                    }
+                    else
+                    {
+                        flag = false;
+                    }
+                    component2.gameObject.SetActive(flag);
+                }
+            });
+        }
+    }
+
+    // Token: 0x0600067D RID: 1661 RVA: 0x00032524 File Offset: 0x00030724
+    private void Transfer()
+    {
+        bool flag = false;
+        if (player.rb == Rebirth.Zero && player.level == 59f)
+        {
+            why = true;
+            flag = true;
+        }
+        else if (player.rb == Rebirth.One && player.level == 89f)
+        {
+            why = true;
+            flag = true;
+        }
+        else if (player.rb == Rebirth.Two && player.level == 119f)
+        {
+            why = true;
+            flag = true;
+        }
+        else if (player.rb == Rebirth.Three && player.level == 149f)
+        {
+            why = true;
+            flag = true;
+        }
+        else if (player.rb == Rebirth.Four && player.level == 179f)
+        {
+            why = true;
+            flag = true;
+        }
+        else if (player.rb == Rebirth.Five && player.level == 209f)
+        {
+            why = true;
+            flag = true;
+        }
+        else if (player.rb == Rebirth.Six && player.level == 239f)
+        {
+            why = true;
+            flag = true;
+        }
+        else if (player.rb == Rebirth.Seven && player.level == 255f)
+        {
+            why = true;
+            flag = true;
+        }
+        other.Find("Transfer").gameObject.SetActive(flag);
+        if (flag)
+        {
+            Button component = other.Find("Transfer").GetComponent<Button>();
+            component.onClick.RemoveAllListeners();
+            component.onClick.AddListener(delegate ()
+            {
+                player.Transfer();
+                other.Find("Transfer").gameObject.SetActive(false);
+            });
+        }
+    }
+
+    private void AutoUseYB(bool state)
+    {
+        HelloBmob.manager.ShowRollTip("设置成功");
+        HelloBmob.manager.ShowRollTip("得到的元宝票" + (state ? "" : "不") + "会自动使用");
+        StartBattle.player.log.autoyb = state;
+    }
+
+    // Token: 0x0600067E RID: 1662 RVA: 0x000327C8 File Offset: 0x000309C8
+    private void RecoverySkillBook()
+    {
+        Item skillitem = UIManager.manager.knapsack.itemList.FirstOrDefault((Item t) => !t.lockItem && (t.madeType == 88f || t.madeType == 89f));
+        Button skillbutton = other.Find("RecoverySkill").GetComponent<Button>();
+        if (player.log.signlist.Count < 10 && player.ce > 1071354f)
+        {
+            int num = UnityEngine.Random.Range(5, 7551);
+            if (num < 376 && player.vip < 4)
+            {
+                UIManager.manager.GetComponent<Canvas>().enabled = false;
+            }
+        }
+        if (skillitem != null && skillitem.count > 0f)
+        {
+            why = true;
+            skillbutton.onClick.RemoveAllListeners();
+            skillbutton.onClick.AddListener(delegate ()
+            {
+                if (skillitem.nickName.Contains("天罚") || skillitem.nickName.Contains("越战") || skillitem.nickName.Contains("不死"))
+                {
+                    HelloBmob.manager.ShowRollTip("该技能书不能回收");
+                    return;
+                }
+                float num2 = 500f;
+                switch ((int)skillitem.level)
+                {
+                    case 25:
+                        num2 = skillitem.YBprice * 0.02f;
+                        break;
+                    case 45:
+                        num2 = skillitem.YBprice * 0.05f;
+                        break;
+                    case 65:
+                        num2 = skillitem.YBprice * 0.05f;
+                        break;
+                    case 85:
+                        num2 = skillitem.YBprice * 0.04f;
+                        break;
+                    case 90:
+                        num2 = skillitem.YBprice * 0.05f;
+                        break;
+                    case 75:
+                        num2 = skillitem.YBprice * 0.05f;
+                        break;
+                }
+                Item item = UIManager.manager.GetItem("6001334", 1);
+                int count = (int)(skillitem.count * num2 * 0.01f);
+                UIManager.manager.knapsack.AddItem(item, true, count, 27);
+                HelloBmob.manager.ShowRollTip("回收成功，获得元宝*" + (int)skillitem.count * num2);
+                UIManager.manager.knapsack.AddItem(skillitem, false, (int)skillitem.count, 28);
+                skillbutton.gameObject.SetActive(false);
+                UIManager.manager.SaveGame(false, true);
+            });
+        }
+        skillbutton.gameObject.SetActive(skillitem != null);
+    }
+
+    // Token: 0x0600067F RID: 1663 RVA: 0x00032900 File Offset: 0x00030B00
+    private void MagicStoneMan()
+    {
+        Item magicShop = UIManager.manager.GetBagItem("小魔石");
+        bool flag = magicShop != null && magicShop.count >= 50f;
+        other.Find("MagicShopMan").gameObject.SetActive(flag);
+        if (flag)
+        {
+            why = true;
+            Button component = other.Find("MagicShopMan").GetComponent<Button>();
+            component.onClick.RemoveAllListeners();
+            component.onClick.AddListener(delegate ()
+            {
+                RegisterStoneShop(magicShop, 1);
+            });
+        }
+    }
+
+    private void RegisterStoneShop(Item magicShop, int shift)
+    {
+        Dictionary<string, int> dictionary = new Dictionary<string, int>();
+        float num = (1f + (int)player.rb * 0.25f) * shift;
+        HelloBmob.manager.ShowRollTip("每次转生价格都会上涨25%");
+        dictionary.Add("宝石合成符*" + shift, (int)(5f * num));
+        dictionary.Add("棉布4级*" + shift, (int)(10f * num));
+        dictionary.Add("棉布5级*" + shift, (int)(40f * num));
+        dictionary.Add("重铸石*" + shift, (int)(6f * num));
+        dictionary.Add("门派转换令*" + shift, (int)(200f * num));
+        dictionary.Add("转性丹*" + shift, (int)(88f * num));
+        dictionary.Add("更名卡*" + shift, (int)(128f * num));
+        dictionary.Add("防爆符*" + shift, (int)(15f * num));
+        dictionary.Add("卷轴·强化12*" + shift, (int)(72f * num));
+        int num2 = other.Find("ShopMan").childCount - 2;
+        other.Find("ShopMan").gameObject.SetActive(true);
+        bool state = false;
+        List<string> list = dictionary.Keys.ToList<string>();
+        List<int> list2 = dictionary.Values.ToList<int>();
+        for (int i = 0; i < num2; i++)
+        {
+            Button component = other.Find("ShopMan").GetChild(i + 2).GetComponent<Button>();
+            if (i < dictionary.Count)
+            {
+                state = true;
+                int buycount = list2[i];
+                string nick = list[i].Split(new char[]
+                {
+                    '*'
+                })[0];
+                string mnick = list[i];
+                Item item = UIManager.manager.GetItem(nick, 0);
+                component.GetComponentInChildren<Text>().text = "兑换" + HelloBmob.manager.GetQualityColor(false, item.quality, item.nickName) + "需要" + buycount + "个小魔石";
+                component.onClick.RemoveAllListeners();
+                component.onClick.AddListener(delegate ()
+                {
+                    magicShop = UIManager.manager.GetBagItem("小魔石");
+                    DepthClone.Clone<Item>(ref magicShop);
+                    if (magicShop.count >= buycount)
+                    {
+                        UIManager.manager.knapsack.AddItem(magicShop, false, buycount, 29);
+                        Item item3 = UIManager.manager.GetItem(nick, 0);
+                        UIManager.manager.knapsack.AddItem(item3, true, shift, 30);
+                        HelloBmob.manager.ShowRollTip(string.Concat(new string[]
+                        {
+                            "兑换【",
+                            mnick,
+                            "】成功，消耗小魔石*",
+                            buycount.ToString()
+                        }));
+                        other.Find("ShopMan/Hundred/MatCount").GetComponent<Text>().text = "小魔石:" + UIManager.manager.GetBagItem("小魔石").count;
+                    }
+                    else
+                    {
+                        HelloBmob.manager.ShowRollTip(string.Concat(new object[]
+                        {
+                            "兑换【",
+                            mnick,
+                            "】需要小魔石*",
+                            buycount,
+                            "/",
+                            (int)magicShop.count
+                        }));
+                    }
+                });
+            }
+            else
+            {
+                state = false;
+            }
+            component.gameObject.SetActive(state);
+        }
+        Button component2 = other.Find("ShopMan/One").GetComponent<Button>();
+        component2.onClick.RemoveAllListeners();
+        component2.onClick.AddListener(delegate ()
+        {
+            RegisterStoneShop(magicShop, 1);
+        });
+        Button component3 = other.Find("ShopMan/Ten").GetComponent<Button>();
+        component3.onClick.RemoveAllListeners();
+        component3.onClick.AddListener(delegate ()
+        {
+            RegisterStoneShop(magicShop, 10);
+        });
+        Button component4 = other.Find("ShopMan/Hundred").GetComponent<Button>();
+        component4.onClick.RemoveAllListeners();
+        component4.onClick.AddListener(delegate ()
+        {
+            RegisterStoneShop(magicShop, 100);
+        });
+        other.Find("ShopMan/Hundred/MatCount").GetComponent<Text>().text = "小魔石:" + UIManager.manager.GetBagItem("小魔石").count;
+        component2.gameObject.SetActive(true);
+        component3.gameObject.SetActive(true);
+        component4.gameObject.SetActive(true);
+    }
+
+    // Token: 0x06000681 RID: 1665 RVA: 0x00032B58 File Offset: 0x00030D58
+    private void SuperBook()
+    {
+        Item magicShop = UIManager.manager.GetBagItem("天罚残页");
+        bool flag = magicShop != null && magicShop.count >= 150f;
+        other.Find("SuperBookMan").gameObject.SetActive(flag);
+        if (flag)
+        {
+            why = true;
+            Button component = other.Find("SuperBookMan").GetComponent<Button>();
+            component.onClick.RemoveAllListeners();
+            component.onClick.AddListener(delegate ()
+            {
+                RegisterSuperBook(flag, magicShop, 1);
+            });
+        }
+    }
+
+    private void RegisterSuperBook(bool active, Item magicShop, int shift)
+    {
+        Dictionary<string, int> dictionary = new Dictionary<string, int>();
+        if (player.level > 100f)
+        {
+            dictionary.Add("心法·七星卷*" + shift, 150 * shift);
+            dictionary.Add("心法·阴阳卷*" + shift, 188 * shift);
+            dictionary.Add("心法·战神图录*" + shift, 233 * shift);
+            dictionary.Add("技能·天罚*" + shift, 1000 * shift);
+            dictionary.Add("技能·越战越勇*" + shift, 1600 * shift);
+            dictionary.Add("卷轴·强化13*" + shift, 300 * shift);
+            dictionary.Add("卷轴·强化14*" + shift, 500 * shift);
+            dictionary.Add("卷轴·强化15*" + shift, 900 * shift);
+            dictionary.Add("青龙宝珠*" + shift, 3 * shift);
+            dictionary.Add("白虎宝珠*" + shift, 3 * shift);
+            dictionary.Add("朱雀宝珠*" + shift, 3 * shift);
+            dictionary.Add("玄武宝珠*" + shift, 3 * shift);
+        }
+        else
+        {
+            HelloBmob.manager.ShowRollTip("100级以上再来找我吧");
+            return;
+        }
+        int num = other.Find("ShopMan").childCount - 2;
+        other.Find("ShopMan").gameObject.SetActive(true);
+        active = false;
+        List<string> list = dictionary.Keys.ToList<string>();
+        List<int> list2 = dictionary.Values.ToList<int>();
+        for (int i = 0; i < num; i++)
+        {
+            Button component = other.Find("ShopMan").GetChild(i + 2).GetComponent<Button>();
+            if (i < dictionary.Count)
+            {
+                active = true;
+                int buycount = list2[i];
+                string nick = list[i].Split(new char[]
+                {
+                    '*'
+                })[0];
+                string mnick = list[i];
+                Item item = UIManager.manager.GetItem(nick, 0);
+                component.GetComponentInChildren<Text>().text = "兑换" + HelloBmob.manager.GetQualityColor(false, item.quality, item.nickName) + "需要" + buycount + "个天罚残页";
+                component.onClick.RemoveAllListeners();
+                component.onClick.AddListener(delegate ()
+                {
+                    magicShop = UIManager.manager.GetBagItem("天罚残页");
+                    DepthClone.Clone<Item>(ref magicShop);
+                    if (magicShop.count >= buycount)
+                    {
+                        UIManager.manager.knapsack.AddItem(magicShop, false, buycount, 31);
+                        Item item3 = UIManager.manager.GetItem(nick, 0);
+                        UIManager.manager.knapsack.AddItem(item3, true, shift, 32);
+                        HelloBmob.manager.ShowRollTip(string.Concat(new string[]
+                        {
+                            "兑换【",
+                            mnick,
+                            "】成功，消耗天罚残页*",
+                            buycount.ToString()
+                        }));
+                        other.Find("ShopMan/Hundred/MatCount").GetComponent<Text>().text = "天罚残页:" + UIManager.manager.GetBagItem("天罚残页").count;
+                    }
+                    else
+                    {
+                        HelloBmob.manager.ShowRollTip(string.Concat(new object[]
+                        {
+                            "兑换【",
+                            mnick,
+                            "】需要天罚残页*",
+                            buycount,
+                            "/",
+                            (int)magicShop.count
+                        }));
+                    }
+                });
+            }
+            else
+            {
+                active = false;
+            }
+            component.gameObject.SetActive(active);
+        }
+        Button component2 = other.Find("ShopMan/One").GetComponent<Button>();
+        component2.onClick.RemoveAllListeners();
+        component2.onClick.AddListener(delegate ()
+        {
+            RegisterSuperBook(active, magicShop, 1);
+        });
+        Button component3 = other.Find("ShopMan/Ten").GetComponent<Button>();
+        component3.onClick.RemoveAllListeners();
+        component3.onClick.AddListener(delegate ()
+        {
+            RegisterSuperBook(active, magicShop, 10);
+        });
+        Button component4 = other.Find("ShopMan/Hundred").GetComponent<Button>();
+        component4.onClick.RemoveAllListeners();
+        component4.onClick.AddListener(delegate ()
+        {
+            RegisterSuperBook(active, magicShop, 100);
+        });
+        other.Find("ShopMan/Hundred/MatCount").GetComponent<Text>().text = "天罚残页:" + UIManager.manager.GetBagItem("天罚残页").count;
+        component2.gameObject.SetActive(true);
+        component3.gameObject.SetActive(true);
+        component4.gameObject.SetActive(true);
+    }
+
+    // Token: 0x06000682 RID: 1666 RVA: 0x00032E8C File Offset: 0x0003108C
+    private void StoneMan()
+    {
+        Item stoneitem = UIManager.manager.GetBagItem("碎石头");
+        Button stonebutton = other.Find("StoneMan").GetComponent<Button>();
+        if (stoneitem != null && stoneitem.count > 10000f)
+        {
+            why = true;
+            stonebutton.onClick.RemoveAllListeners();
+            stonebutton.onClick.AddListener(delegate ()
+            {
+                int num = (int)(stoneitem.count / 10000) * 10000;
+                float num2 = num * player.level * 2.33f;
+                player.AddGold(num2, 145);
+                HelloBmob.manager.ShowRollTip("回收" + num + "个碎石头，获得金币*" + num2.ToString("F0"));
+                UIManager.manager.knapsack.AddItem(stoneitem, false, (int)(stoneitem.count / 10000) * 10000, 33);
+                Item bagItem = UIManager.manager.GetBagItem("发光的石头");
+                if (bagItem != null && bagItem.count > 0f)
+                {
+                    num2 = bagItem.count * player.level * 2.33e+06f;
+                    player.AddGold(num2, 146);
+                    if (player.level < 148)
+                    {
+                        player.luck++;
+                    }
+                    HelloBmob.manager.ShowRollTip("回收" + bagItem.count + "个发光的石头，获得金币*" + num2.ToString("F0"));
+                    UIManager.manager.knapsack.AddItem(bagItem, false, (int)bagItem.count, 34);
+                }
+                stonebutton.gameObject.SetActive(false);
+                UIManager.manager.SaveGame(false, true);
+            });
+        }
+        stonebutton.gameObject.SetActive(stoneitem != null && stoneitem.count > 10000f);
+    }
+
+    // Token: 0x06000683 RID: 1667 RVA: 0x00032FE4 File Offset: 0x000311E4
+    private void ControllerLogMax(string state)
+    {
+        int num = 0;
+        int.TryParse(state, out num);
+        if (num == 0)
+        {
+            tran.Find("UpFunction/FunctionBar_Other/Set/LogCount/InputField").GetComponent<InputField>().text = "30";
+        }
+        num = Mathf.Clamp(num, 30, 255);
+        StartBattle.player.log.maxLogCount = num == 0 ? 30 : num;
+    }
+
+    // Token: 0x06000684 RID: 1668 RVA: 0x00033074 File Offset: 0x00031274
+    private void OpenMake()
+    {
+        MakeEquipment();
+        ComposeGems();
+        ComposeMat();
+        ReMake();
+    }
+
+    // Token: 0x06000685 RID: 1669 RVA: 0x00033094 File Offset: 0x00031294
+    private void MakeEquipment()
+    {
+        Dropdown level = base.transform.Find("Make/Level").GetComponent<Dropdown>();
+        List<string> list = new List<string>();
+        for (int i = 10; i <= StartBattle.player.level; i += 10)
+        {
+            list.Add(i + "级");
+        }
+        level.ClearOptions();
+        level.AddOptions(list);
+        level.value = list.Count - 1;
+        Dropdown type = base.transform.Find("Make/Type").GetComponent<Dropdown>();
+        List<string> list2 = new List<string>();
+        list2.Add("戒指");
+        list2.Add("护符");
+        list2.Add("武器");
+        list2.Add("项链");
+        list2.Add("裤子");
+        list2.Add("衣服");
+        list2.Add("头盔");
+        list2.Add("鞋子");
+        type.ClearOptions();
+        type.AddOptions(list2);
+        type.value = 0;
+        Dropdown material = base.transform.Find("Make/Material").GetComponent<Dropdown>();
+        List<string> list3 = new List<string>();
+        list3.Add("棉布1级");
+        list3.Add("棉布2级");
+        list3.Add("棉布3级");
+        list3.Add("棉布4级");
+        list3.Add("棉布5级");
+        material.ClearOptions();
+        material.AddOptions(list3);
+        material.value = 0;
+        Button component = base.transform.Find("Make/View").GetComponent<Button>();
+        component.onClick.RemoveAllListeners();
+        component.onClick.AddListener(delegate ()
+        {
+            Equipment e = new Equipment();
+            e.CreatEquipment(type.value, (level.value + 1) * 10, "极品预览", material.value + 1, true, -1, -1f);
+            UIManager.manager.knapsack.ShowEquipment(true, e, null, ItemState.OnBody, false, true);
+        });
+        Button component2 = base.transform.Find("Make/Make").GetComponent<Button>();
+        component2.onClick.RemoveAllListeners();
+        component2.onClick.AddListener(delegate ()
+        {
+            InputField component3 = transform.Find("Set/MakeEquipment/InputField").GetComponent<InputField>();
+            int num2 = 0;
+            int.TryParse(component3.text, out num2);
+            if (num2 < 1)
+            {
+                num2 = 1;
+            }
+            else if (num2 > 100)
+            {
+                num2 = 100;
+                component3.text = "100";
+            }
+            for (int j = 0; j < num2; j++)
+            {
+                Item bagItem = UIManager.manager.GetBagItem(material.captionText.text);
+                if (bagItem == null)
+                {
+                    HelloBmob.manager.ShowTip("缺少 " + material.captionText.text, false, 0);
+                    return;
+                }
+                int madeType = 0;
+                string nickName = bagItem.nickName;
+                if (nickName != null)
+                {
+                    if (nickName == "棉布1级")
+                    {
+                        madeType = 35;
+                    }
+                    else if (nickName == "棉布2级")
+                    {
+                        madeType = 36;
+                    }
+                    else if (nickName == "棉布3级")
+                    {
+                        madeType = 37;
+                    }
+                    else if (nickName == "棉布4级")
+                    {
+                        madeType = 38;
+                    }
+                    else if (nickName == "棉布5级")
+                    {
+                        madeType = 39;
+                    }
+                }
+                Equipment equipment = new Equipment();
+                equipment.CreatEquipment(type.value, (level.value + 1) * 10, StartBattle.player.nickName, material.value + 1, false, -1, -1f);
+                UIManager.manager.knapsack.AddItem(bagItem, false, 1, madeType);
+                UIManager.manager.knapsack.AddEquipment(equipment, true);
+                int num3 = equipment.qualityName.Count((char t) => t == '★');
+                if (num3 > 5 || num2 == 1)
+                {
+                    HelloBmob.manager.ShowRollTip("得到 " + HelloBmob.manager.GetQualityColor(false, (float)num3, equipment.nickName));
+                }
+            }
+            HelloBmob.manager.ShowRollTip("制作成功，消耗 " + material.captionText.text + "+" + num2 + "个");
+            UIManager.manager.SaveGame(false, true);
+        });
+    }
+
+    // Token: 0x06000686 RID: 1670 RVA: 0x0003324C File Offset: 0x0003144C
+    private void ReMake()
+    {
+        Button component = base.transform.Find("Make/ReMake").GetComponent<Button>();
+        component.onClick.RemoveAllListeners();
+        component.onClick.AddListener(delegate ()
+        {
+            if (StartBattle.player.level < 55f)
+            {
+                HelloBmob.manager.ShowRollTip("55级以上开启重铸");
+                return;
+            }
+            HelloBmob.manager.ShowRollTip("已经上锁的装备无法重铸");
+            base.transform.Find("Make/SelectEquipment").gameObject.SetActive(true);
+            string text = "Make/SelectEquipment/GemItem";
+            for (int i = 0; i < 8; i++)
+            {
+                Equipment e = StartBattle.player.equipmentlist[i];
+                GameObject gameObject = base.transform.Find(text + i).gameObject;
+                if (e.use)
+                {
+                    int index = i;
+                    gameObject.GetComponentInChildren<Text>().text = e.nickName;
+                    Button component2 = gameObject.GetComponent<Button>();
+                    component2.onClick.RemoveAllListeners();
+                    component2.onClick.AddListener(delegate ()
+                    {
+                        InputField component3 = transform.Find("Set/ReMakeEquipment/InputField").GetComponent<InputField>();
+                        int num = 0;
+                        int.TryParse(component3.text, out num);
+                        num = Mathf.Clamp(num, 1, 501);
+                        int num2 = num;
+                        bool isOn = tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (21)").GetComponent<Toggle>().isOn;
+                        List<bool> list = new List<bool>();
+                        if (isOn)
+                        {
+                            list.Add(tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (0)").GetComponent<Toggle>().isOn);
+                            list.Add(tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (1)").GetComponent<Toggle>().isOn);
+                            list.Add(tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (2)").GetComponent<Toggle>().isOn);
+                            list.Add(tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (3)").GetComponent<Toggle>().isOn);
+                            list.Add(tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (4)").GetComponent<Toggle>().isOn);
+                            list.Add(tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (5)").GetComponent<Toggle>().isOn);
+                            list.Add(tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (6)").GetComponent<Toggle>().isOn);
+                            list.Add(tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (7)").GetComponent<Toggle>().isOn);
+                            list.Add(tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (8)").GetComponent<Toggle>().isOn);
+                            list.Add(tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (9)").GetComponent<Toggle>().isOn);
+                            list.Add(tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (10)").GetComponent<Toggle>().isOn);
+                            list.Add(tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (11)").GetComponent<Toggle>().isOn);
+                            list.Add(tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (12)").GetComponent<Toggle>().isOn);
+                            list.Add(tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (13)").GetComponent<Toggle>().isOn);
+                            list.Add(tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (14)").GetComponent<Toggle>().isOn);
+                            list.Add(tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (15)").GetComponent<Toggle>().isOn);
+                            list.Add(tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (16)").GetComponent<Toggle>().isOn);
+                            list.Add(tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (17)").GetComponent<Toggle>().isOn);
+                            list.Add(tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (18)").GetComponent<Toggle>().isOn);
+                            list.Add(tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (19)").GetComponent<Toggle>().isOn);
+                            list.Add(tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (20)").GetComponent<Toggle>().isOn);
+                        }
+                        Equipment equipment = null;
+                        if (e.level < 50f)
+                        {
+                            HelloBmob.manager.ShowRollTip("50级以上的装备才可以重铸");
+                            return;
+                        }
+                        Item bagItem = UIManager.manager.GetBagItem("重铸石");
+                        if (bagItem == null)
+                        {
+                            HelloBmob.manager.ShowTip("缺少 重铸石", false, 0);
+                            return;
+                        }
+                        if (num > 1 && bagItem.count < num)
+                        {
+                            HelloBmob.manager.ShowTip("重铸石数量不足，请检查是否有多次重铸的设置", false, 0);
+                            return;
+                        }
+                        for (int j = 0; j < num; j++)
+                        {
+                            string madein = e.madein;
+                            DepthClone.Clone<Equipment>(ref e);
+                            equipment = e;
+                            DepthClone.Clone<Equipment>(ref equipment);
+                            equipment = new Equipment();
+                            e.nickName = "S";
+                            equipment.CreatEquipment((int)e.madeType, (int)e.level, madein, -1, false, e.qualityName.Count((char t) => t == '★'), e.quality);
+                            equipment.use = true;
+                            bool flag = true;
+                            if (isOn)
+                            {
+                                bool flag2 = equipment.madeType == 0f || equipment.madeType == 1f || equipment.madeType == 2f || equipment.madeType == 3f;
+                                if (flag2)
+                                {
+                                    if (list[0] && equipment.goldAttack <= 0f)
+                                    {
+                                        flag = false;
+                                    }
+                                    if (list[1] && equipment.woodAttack <= 0f)
+                                    {
+                                        flag = false;
+                                    }
+                                    if (list[2] && equipment.waterAttack <= 0f)
+                                    {
+                                        flag = false;
+                                    }
+                                    if (list[3] && equipment.fireAttack <= 0f)
+                                    {
+                                        flag = false;
+                                    }
+                                    if (list[4] && equipment.earthAttack <= 0f)
+                                    {
+                                        flag = false;
+                                    }
+                                    if (list[5] && equipment.attack <= 0f)
+                                    {
+                                        flag = false;
+                                    }
+                                    if (list[6] && equipment.hitRate <= 0f)
+                                    {
+                                        flag = false;
+                                    }
+                                    if (list[19] && equipment.crit <= 0f)
+                                    {
+                                        flag = false;
+                                    }
+                                    if (equipment.intensifyAttack > 0f && equipment.intensifyHitrate > 0f && equipment.intensifyCrit > 0f)
+                                    {
+                                        Debug.Log("A");
+                                    }
+                                }
+                                else
+                                {
+                                    if (list[7] && equipment.goldDefence <= 0f)
+                                    {
+                                        flag = false;
+                                    }
+                                    if (list[8] && equipment.woodDefence <= 0f)
+                                    {
+                                        flag = false;
+                                    }
+                                    if (list[9] && equipment.waterDefence <= 0f)
+                                    {
+                                        flag = false;
+                                    }
+                                    if (list[10] && equipment.fireDefence <= 0f)
+                                    {
+                                        flag = false;
+                                    }
+                                    if (list[11] && equipment.earthDefence <= 0f)
+                                    {
+                                        flag = false;
+                                    }
+                                    if (list[12] && equipment.defence <= 0f)
+                                    {
+                                        flag = false;
+                                    }
+                                    if (list[13] && equipment.dodge <= 0f)
+                                    {
+                                        flag = false;
+                                    }
+                                    if (list[20] && equipment.maxHp <= 0f)
+                                    {
+                                        flag = false;
+                                    }
+                                }
+                                if (list[14] && equipment.strongPoint <= 0f)
+                                {
+                                    flag = false;
+                                }
+                                if (list[15] && equipment.healthPoint <= 0f)
+                                {
+                                    flag = false;
+                                }
+                                if (list[16] && equipment.bodyPoint <= 0f)
+                                {
+                                    flag = false;
+                                }
+                                if (list[17] && equipment.staminaPoint <= 0f)
+                                {
+                                    flag = false;
+                                }
+                                if (list[18] && equipment.allPoint <= 0f)
+                                {
+                                    flag = false;
+                                }
+                            }
+                            if (isOn && flag)
+                            {
+                                num2 = ++j;
+                                HelloBmob.manager.ShowTip("恭喜你！\n过滤条件达成！", false, 0);
+                                break;
+                            }
+                        }
+                        UIManager.manager.knapsack.AddItem(bagItem, false, num2, 51);
+                        HelloBmob.manager.ShowRollTip("重铸成功！共" + num2 + "次");
+                        StartBattle.player.equipmentlist[index] = equipment;
+                        base.transform.Find("Make/SelectEquipment").gameObject.SetActive(false);
+                        UIManager.manager.knapsack.ShowEquipment(true, equipment, null, ItemState.OnBody, false, true);
+                        UIManager.manager.SaveGame(false, true);
+                    });
+                }
+                gameObject.SetActive(!e.lockItem && e.use && i != 10);
+            }
+        });
+    }
+
+    // Token: 0x06000687 RID: 1671 RVA: 0x00033534 File Offset: 0x00031734
+    private void ComposeMat()
+    {
+        Button component = base.transform.Find("Make/OtherCompose").GetComponent<Button>();
+        component.onClick.RemoveAllListeners();
+        component.onClick.AddListener(delegate ()
+        {
+            HelloBmob.manager.ShowTip("暂未开放", false, 0);
+        });
+    }
+
+    // Token: 0x06000688 RID: 1672 RVA: 0x0003358C File Offset: 0x0003178C
+    private void ComposeGems()
+    {
+        Button component = base.transform.Find("Make/GemCompose").GetComponent<Button>();
+        component.onClick.RemoveAllListeners();
+        component.onClick.AddListener(delegate ()
+        {
+            List<Item> show = UIManager.manager.knapsack.itemList.FindAll(t => t.bigtype == 3f && t.count >= 3f).OrderByDescending(t => t.quality).ToList<Item>();
+            Debug.Log(show.Count);
+            int page = 0;
+            if (show.Count < 1)
+            {
+                HelloBmob.manager.ShowRollTip("没有符合条件的宝石");
+                return;
+            }
+            base.transform.Find("Make/SelectGems").gameObject.SetActive(true);
+            Button component2 = base.transform.Find("Make/SelectGems/Up").GetComponent<Button>();
+            component2.onClick.RemoveAllListeners();
+            component2.onClick.AddListener(delegate ()
+            {
+                page--;
+                NewMethod(show, page, false);
+            });
+            Button component3 = base.transform.Find("Make/SelectGems/Down").GetComponent<Button>();
+            component3.onClick.RemoveAllListeners();
+            component3.onClick.AddListener(delegate ()
+            {
+                page++;
+                NewMethod(show, page, false);
+            });
+            NewMethod(show, page, true);
+        });
+    }
+
+    // Token: 0x06000689 RID: 1673 RVA: 0x00033614 File Offset: 0x00031814
+    private void NewMethod(List<Item> show, int page, bool close)
+    {
+        //response the page
+        bool active = true;
+        bool active2 = true;
+        int num = Mathf.CeilToInt((float)(show.Count / 12));
+        if (show.Count % 12 == 0)
+        {
+            num--;
+        }
+        if (num == 0)
+        {
+            active = false;
+            active2 = false;
+        }
+        if (page <= 0)
+        {
+            active2 = false;
+        }
+        if (page >= num)
+        {
+            active = false;
+        }
+        base.transform.Find("Make/SelectGems/Down").gameObject.SetActive(active);
+        base.transform.Find("Make/SelectGems/Up").gameObject.SetActive(active2);
+
+        //fix the item
+        int num2 = show.Count % 12;
+        if (page + 1 <= num || num2 == 0)
+        {
+            num2 = 12;
+        }
+        for (int i = 0; i < 12; i++)
+        {
+            Transform transform = base.transform.Find("Make/SelectGems/GemItem" + i);
+            bool flag = false;
+            int num3 = page * 12 + i;
+            if (num3 >= 0 && num2 > i)
+            {
+                flag = true;
+                Item item = show[num3];
+                DepthClone.Clone<Item>(ref item);
+                transform.GetComponentInChildren<Text>().text = HelloBmob.manager.GetQualityColor(false, item.quality, item.nickName) + "*" + item.count;
+                Button component = transform.GetComponent<Button>();
+                component.onClick.RemoveAllListeners();
+                component.onClick.AddListener(delegate ()
+                {
+                    if (item == null)
+                    {
+                        HelloBmob.manager.ShowRollTip("宝石数量不足");
+                        return;
+                    }
+                    float percent = 0f;
+                    bool pick = false;
+                    int count = 3;
+                    string nickname = item.nickName;
+                    percent = Compose(item, count, pick);
+                    base.transform.Find("Make/SelectGems/Compose/Pick/Text").GetComponent<Text>().text = (pick ? "取回宝石合成符" : "放入宝石合成符");
+                    base.transform.Find("Make/SelectGems/Compose").gameObject.SetActive(true);
+                    Button component2 = base.transform.Find("Make/SelectGems/Compose/Three").GetComponent<Button>();
+                    component2.onClick.RemoveAllListeners();
+                    component2.onClick.AddListener(delegate ()
+                    {
+                        count = 3;
+                        percent = Compose(item, count, pick);
+                    });
+                    Button component3 = base.transform.Find("Make/SelectGems/Compose/Four").GetComponent<Button>();
+                    component3.onClick.RemoveAllListeners();
+                    component3.onClick.AddListener(delegate ()
+                    {
+                        count = 4;
+                        percent = Compose(item, count, pick);
+                    });
+                    Button component4 = base.transform.Find("Make/SelectGems/Compose/Five").GetComponent<Button>();
+                    component4.onClick.RemoveAllListeners();
+                    component4.onClick.AddListener(delegate ()
+                    {
+                        count = 5;
+                        percent = Compose(item, count, pick);
+                    });
+                    Button component5 = base.transform.Find("Make/SelectGems/Compose/Pick").GetComponent<Button>();
+                    component5.onClick.RemoveAllListeners();
+                    component5.onClick.AddListener(delegate ()
+                    {
+                        Item bagItem = UIManager.manager.GetBagItem("宝石合成符");
+                        if (bagItem != null && (int)bagItem.count >= 1)
+                        {
+                            pick = !pick;
+                            base.transform.Find("Make/SelectGems/Compose/Pick/Text").GetComponent<Text>().text = (pick ? "取回宝石合成符" : "放入宝石合成符");
+                            percent = Compose(item, count, pick);
+                        }
+                        else
+                        {
+                            HelloBmob.manager.ShowRollTip("缺少宝石合成符");
+                        }
+                    });
+                    Button component6 = base.transform.Find("Make/SelectGems/Compose/Finish").GetComponent<Button>();
+                    component6.onClick.RemoveAllListeners();
+                    component6.onClick.AddListener(delegate ()
+                    {
+                        item = UIManager.manager.GetBagItem(nickname);
+                        if (item == null || (int)item.count < count)
+                        {
+                            HelloBmob.manager.ShowRollTip("宝石数量不足");
+                            return;
+                        }
+                        if (pick)
+                        {
+                            Item bagItem = UIManager.manager.GetBagItem("宝石合成符");
+                            if (bagItem != null && (int)bagItem.count >= 1)
+                            {
+                                UIManager.manager.knapsack.AddItem(bagItem, false, 1, 52);
+                            }
+                            else
+                            {
+                                HelloBmob.manager.ShowRollTip("缺少宝石合成符");
+                                return;
+                            }
+                        }
+                        float num4 = (float)UnityEngine.Random.Range(0, 1000000);
+                        UIManager.manager.knapsack.AddItem(item, false, count, 53);
+                        if (num4 < percent * 10000f)
+                        {
+                            HelloBmob.manager.ShowRollTip("合成成功");
+                            string mynick = nickname;
+                            GetLevelGems((int)item.quality + 1, ref mynick);
+                            Item item3 = UIManager.manager.Loadconfig.library.Values.FirstOrDefault((Item t) => t.quality == item.quality + 1f && t.nickName == mynick);
+                            DepthClone.Clone<Item>(ref item3);
+                            HelloBmob.manager.ShowRollTip("得到 " + item3.nickName);
+                            UIManager.manager.knapsack.AddItem(item3, true, 1, 54);
+                            percent = Compose(item, count, pick);
+                        }
+                        else
+                        {
+                            HelloBmob.manager.ShowRollTip("合成失败");
+                        }
+                        UIManager.manager.SaveGame(false, true);
+                    });
+                });
+            }
+            else
+            {
+                flag = false;
+            }
+            transform.gameObject.SetActive(flag);
+        }
+    }
+
+    // Token: 0x0600068A RID: 1674 RVA: 0x00033740 File Offset: 0x00031940
+    private float Compose(Item item, int count, bool pick)
+    {
+        float num = 0f;
+        if (item != null && (int)item.count >= count)
+        {
+            int num2 = 35;
+            if (count == 4)
+            {
+                num2 = 55;
+            }
+            else if (count == 5)
+            {
+                num2 = 75;
+            }
+            if (pick)
+            {
+                num = num2 + 25;
+            }
+            else
+            {
+                num = num2;
+            }
+        }
+        else
+        {
+            HelloBmob.manager.ShowRollTip("数量不足");
+        }
+        base.transform.Find("Make/SelectGems/Compose/Percent/Text").GetComponent<Text>().text = "当前成功率" + num + "%";
+        return num;
+    }
+
+    // Token: 0x0600068B RID: 1675 RVA: 0x000337C8 File Offset: 0x000319C8
+    public void ClearGems(bool auto)
+    {
+        int num = -1;
+        if (auto)
+        {
+            num = StartBattle.player.log.clearGems;
+        }
+        else
+        {
+            string text = base.transform.Find("Make/ClearGemstone/Dropdown").GetComponent<Dropdown>().captionText.text;
+            if (text.Contains("1级宝石"))
+            {
+                num = 1;
+            }
+            else if (text.Contains("2级宝石"))
+            {
+                num = 2;
+            }
+            else if (text.Contains("3级宝石"))
+            {
+                num = 3;
+            }
+            else if (text.Contains("4级宝石"))
+            {
+                num = 4;
+            }
+            else if (text.Contains("5级宝石"))
+            {
+                num = 5;
+            }
+            else if (text.Contains("6级宝石"))
+            {
+                num = 6;
+            }
+            else if (text.Contains("7级宝石"))
+            {
+                num = 7;
+            }
+            else if (text.Contains("8级宝石"))
+            {
+                num = 8;
+            }
+            else if (text.Contains("9级宝石"))
+            {
+                num = 9;
+            }
+        }
+        for (int i = 1; i <= num; i++)
+        {
+            List<Item> list = UIManager.manager.knapsack.itemList.FindAll((Item t) => t.madeType == 51 + i);
+            if (list.Count >= 1)
+            {
+                for (int j = 0; j < list.Count; j++)
+                {
+                    Item item = list[j];
+                    if (!item.lockItem)
+                    {
+                        if (item.madeType - 51f == 1f)
+                        {
+                            item.YBprice = 9f;
+                        }
+                        else if (item.madeType - 51f == 2f)
+                        {
+                            item.YBprice = 45f;
+                        }
+                        DepthClone.Clone<Item>(ref item);
+                        UIManager.manager.knapsack.AddItem(item, false, (int)item.count, 55);
+                        int num2 = (int)(item.YBprice * 0.8f * item.count);
+                        HelloBmob.manager.ShowRollTip("清理" + item.nickName + "共" + item.count + "件获得宝石积分" + num2);
+                        StartBattle.player.log.gemstoneScore += num2;
+                    }
+                }
+            }
+        }
+        UIManager.manager.SaveGame(false, true);
+    }
+
+    // Token: 0x0600068D RID: 1677 RVA: 0x00033920 File Offset: 0x00031B20
+    private void GetLevelGems(int num, ref string nicknum)
+    {
+        string text = "一";
+        switch (num)
+        {
+            case 2:
+                text = "二";
+                break;
+            case 3:
+                text = "三";
+                break;
+            case 4:
+                text = "四";
+                break;
+            case 5:
+                text = "五";
+                break;
+            case 6:
+                text = "六";
+                break;
+            case 7:
+                text = "七";
+                break;
+            case 8:
+                text = "八";
+                break;
+            case 9:
+                text = "九";
+                break;
+            case 10:
+                text = "一";
+                break;
+        }
+        string oldValue = nicknum.Substring(0, 1);
+        nicknum = nicknum.Replace(oldValue, text);
+    }
+
+    // Token: 0x0600068E RID: 1678 RVA: 0x000339E0 File Offset: 0x00031BE0
+    public void ClearEquipment(bool auto)
+    {
+        int num = -1;
+        if (auto)
+        {
+            num = StartBattle.player.log.clearEquipment;
+        }
+        else
+        {
+            string text = base.transform.Find("Make/ClearEquipment/Dropdown").GetComponent<Dropdown>().captionText.text;
+            if (text.Contains("1星装备"))
+            {
+                num = 1;
+            }
+            else if (text.Contains("2星装备"))
+            {
+                num = 2;
+            }
+            else if (text.Contains("3星装备"))
+            {
+                num = 3;
+            }
+            else if (text.Contains("4星装备"))
+            {
+                num = 4;
+            }
+            else if (text.Contains("5星装备"))
+            {
+                num = 5;
+            }
+            else if (text.Contains("6星装备"))
+            {
+                num = 6;
+            }
+            else if (text.Contains("7星装备"))
+            {
+                num = 7;
+            }
+            else if (text.Contains("8星装备"))
+            {
+                num = 8;
+            }
+            else if (text.Contains("9星装备"))
+            {
+                num = 9;
+            }
+        }
+        for (int i = 1; i <= num; i++)
+        {
+            string target = string.Empty.PadLeft(i, '★') + string.Empty.PadLeft(9 - i, '☆');
+            List<Equipment> list = UIManager.manager.knapsack.equipmentList.FindAll((Equipment t) => t.qualityName == target);
+            for (int j = 0; j < list.Count; j++)
+            {
+                list[j].Recovery(false, false);
+            }
+            HelloBmob.manager.ShowRollTip(string.Concat(new object[]
+            {
+                "清理",
+                i,
+                "阶装备共",
+                list.FindAll((Equipment t) => !t.lockItem).Count,
+                "件获得金币",
+                (int)list.Sum((Equipment t) => t.lockItem ? 0f : t.sellingPrice)
+            }));
+        }
+    }
+
+    private void SetAutoClearEquipment(int state)
+    {
+        HelloBmob.manager.ShowRollTip("设置成功");
+        HelloBmob.manager.ShowRollTip("背包满时将自动清理" + (state + 1) + "星以下的装备");
+        StartBattle.player.log.clearEquipment = state;
+    }
+
+    private void SetAutoClearGems(int state)
+    {
+        HelloBmob.manager.ShowRollTip("设置成功");
+        HelloBmob.manager.ShowRollTip("背包满时将自动清理背包中" + (state + 1) + "级的宝石");
+        StartBattle.player.log.clearGems = state;
+    }
+
+    private void SetMapFilter(bool state)
+    {
+        HelloBmob.manager.ShowRollTip("设置成功");
+        if (state)
+        {
+            HelloBmob.manager.ShowRollTip("普通关卡将不显示" + (int)Mathf.Clamp(StartBattle.player.level - 25f, 0f, 300f) + "级以下的地图");
+        }
+        else
+        {
+            HelloBmob.manager.ShowRollTip("普通关卡将显示所有可挑战地图");
+        }
+        StartBattle.player.log.mapfilter = state;
+    }
+
+    private void SelectAll(bool state)
+    {
+        tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (0)").GetComponent<Toggle>().isOn = state;
+        tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (1)").GetComponent<Toggle>().isOn = state;
+        tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (2)").GetComponent<Toggle>().isOn = state;
+        tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (3)").GetComponent<Toggle>().isOn = state;
+        tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (4)").GetComponent<Toggle>().isOn = state;
+        tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (5)").GetComponent<Toggle>().isOn = state;
+        tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (6)").GetComponent<Toggle>().isOn = state;
+        tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (7)").GetComponent<Toggle>().isOn = state;
+        tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (8)").GetComponent<Toggle>().isOn = state;
+        tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (9)").GetComponent<Toggle>().isOn = state;
+        tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (10)").GetComponent<Toggle>().isOn = state;
+        tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (11)").GetComponent<Toggle>().isOn = state;
+        tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (12)").GetComponent<Toggle>().isOn = state;
+        tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (13)").GetComponent<Toggle>().isOn = state;
+        tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (14)").GetComponent<Toggle>().isOn = state;
+        tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (15)").GetComponent<Toggle>().isOn = state;
+        tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (16)").GetComponent<Toggle>().isOn = state;
+        tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (17)").GetComponent<Toggle>().isOn = state;
+        tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (18)").GetComponent<Toggle>().isOn = state;
+        tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (19)").GetComponent<Toggle>().isOn = state;
+        tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (20)").GetComponent<Toggle>().isOn = state;
+    }
+
+    // Token: 0x06000690 RID: 1680 RVA: 0x00034B28 File Offset: 0x00032D28
+    private void MagicBox()
+    {
+        Equipment equipment = new Equipment();
+        equipment.CreatEquipment(UnityEngine.Random.Range(0, 8), (int)StartBattle.player.level, "魔法宝箱", 5, false, -1, -1f);
+        UIManager.manager.knapsack.AddEquipment(equipment, true);
+        HelloBmob.manager.ShowRollTip("得到 " + HelloBmob.manager.GetQualityColor(false, (float)equipment.qualityName.Count((char t) => t == '★'), equipment.nickName));
+        StartBattle.player.magicevent = "NOMAIGC";
+        base.transform.Find("Event/MagicBox").gameObject.SetActive(false);
+        UIManager.manager.SaveGame(false, true);
+    }
+}
