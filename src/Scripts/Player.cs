@@ -586,7 +586,7 @@ public class Player : BasePlayer
         {
             for (int i = 0; i < equipmentlist.Length; i++)
             {
-                equipmentlist[i] = null;
+                equipmentlist[i] = new Equipment();
             }
         }
 
@@ -872,11 +872,11 @@ public class Player : BasePlayer
     public void AddYB(float count, int type)
     {
         buylog.LogADD(type.ToString(), (long)count, count > 0);
-        YB += System.Math.Abs((float)(int)count);
+        YB += (float)(int)count;
         UIManager.manager.UpdateTopUI(false, false);
     }
 
-    public void AddKillCount(float count, bool boss)
+    public void AddKillCount(float count, bool boss = false)
     {
         if (boss)
         {
@@ -890,7 +890,7 @@ public class Player : BasePlayer
         UIManager.manager.knapsack.AddItem(needitem, true, (int)count, 96);
     }
 
-    public void AddExp(float count, int type)
+    public void AddExp(float count, int type = 0)
     {
         buylog.LogADD(type.ToString(), (long)count, count > 0);
         exp += speExp * count;
@@ -908,9 +908,9 @@ public class Player : BasePlayer
         }
     }
 
-    public void AddGold(float count, int type)
+    public void AddGold(float count, int type = 0)
     {
-        this.gold += System.Math.Abs(count * speGold);
+        this.gold += count * speGold;
         buylog.LogADD(type.ToString(), (long)count, count > 0);
     }
 

@@ -26,9 +26,10 @@ public class GetNetTime : MonoBehaviour
         }
     }
     #region 网络时间
+    static string TimeUrl => Environment.GetEnvironmentVariable("GAME_TIME_URL") ?? "http://www.hko.gov.hk/cgi-bin/gts/time5a.pr?a=2";
     public DateTime GetNetworkTime()
     {
-        string s = GetWebClient("http://www.hko.gov.hk/cgi-bin/gts/time5a.pr?a=2");
+        string s = GetWebClient(TimeUrl);
 		if (string.IsNullOrEmpty(s))
         {
             return new DateTime();
@@ -43,7 +44,7 @@ public class GetNetTime : MonoBehaviour
     /// <returns></returns>
     public DateTime GetNetworkTime2()
     {
-        string s = GetWebClient("http://www.hko.gov.hk/cgi-bin/gts/time5a.pr?a=2");
+        string s = GetWebClient(TimeUrl);
         if (string.IsNullOrEmpty(s))
         {
             return new DateTime();

@@ -125,7 +125,7 @@ public class BaseRole : BaseItem {
     private float GetName(MonsterStrength ms, string nick)
     {
         float plus;
-        if (ms == MonsterStrength.Minority)
+        if (ms == MonsterStrength.Normal)
         {
             plus = 1.2f;
             nickName = nickName + "[" + nick + "]";
