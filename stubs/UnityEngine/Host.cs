@@ -30,9 +30,11 @@ namespace UnityEngine
             GameAssembly = build.Method.DeclaringType.Assembly;
         }
 
+        /// <summary>Starts the player with the scene: the clock starts again at 0.</summary>
         public static void Load(string scene)
         {
             QuitRequested = false;
+            Engine.frame = 0;
             Engine.loads.Clear();
             Engine.Load(scene);
         }

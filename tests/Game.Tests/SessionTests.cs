@@ -34,6 +34,20 @@ public class SessionTests
         Assert.True(Play.Text("Tip2").Length > "加载中请稍候...".Length);
     }
 
+    [Fact]
+    public void NewCharacterGetsCloudIdArtifactAndSword()
+    {
+        Play.NewCharacter("小明", false);
+        Assert.Equal(HelloBmob.mbu.objectId, Play.Player.id);
+        Assert.False(Play.Player.sex);
+        Assert.Equal("小明", Play.Player.nickName);
+        Assert.True(Play.Player.equipmentlist[10].use);
+        Assert.Equal("法宝", Play.Player.equipmentlist[10].type);
+        Assert.Contains(UIManager.manager.knapsack.equipmentList, e => e.type == "宝剑");
+        Assert.NotEmpty(PlayerPrefs.GetString("PlayerInformation"));
+        Assert.Contains("Lv.1 小明", Play.Text("Top/nickname"));
+    }
+
     [Theory]
     [InlineData("", "昵称长度最少一个字符最多七个")]
     [InlineData("一二三四五六七八", "昵称长度最少一个字符最多七个")]
@@ -47,6 +61,31 @@ public class SessionTests
         Assert.Contains(tip, Play.RollTips);
         Assert.True(Play.Shown("StartGame/Enter"));
         Assert.True(string.IsNullOrEmpty(Play.Player.id));
+    }
+
+    [Fact]
+    public void ContinueBringsBackSaveBagAndOfflineEnergy()
+    {
+        Play.NewCharacter("回来了");
+        string folder = System.Environment.GetEnvironmentVariable("GAME_DATA_DIR");
+        Play.Player.level = 12;
+        Play.Player.energy = 1000;
+        Play.Give("面包", 3);
+        GetNetTime time = Camera.main.GetComponent<GetNetTime>();
+        time.dt = time.dt.AddHours(-1);
+        Play.Click("DragUI");
+        Play.Click("DragPanel/SaveGame");
+        Assert.Contains("保存完毕", Play.RollTips);
+
+        Play.Start(folder);
+        Assert.False(UIManager.newgame);
+        Assert.Equal("回来了", Play.Player.nickName);
+        Assert.Equal(12, Play.Player.level);
+        Assert.Equal(3, Play.Count("面包"));
+        Assert.Contains(UIManager.manager.knapsack.equipmentList, e => e.type == "宝剑");
+        Assert.Contains("离线1小时", Play.RollTips);
+        Assert.True(Play.Player.energy > 1000 + 3500);
+        Assert.Contains("获得精力", Play.Tip);
     }
 
     [Fact]
