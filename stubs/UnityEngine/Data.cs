@@ -99,7 +99,7 @@ namespace UnityEngine
 
         /// <summary>Public instance fields, base classes' included; no properties, no nested collections.</summary>
         private static IEnumerable<FieldInfo> Fields(Type type) =>
-            type.GetFields(BindingFlags.Instance | BindingFlags.Public).Where(f => !f.IsNotSerialized && !f.IsInitOnly && !(Element(f.FieldType) is Type e && Element(e) != null));
+            type.GetFields(BindingFlags.Instance | BindingFlags.Public).Where(f => !f.IsInitOnly && !(Element(f.FieldType) is Type e && Element(e) != null));
 
         private static Type Element(Type t) =>
             t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
