@@ -943,7 +943,7 @@ public class StartBattle : MonoBehaviour
 				num6 += (player.goldAttack - num12) * hh;
 			}
 			hh = 1f;
-			num12 = monster.woodDefence - player.RegoldDefence;
+			num12 = monster.woodDefence - player.RewoodDefence;
 			if (num12 < 0f)
 			{
 				num12 = 0f;
@@ -957,7 +957,7 @@ public class StartBattle : MonoBehaviour
 				num6 += (player.woodAttack - num12) * hh;
 			}
 			hh = 1f;
-			num12 = monster.waterDefence - player.RegoldDefence;
+			num12 = monster.waterDefence - player.RewaterDefence;
 			if (num12 < 0f)
 			{
 				num12 = 0f;
@@ -971,7 +971,7 @@ public class StartBattle : MonoBehaviour
 				num6 += (player.waterAttack - num12) * hh;
 			}
 			hh = 1f;
-			num12 = monster.fireDefence - player.RegoldDefence;
+			num12 = monster.fireDefence - player.RefireDefence;
 			if (num12 < 0f)
 			{
 				num12 = 0f;
@@ -985,7 +985,7 @@ public class StartBattle : MonoBehaviour
 				num6 += (player.fireAttack - num12) * hh;
 			}
 			hh = 1f;
-			num12 = monster.earthDefence - player.RegoldDefence;
+			num12 = monster.earthDefence - player.ReearthDefence;
 			if (num12 < 0f)
 			{
 				num12 = 0f;

@@ -277,7 +277,7 @@ public class CollectionR : MonoBehaviour
 			DepthClone.Clone (ref  greenItem);
 			UIManager.manager.knapsack.AddItem(greenItem,false,temC * 9,4);
 
-			Item diaItem = UIManager.manager.GetBagItem ("空冥石");
+			Item diaItem = UIManager.manager.GetItem ("空冥石");
 			DepthClone.Clone (ref diaItem);
 			UIManager.manager.knapsack.AddItem (diaItem, true, temC,5);
 
