@@ -500,6 +500,7 @@ public void CreatEquipment(int _madeType,int lv,string made="",int mq=-1,bool go
                 {
                     IntensifyFinish();
                     UIManager.manager.knapsack.AddItem(intensifystone, false, 1,56);
+                    intensifystone.count--;
                     HelloBmob.manager.ShowRollTip("使用 "+intensifystone.nickName+" 成功");
                 }
                
