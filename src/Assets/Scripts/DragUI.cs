@@ -337,7 +337,7 @@ public class DragUI:MonoBehaviour{
 						break;
 				}
 				intlist.Add(add);
-				lastname.Add(add,item.nickName);
+				lastname.TryAdd(add,item.nickName);
 			}
 			intlist.Sort();
 			int index = intlist.Count - 1;
