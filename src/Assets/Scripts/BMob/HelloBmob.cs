@@ -140,9 +140,23 @@ public class HelloBmob : MonoBehaviour
         return count * lineHeight;
     }
 
-    CloudCount GetCloudCount()
+    /// <summary>
+    /// 云存读档次数，没有登录或次数用完时提示并返回null
+    /// </summary>
+    CloudCount GetCloudCount(bool save)
     {
-        return JsonUtility.FromJson<CloudCount>(mbu.readCloud);
+        if (mbu == null)
+        {
+            ShowTip("无法获取数据请重新登陆");
+            return null;
+        }
+        CloudCount cc = JsonUtility.FromJson<CloudCount>(mbu.readCloud);
+        if (save ? cc.currentSave >= cc.maxSave : cc.currentDownLoad >= cc.maxDownLoad)
+        {
+            ShowTip((save ? "存档" : "读档") + "次数已经用完", false);
+            return null;
+        }
+        return cc;
     }
 
     void SaveUser(CloudCount cc)
@@ -153,17 +167,9 @@ public class HelloBmob : MonoBehaviour
 
     public void SaveGame(string player, string equipment, string items)
     {
-        if (mbu == null)
-        {
-            ShowTip("无法获取数据请重新登陆");
+        CloudCount cc = GetCloudCount(true);
+        if (cc == null)
             return;
-        }
-        CloudCount cc = GetCloudCount();
-        if (cc.currentSave >= cc.maxSave)
-        {
-            ShowTip("存档次数已经用完", false);
-            return;
-        }
         cc.currentSave++;
         mbu.player = player;
         mbu.equipment = equipment;
@@ -175,17 +181,9 @@ public class HelloBmob : MonoBehaviour
 
     public void ReadGame()
     {
-        if (mbu == null)
-        {
-            ShowTip("无法获取数据请重新登陆");
+        CloudCount cc = GetCloudCount(false);
+        if (cc == null)
             return;
-        }
-        CloudCount cc = GetCloudCount();
-        if (cc.currentDownLoad >= cc.maxDownLoad)
-        {
-            ShowTip("读档次数已经用完", false);
-            return;
-        }
         if (string.IsNullOrEmpty(mbu.player))
         {
             ShowTip("云端还没有存档", false);
