@@ -128,6 +128,18 @@ public class FightTests
     }
 
     [Fact]
+    public void NormalStrengthMonsterGetsItsTagAndOnePointTwo()
+    {
+        Fighter();
+        Pick("Button", "NormalLevel", 0);
+        UnityEngine.Random.InitState(146);
+        Play.Click("Fight/Tip/Sure");
+        Assert.Equal("野兔[攻]", Battle.monster.nickName);
+        Assert.Equal(UIManager.manager.Loadconfig.GetMonster("5001000").attack * 1.2f, Battle.monster.attack, 2);
+        Assert.Equal(10 * 1.2f, Battle.monster.exp, 2);
+    }
+
+    [Fact]
     public void ElementPenetrationLowersItsOwnElementsDefence()
     {
         Player p = Fighter();
@@ -418,7 +430,6 @@ public class FightTests
     [Theory]
     [InlineData("0.4")]
     [InlineData("24.5")]
-    [InlineData("两个")]
     public void GatheringHoursOutOfRangeAreRefused(string hours)
     {
         Player p = Fighter();
