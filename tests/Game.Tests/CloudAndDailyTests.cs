@@ -12,18 +12,9 @@ public class CloudAndDailyTests
     /// <summary>A new character in a data folder whose cloud already holds the given notice row.</summary>
     private static void NewCharacterWithNotice(string version = "1.1.16", string readCloud = "0", string reward = "")
     {
-        string folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
-        WriteRow(folder, "Notice", "notice", "{\"objectId\":\"notice\",\"version\":\"" + version + "\",\"readCloud\":\"" + readCloud + "\",\"reward\":\"" + reward + "\"}");
-        Play.Start(folder);
-        Play.Type("StartGame/SureNickname/InputFieldName", "小明");
-        Play.Click("StartGame/Enter");
-        Play.Wait(0.5f);
-    }
-
-    private static void WriteRow(string folder, string table, string id, string json)
-    {
-        Directory.CreateDirectory(Path.Combine(folder, "cloud", table));
-        File.WriteAllText(Path.Combine(folder, "cloud", table, id + ".json"), json);
+        string folder = Play.NewFolder();
+        Play.CloudRow("Notice", "notice", "{\"objectId\":\"notice\",\"version\":\"" + version + "\",\"readCloud\":\"" + readCloud + "\",\"reward\":\"" + reward + "\"}", folder);
+        Play.NewCharacter(folder: folder);
     }
 
     private static void PressTwice(string button)
@@ -257,7 +248,7 @@ public class CloudAndDailyTests
         Play.Player.cardLV = true;
         Play.Player.log.vipstartdate60 = Play.Player.log.vipenddate60 = "2026-01-01";
         string rank = Play.Player.id + "-rank1";
-        WriteRow(Host.DataFolder, "Reward", rank, "{\"objectid\":\"" + rank + "\",\"itemid\":\"6001111\",\"rewardcount\":\"7\",\"rewardid\":\"1\",\"endtime\":\"2099-01-01\"}");
+        Play.CloudRow("Reward", rank, "{\"objectid\":\"" + rank + "\",\"itemid\":\"6001111\",\"rewardcount\":\"7\",\"rewardid\":\"1\",\"endtime\":\"2099-01-01\"}");
         Play.Click("Top/SettingPanel");
         Play.Click("TopPanel/SettingPanel/Sign");
         Assert.Equal(3, Play.Count("200元宝"));

@@ -33,17 +33,19 @@ public static class Play
     public static void Start(string folder = null)
     {
         Assert.True(time.IsListening);
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", folder ?? Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", folder ?? NewFolder());
         Host.Load("Loading");
         Wait(3);
         Assert.NotNull(UIManager.manager);
         Assert.Same(Host.Root, UIManager.manager.transform);
     }
 
-    /// <summary>A new character made on the start screen, in scene Start 2.</summary>
-    public static void NewCharacter(string name = "小明", bool boy = true)
+    public static string NewFolder() => Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+
+    /// <summary>A new character made on the start screen, in scene Start 2 (in a new data folder or the given one).</summary>
+    public static void NewCharacter(string name = "小明", bool boy = true, string folder = null)
     {
-        Start();
+        Start(folder);
         Toggle("StartGame/Enter/SEX", boy);
         Type("StartGame/SureNickname/InputFieldName", name);
         Click("StartGame/Enter");
@@ -72,6 +74,14 @@ public static class Play
 
     /// <summary>Gives the player items from the library, as a drop would.</summary>
     public static void Give(string name, int count) => UIManager.manager.knapsack.AddItem(UIManager.manager.GetItem(name), true, count, 0);
+
+    /// <summary>Writes an operator's or another player's row into the cloud stand-in (default: the current data folder).</summary>
+    public static void CloudRow(string table, string id, string json, string folder = null)
+    {
+        string rows = Path.Combine(folder ?? Host.DataFolder, "cloud", table);
+        Directory.CreateDirectory(rows);
+        File.WriteAllText(Path.Combine(rows, id + ".json"), json);
+    }
 
     /// <summary>The character as saved in PlayerPrefs.</summary>
     public static Player Saved() => JsonUtility.FromJson<Player>(EncryptionCode.Decrypt(PlayerPrefs.GetString("PlayerInformation")));

@@ -8,14 +8,6 @@ using Xunit;
 /// <summary>Jobs 12–20: ranking, worn equipment, hearts, skills, blessing, questions, CDK, copy id and sect.</summary>
 public class RoleTests
 {
-    /// <summary>Writes an operator's or another player's row into the cloud stand-in.</summary>
-    private static void Row(string table, string id, string json)
-    {
-        string folder = Path.Combine(Host.DataFolder, "cloud", table);
-        Directory.CreateDirectory(folder);
-        File.WriteAllText(Path.Combine(folder, id + ".json"), json);
-    }
-
     private static void Redeem(string code)
     {
         Play.Click("Role/State/BGClick/CDK");
@@ -52,7 +44,7 @@ public class RoleTests
         Play.Click("TopPanel/SettingPanel/Cloud");
         Play.Click("TopPanel/SettingPanel/Cloud");
         Assert.Contains("存档成功", Play.Tip);
-        Row("RankPlayer", "other1", "{\"id\":\"other1\",\"nickname\":\"大侠\",\"artstr\":\"少林\",\"level\":30,\"ce\":5,\"iconpath\":100}");
+        Play.CloudRow("RankPlayer", "other1", "{\"id\":\"other1\",\"nickname\":\"大侠\",\"artstr\":\"少林\",\"level\":30,\"ce\":5,\"iconpath\":100}");
         Play.Click("Top/RankingPanel");
         Play.Wait(0.1f);
         Assert.Equal("大侠", Play.Text("TopPanel/RankingPanel/Ranklist/RankItem1/Name"));
@@ -87,8 +79,8 @@ public class RoleTests
     public void EachRankingOrdersByItsScore(string rank, string score)
     {
         Member(12);
-        Row("RankPlayer", "high", "{\"id\":\"high\",\"nickname\":\"高手\",\"level\":90,\"" + score + "\":1}");
-        Row("RankPlayer", "low", "{\"id\":\"low\",\"nickname\":\"新人\",\"level\":11,\"" + score + "\":7}");
+        Play.CloudRow("RankPlayer", "high", "{\"id\":\"high\",\"nickname\":\"高手\",\"level\":90,\"" + score + "\":1}");
+        Play.CloudRow("RankPlayer", "low", "{\"id\":\"low\",\"nickname\":\"新人\",\"level\":11,\"" + score + "\":7}");
         Play.Click("Top/RankingPanel");
         Play.Wait(0.1f);
         Assert.Equal("高手", Play.Text("TopPanel/RankingPanel/Ranklist/RankItem1/Name"));
@@ -283,7 +275,7 @@ public class RoleTests
     public void CdkRowGivesItsItemOnceAndIsRefusedTheSecondTime()
     {
         Play.NewCharacter();
-        Row("Reward", "WELCOME", "{\"objectid\":\"WELCOME\",\"itemid\":\"6001334\",\"rewardcount\":\"5\",\"rewardid\":\"1\",\"endtime\":\"2099-01-01\"}");
+        Play.CloudRow("Reward", "WELCOME", "{\"objectid\":\"WELCOME\",\"itemid\":\"6001334\",\"rewardcount\":\"5\",\"rewardid\":\"1\",\"endtime\":\"2099-01-01\"}");
         Play.Click("Top/DetailInfo");
         Redeem("WELCOME");
         Assert.StartsWith("兑换成功", Play.Tip);
@@ -316,7 +308,7 @@ public class RoleTests
     public void BadCodesAreRefused(string code, string tip)
     {
         Play.NewCharacter();
-        Row("Reward", "OLDGIFT", "{\"objectid\":\"OLDGIFT\",\"itemid\":\"6001334\",\"rewardcount\":\"5\",\"endtime\":\"2020-01-01\"}");
+        Play.CloudRow("Reward", "OLDGIFT", "{\"objectid\":\"OLDGIFT\",\"itemid\":\"6001334\",\"rewardcount\":\"5\",\"endtime\":\"2020-01-01\"}");
         Play.Click("Top/DetailInfo");
         Redeem(code);
         Assert.Equal(tip, Play.Tip);
