@@ -364,7 +364,8 @@ public class Knapsack : MonoBehaviour
         {
             { "面包", 1800 }, { "汉堡", 3600 }, { "炒面", 7200 }, { "煎饼", 14400 }, { "烧鸡", 28800 }, { "牛排", 57600 },
             { "蛋炒饭", (int)(player.excessenergy * 14400) }, { "咖喱饭", (int)(player.excessenergy * 28800) },
-            { "青椒肉丝", (int)(player.excessenergy * 43200) }, { "鱼香肉丝", (int)(player.maxenergy * 0.5f) }
+            { "青椒肉丝", (int)(player.excessenergy * 43200) }, { "鱼香肉丝", (int)(player.maxenergy * 0.5f) },
+            { "饺子", (int)(player.maxenergy * 0.6f) }, { "粽子", (int)(player.maxenergy * 0.6f) }
         };
         Match yb = Regex.Match(name, "^([0-9]+)元宝$");
         Heart[] hearts = { player.heart1, player.heart2, player.heart3, player.heart4, player.heart5, player.heart6, player.heart7, player.heart8, player.heart9 };

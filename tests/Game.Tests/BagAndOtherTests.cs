@@ -105,6 +105,7 @@ public class BagAndOtherTests
     {
         Play.NewCharacter();
         Play.Give("面包", 2);
+        Play.Give("饺子", 2);
         Play.Give("500元宝", 1);
         Me.energy = 100;
         Pick("面包");
@@ -119,6 +120,10 @@ public class BagAndOtherTests
         Play.Click("ShowObject/Use");
         Assert.Equal("已经吃饱啦", Play.Tip);
         Assert.Equal(1, Play.Count("面包"));
+        Me.energy = 100;
+        Use("饺子");
+        Assert.Equal(100 + (int)(Me.maxenergy * 0.6f), Me.energy, 0.01);
+        Assert.Equal(1, Play.Count("饺子"));
         Use("500元宝");
         Assert.Equal(50500, Me.YB);
         Assert.Equal(0, Play.Count("500元宝"));
