@@ -152,6 +152,7 @@ public class SessionTests
         Assert.False(Play.Shown("TopPanel/HelpPanel"));
         Play.Click("TopPanel/SettingPanel/Help");
         Assert.True(Play.Shown("TopPanel/HelpPanel"));
+        Assert.Contains("挑战关卡中的每个怪物需要消耗60点精力", Play.Text("TopPanel/HelpPanel/Text"));
     }
 
     [Fact]
