@@ -1,7 +1,7 @@
 // Stand-in for the Bmob cloud, the game's server: what HelloBmob needs of it and no more. Sign in by device
 // id, read, update and add a row, query a table's rows. Rows are JSON texts kept as files under
-// <data folder>/cloud/<table>/<objectId>.json (data folder: GAME_DATA_DIR, else ./gamedata). A new folder
-// starts with the operator's rows shipped in seed/ (the notice).
+// <data folder>/cloud/<table>/<objectId>.json (data folder: GAME_DATA_DIR, else ./gamedata). Each seed row
+// shipped in seed/ (the operator's notice) that the folder lacks is copied in; rows already there are kept.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -17,15 +17,13 @@ namespace Bmob
             get
             {
                 string folder = Path.Combine(Path.GetFullPath(Environment.GetEnvironmentVariable("GAME_DATA_DIR") ?? "gamedata"), "cloud");
-                if (!Directory.Exists(folder))
+                string seed = Path.Combine(AppContext.BaseDirectory, "BmobSeed");
+                foreach (string file in Directory.GetFiles(seed, "*.json", SearchOption.AllDirectories))
                 {
-                    string seed = Path.Combine(AppContext.BaseDirectory, "BmobSeed");
-                    foreach (string file in Directory.GetFiles(seed, "*.json", SearchOption.AllDirectories))
-                    {
-                        string target = Path.Combine(folder, Path.GetRelativePath(seed, file));
-                        Directory.CreateDirectory(Path.GetDirectoryName(target));
-                        File.Copy(file, target);
-                    }
+                    string target = Path.Combine(folder, Path.GetRelativePath(seed, file));
+                    if (File.Exists(target)) continue;
+                    Directory.CreateDirectory(Path.GetDirectoryName(target));
+                    File.Copy(file, target);
                 }
                 return folder;
             }
