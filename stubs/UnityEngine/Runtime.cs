@@ -31,7 +31,8 @@ namespace UnityEngine
 
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
 
-        public static bool isEditor => false;
+        /// <summary>Playing as the Unity editor, the developer's test device: setting GAME_EDITOR=1.</summary>
+        public static bool isEditor => Environment.GetEnvironmentVariable("GAME_EDITOR") == "1";
 
         public static void Quit() => Host.QuitRequested = true;
 
@@ -56,7 +57,14 @@ namespace UnityEngine
 
     public static class GUIUtility
     {
-        public static string systemCopyBuffer { get; set; } = string.Empty;
+        private static string copied = string.Empty;
+
+        /// <summary>The clipboard; what is copied is shown on the host's output.</summary>
+        public static string systemCopyBuffer
+        {
+            get => copied;
+            set => Host.Output.WriteLine("copied " + (copied = value));
+        }
     }
 
     public static class Input

@@ -317,7 +317,7 @@ public class RoleTests
     }
 
     [Fact]
-    public void CopyIdStaysHiddenOffATestDevice()
+    public void CopyIdCopiesTheCloudIdOnlyOnATestDevice()
     {
         Play.NewCharacter();
         Play.Click("Top/DetailInfo");
@@ -325,6 +325,18 @@ public class RoleTests
         Assert.False(HelloBmob.manager.TEST());
         Assert.False(Play.Shown("Role/State/BGClick/CopyID"));
         Assert.Equal("refused: Role/State/BGClick/CopyID is not shown", Host.Click("Role/State/BGClick/CopyID"));
+        Environment.SetEnvironmentVariable("GAME_EDITOR", "1");
+        try
+        {
+            Play.NewCharacter();
+            Play.Click("Top/DetailInfo");
+            Play.Click("Role/State/BGClick/CopyID");
+            Assert.Equal(HelloBmob.mbu.objectId, GUIUtility.systemCopyBuffer);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GAME_EDITOR", null);
+        }
     }
 
     [Fact]
