@@ -330,6 +330,7 @@ public class RoleTests
         {
             Play.NewCharacter();
             Play.Click("Top/DetailInfo");
+            Assert.True(Play.Shown("Role/State/BGClick/CopyID"));
             Play.Click("Role/State/BGClick/CopyID");
             Assert.Equal(HelloBmob.mbu.objectId, GUIUtility.systemCopyBuffer);
         }
