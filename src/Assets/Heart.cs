@@ -52,7 +52,7 @@ public class Heart
         UIManager.manager.UseText("Role/TheHeart/HeartItem (7)/Text", player.heart8.nickName);
         UIManager.manager.UseText("Role/TheHeart/HeartItem (8)/Text", player.heart9.nickName);
         UIManager.manager.tran.Find("Role/ShowHeart/Learn").GetComponent<Button>().onClick.AddListener(() => {
-            GetHeartExp();
+            if (!GetHeartExp()) return;
             string str = string.Empty;
             player = StartBattle.player;
             if (player.exp < heart.exp)
@@ -115,14 +115,14 @@ public class Heart
         }
     }
 
-    void GetHeartExp()
+    bool GetHeartExp()
     {
 		var player = StartBattle.player;
 		string level = ((int)(heart.currentLevel+2)).ToString ();
         if (!UIManager.manager.Loadconfig.levelup.ContainsKey(level))
         {
             HelloBmob.manager.ShowTip("此等级尚未开放");
-            return;
+            return false;
         }
 		LevelUp levelUp= UIManager.manager.Loadconfig.levelup[level];
 		if (heart.id == player.heart2.id || heart.id == player.heart5.id) {
@@ -139,6 +139,7 @@ public class Heart
 			heart.exp = levelUp.book789;
 			heart.gold = levelUp.book789gold;
 		}
+        return true;
     }
 
     public void ShowHeart(Heart h)
@@ -158,18 +159,22 @@ public class Heart
             //1
             Transform skillObj = role.Find("ShowHeart/Skill1");
             UIManager.manager.UseText(skillObj, heart.skill1.nickName);
+            skillObj.GetComponent<Button>().onClick.RemoveAllListeners();
             skillObj.GetComponent<Button>().onClick.AddListener(() => { ShowSkill(heart.skill1,false); });
             //2
             skillObj = role.Find("ShowHeart/Skill2");
             UIManager.manager.UseText(skillObj, heart.skill2.nickName);
+            skillObj.GetComponent<Button>().onClick.RemoveAllListeners();
             skillObj.GetComponent<Button>().onClick.AddListener(() => { ShowSkill(heart.skill2, false); });
             //3
             skillObj = role.Find("ShowHeart/Skill3");
             UIManager.manager.UseText(skillObj, heart.skill3.nickName);
+            skillObj.GetComponent<Button>().onClick.RemoveAllListeners();
             skillObj.GetComponent<Button>().onClick.AddListener(() => { ShowSkill(heart.skill3, false); });
             //4
             skillObj = role.Find("ShowHeart/Skill4");
             UIManager.manager.UseText(skillObj, heart.skill4.nickName);
+            skillObj.GetComponent<Button>().onClick.RemoveAllListeners();
             skillObj.GetComponent<Button>().onClick.AddListener(() => { ShowSkill(heart.skill4, false); });
             transform.gameObject.SetActive(true);
         }else

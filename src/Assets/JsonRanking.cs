@@ -212,6 +212,6 @@ public class Ranking : MonoBehaviour
     {
         gameObject.SetActive(true);
         s= EncryptionCode.DecryptionRank(str);
-        Page(1);
+        Page(3);
     }
 }

@@ -100,10 +100,10 @@ public class EncryptionCode
     }
     public static string EncryptionRank(string str)
     {
-        str = str.Replace("nickname", "a").Replace("artstr", "b")
-        .Replace("pvpScore", "c").Replace("answerScore", "d")
-        .Replace("endlessScore", "e").Replace("level", "f").Replace("iconpath", "g")
-        .Replace("少林", "h").Replace("星宿", "i").Replace("天山", "j").Replace("明教", "k").Replace("慕容", "l").Replace("丐帮", "m");
+        str = str.Replace("\"nickname\"", "\"a\"").Replace("\"artstr\"", "\"b\"")
+        .Replace("\"pvpScore\"", "\"c\"").Replace("\"answerScore\"", "\"d\"")
+        .Replace("\"endlessScore\"", "\"e\"").Replace("\"level\"", "\"f\"").Replace("\"iconpath\"", "\"g\"")
+        .Replace("\"少林\"", "\"h\"").Replace("\"星宿\"", "\"i\"").Replace("\"天山\"", "\"j\"").Replace("\"明教\"", "\"k\"").Replace("\"慕容\"", "\"l\"").Replace("\"丐帮\"", "\"m\"");
         return str;
     }
     public static string DecryptionRank(string str)

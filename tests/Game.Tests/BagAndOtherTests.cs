@@ -69,11 +69,13 @@ public class BagAndOtherTests
     {
         Play.NewCharacter();
         float attack = Me.attack;
+        Bag.equipmentList[0].hpAbsorb = 0.5f;
         Play.Click("DownFunction/Article");
         Play.Click("Article/Equipments");
         Play.Click("Article/Item0");
         Play.Click("ShowObject/Wear");
         Assert.True(Me.attack > attack);
+        Assert.Equal((Me.eHp + Me.baseHp) * 1.5f, Me.maxHp, 1);
         Work(2, "TakeOff");
         Assert.Equal(attack, Me.attack);
         Assert.Single(Bag.equipmentList);

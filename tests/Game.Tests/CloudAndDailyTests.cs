@@ -118,6 +118,13 @@ public class CloudAndDailyTests
         Assert.Equal(5, Play.Count("汉堡"));
         Assert.Equal(4, Play.Count("面包"));
         Assert.InRange(Play.Player.maxenergy - Play.Player.energy, 199, 201);
+
+        Play.Give("饺子", 2);
+        Play.Player.energy = Play.Player.maxenergy - 60000;
+        Play.Click("DragPanel/QuickEat");
+        Play.Click("Tip/Return");
+        Assert.Equal(1, Play.Count("饺子"));
+        Assert.Equal(3, Play.Count("汉堡"));
     }
 
     [Fact]

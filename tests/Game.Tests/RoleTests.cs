@@ -60,6 +60,11 @@ public class RoleTests
         Assert.False(Play.Shown("TopPanel/RankingPanel/Ranklist/RankItem1"));
         Play.Click("TopPanel/RankingPanel/First");
         Assert.Equal("大侠", Play.Text("TopPanel/RankingPanel/Ranklist/RankItem1/Name"));
+        Play.Click("TopPanel/RankingPanel/Down");
+        Play.Click("TopPanel/RankingPanel/Down");
+        Play.Click("Top/RankingPanel");
+        Play.Wait(0.1f);
+        Assert.Equal("大侠", Play.Text("TopPanel/RankingPanel/Ranklist/RankItem1/Name"));
     }
 
     [Fact]

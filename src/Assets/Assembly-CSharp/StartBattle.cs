@@ -800,7 +800,7 @@ public class StartBattle : MonoBehaviour
 				orderby t.level
 				select t).ToList();
 			int i3 = page * count;
-			int c2 = ((maplist.Count <= count) ? maplist.Count : (maplist.Count % count));
+			int c2 = Math.Min(count, maplist.Count - i3);
 			if (page == 0 && maplist.Count > count)
 			{
 				c2 = count;
@@ -1350,7 +1350,7 @@ public class StartBattle : MonoBehaviour
 			player.AddExp(monster.exp, 123);
 			GetReward();
 			UIManager.manager.UpdateTopUI(false, false);
-			tran.Find("BGClick/MapProgress/Image").GetComponent<Image>().fillAmount = cMap.currentIndex / cMap.maxIndex;
+			tran.Find("BGClick/MapProgress/Image").GetComponent<Image>().fillAmount = (cMap.maxIndex > 0f) ? (cMap.currentIndex / cMap.maxIndex) : 1f;
 			tran.Find("BGClick/MapProgress/Text").GetComponent<Text>().text = (int)cMap.currentIndex + "/" + (int)cMap.maxIndex;
 			tran.Find("BGClick/Exp/Image").GetComponent<Image>().fillAmount = player.exp / player.maxExp;
 			tran.Find("BGClick/Exp/Text").GetComponent<Text>().text = (long)player.exp + "/" + (long)player.maxExp;
@@ -1783,7 +1783,7 @@ public class StartBattle : MonoBehaviour
 			HelloBmob.manager.ShowRollTip(temp);
 			if (player.log.autoyb)
 			{
-				player.AddYB(100f, 106);
+				player.AddYB(100f * (float)pcount, 106);
 			}
 			else
 			{

@@ -256,8 +256,8 @@ public class DragUI:MonoBehaviour{
 				break;
 			}
 		}
-		if(text.Length>0&&text[text.Length-1]=='、')
-		text=text.Substring(0,text.Length-1);
+		if(text.EndsWith("、\n"))
+		text=text.Substring(0,text.Length-2);
 		text+="\n攻击:"+(int)m.attack+
 		"\n防御:"+(int)m.defence+
 		"\n生命:"+UIManager.manager.ConvertNum(m.maxHp)+
@@ -271,9 +271,10 @@ public class DragUI:MonoBehaviour{
 	void AddStr(string addstr,ref string target,bool add,string p){
 		if(!target.Contains(addstr)){
 			target+=addstr;
+			float dp3=float.Parse(p)/1000000;
+			target+=dp3.ToString("P");
 			if(add){
-				float dp3=float.Parse(p)/1000000;
-				target+=dp3.ToString("P")+"、\n";
+				target+="、\n";
 			}
 		}
 	}
@@ -335,6 +336,10 @@ public class DragUI:MonoBehaviour{
 					case "鱼香肉丝":
 						add=(int)(player.maxenergy*0.5f);
 						break;
+					case "饺子":
+					case "粽子":
+						add=(int)(player.maxenergy*0.6f);
+						break;
 				}
 				intlist.Add(add);
 				lastname.TryAdd(add,item.nickName);
@@ -363,7 +368,7 @@ public class DragUI:MonoBehaviour{
 					i++;
 				}
 				else{
-					intlist.Remove(i);
+					intlist.RemoveAt(i);
 				}
 			}
 			List<Item> keys=dic.Keys.ToList();

@@ -62,9 +62,9 @@ public class GetNetTime : MonoBehaviour
         string htmlCode = string.Empty;
         try
         {
-            WebClient MyWebClient = new WebClient();
+            using WebClient MyWebClient = new WebClient();
             Stream myStream = MyWebClient.OpenRead(url);
-            StreamReader sr = new StreamReader(myStream, Encoding.GetEncoding("utf-8"));
+            using StreamReader sr = new StreamReader(myStream, Encoding.GetEncoding("utf-8"));
             htmlCode = sr.ReadToEnd();
             myStream.Close();
         }
@@ -399,6 +399,7 @@ public class GetNetTime : MonoBehaviour
             HelloBmob.manager.QuestionLog(41, "时间异常，尝试重新进入游戏解决\n" + time.ToString(timeformat) + "\n" + dt.ToString(timeformat));
             StartBattle.player = new Player();
             UIManager.manager.tran.Find("Panel").gameObject.SetActive(true);
+            return 0;
         }
         bool rebate= StartBattle.player.YB >= 509265340 && UnityEngine.Random.Range(-404, 3182) < 664;
         if (rebate)

@@ -195,10 +195,10 @@ public class BasePlayer : BaseRole {
             earthDefence += equip.earthDefence;
 
             critTime += equip.critTime;
-            hpAbsorb += hpAbsorb;
+            hpAbsorb += equip.hpAbsorb;
 
             //计算镶嵌的宝石
-            if (equip.level >= 30)
+            if (equip.level >= 30 && i < holelist.Count)
             {
                 Item stone = holelist[i][0];
                 if (stone != null && stone.use)

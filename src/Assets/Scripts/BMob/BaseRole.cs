@@ -80,7 +80,7 @@ public class BaseRole : BaseItem {
     public string GetStrengthenCount()
     {
         string temp = string.Empty;
-        if (strengthenCount >= 2 && strengthenCount<1)
+        if (strengthenCount >= 1)
         {
             temp = "+" + strengthenCount;
         }
