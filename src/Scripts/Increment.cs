@@ -331,7 +331,6 @@ public class Increment
 		if (icon == null)
 		{
 			icon = Resources.Load<Sprite>(str + (b ? "100" : "200"));
-			return;
 		}
 		StartBattle.player.iconpath = item.smalltype;
 		UIManager.manager.tran.Find("Top/Icon").GetComponent<Image>().sprite = icon;
@@ -347,6 +346,6 @@ public class Increment
     public bool ContainDefaultName(string nick)
     {
 		var strs = Resources.Load<TextAsset>("Config/Names").text;
-		return strs.Contains(nick);
+		return Array.IndexOf(strs.Split(','), nick) >= 0;
     }
 }

@@ -1130,8 +1130,8 @@ public class Player : BasePlayer
                 EnterArt();
                 break;
             case 41:
-                tip = "强化功能已经开启\n获得【卷轴·强化12】一张";
                 AddLibraryProp("卷轴·强化12");
+                tip = "强化功能已经开启\n获得【卷轴·强化12】一张";
                 break;
             case 42:
                 AddLibraryProp("10000元宝", 2);
@@ -1360,20 +1360,20 @@ public class Player : BasePlayer
         {
             HelloBmob.manager.ShowTip(tip);
         }
-        tip = "恭喜你升到" + level + "级！";
+        string levelTip = "恭喜你升到" + level + "级！";
         if (level >= 22 && level <= 80)
         {
-            tip += "\n获得一份咖喱饭";
+            levelTip += "\n获得一份咖喱饭";
             this.AddLibraryProp("咖喱饭");
         }
         else if (level > 80 && level <= 150)
         {
-            tip += "\n获得一份青椒肉丝";
+            levelTip += "\n获得一份青椒肉丝";
             this.AddLibraryProp("青椒肉丝");
         }
 
-        HelloBmob.manager.ShowTip(tip);
-        HelloBmob.manager.ShowRollTip(tip);
+        HelloBmob.manager.ShowTip(levelTip);
+        HelloBmob.manager.ShowRollTip(levelTip);
         UIManager.manager.UpdateTopUI(true, true);
         UIManager.manager.SaveGame(level >= 100, true);
     }

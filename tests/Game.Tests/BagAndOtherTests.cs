@@ -457,16 +457,16 @@ public class BagAndOtherTests
     {
         Play.NewCharacter();
         Other("Make");
-        Play.Choose("Other/Make/ClearGemstone/Dropdown", 2);
-        Play.Choose("Other/Make/ClearEquipment/Dropdown", 2);
-        Play.Give("二级攻击宝石", 1);
+        Play.Choose("Other/Make/ClearGemstone/Dropdown", 0);
+        Play.Choose("Other/Make/ClearEquipment/Dropdown", 0);
+        Play.Give("一级攻击宝石", 1);
         Me.log.maxItemBagCount = 1;
         Play.Give("面包", 1);
         Assert.Equal(new[] { "面包" }, Bag.itemList.Select(t => t.nickName));
         Play.Give("汉堡", 1);
         Assert.Contains("道具背包已满", Play.Tip);
         Me.log.maxBagCount = 1;
-        Bag.equipmentList[0].qualityName = "★★☆☆☆☆☆☆☆";
+        Bag.equipmentList[0].qualityName = "★☆☆☆☆☆☆☆☆";
         Wear(2, 40, 3);
         Assert.Equal(3, Me.equipmentlist[2].qualityName.Count(c => c == '★'));
         Assert.Empty(Bag.equipmentList);

@@ -59,7 +59,7 @@ public class CollectionR : MonoBehaviour
 				} else {			
 					isingCollect = true;
 				
-					title += "(Loding...)" + (now - old).ToString ();
+					title += "(Loding...)" + (old - now).ToString ();
 
 					Button bc = transform.Find ("CopyItem" + i + "/Cancel").GetComponent<Button> ();
 					bc.onClick.RemoveAllListeners ();

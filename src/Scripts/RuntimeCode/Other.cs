@@ -506,7 +506,7 @@ public class Other : MonoBehaviour
                         component2.onClick.RemoveAllListeners();
                         component2.onClick.AddListener(delegate ()
                         {
-                            if ((float)player.log.gemstoneScore > (float)buycount)
+                            if ((float)player.log.gemstoneScore >= (float)buycount)
                             {
                                 Item item3 = UIManager.manager.GetItem(nick, 0);
                                 UIManager.manager.knapsack.AddItem(item3, true, 1, 50);
@@ -722,7 +722,7 @@ public class Other : MonoBehaviour
                 {
                     magicShop = UIManager.manager.GetBagItem("小魔石");
                     DepthClone.Clone<Item>(ref magicShop);
-                    if (magicShop.count >= buycount)
+                    if ((magicShop?.count ?? 0f) >= buycount)
                     {
                         UIManager.manager.knapsack.AddItem(magicShop, false, buycount, 29);
                         Item item3 = UIManager.manager.GetItem(nick, 0);
@@ -734,7 +734,7 @@ public class Other : MonoBehaviour
                             "】成功，消耗小魔石*",
                             buycount.ToString()
                         }));
-                        other.Find("ShopMan/Hundred/MatCount").GetComponent<Text>().text = "小魔石:" + UIManager.manager.GetBagItem("小魔石").count;
+                        other.Find("ShopMan/Hundred/MatCount").GetComponent<Text>().text = "小魔石:" + (UIManager.manager.GetBagItem("小魔石")?.count ?? 0f);
                     }
                     else
                     {
@@ -745,7 +745,7 @@ public class Other : MonoBehaviour
                             "】需要小魔石*",
                             buycount,
                             "/",
-                            (int)magicShop.count
+                            (int)(magicShop?.count ?? 0f)
                         }));
                     }
                 });
@@ -774,7 +774,7 @@ public class Other : MonoBehaviour
         {
             RegisterStoneShop(magicShop, 100);
         });
-        other.Find("ShopMan/Hundred/MatCount").GetComponent<Text>().text = "小魔石:" + UIManager.manager.GetBagItem("小魔石").count;
+        other.Find("ShopMan/Hundred/MatCount").GetComponent<Text>().text = "小魔石:" + (UIManager.manager.GetBagItem("小魔石")?.count ?? 0f);
         component2.gameObject.SetActive(true);
         component3.gameObject.SetActive(true);
         component4.gameObject.SetActive(true);
@@ -845,7 +845,7 @@ public class Other : MonoBehaviour
                 {
                     magicShop = UIManager.manager.GetBagItem("天罚残页");
                     DepthClone.Clone<Item>(ref magicShop);
-                    if (magicShop.count >= buycount)
+                    if ((magicShop?.count ?? 0f) >= buycount)
                     {
                         UIManager.manager.knapsack.AddItem(magicShop, false, buycount, 31);
                         Item item3 = UIManager.manager.GetItem(nick, 0);
@@ -857,7 +857,7 @@ public class Other : MonoBehaviour
                             "】成功，消耗天罚残页*",
                             buycount.ToString()
                         }));
-                        other.Find("ShopMan/Hundred/MatCount").GetComponent<Text>().text = "天罚残页:" + UIManager.manager.GetBagItem("天罚残页").count;
+                        other.Find("ShopMan/Hundred/MatCount").GetComponent<Text>().text = "天罚残页:" + (UIManager.manager.GetBagItem("天罚残页")?.count ?? 0f);
                     }
                     else
                     {
@@ -868,7 +868,7 @@ public class Other : MonoBehaviour
                             "】需要天罚残页*",
                             buycount,
                             "/",
-                            (int)magicShop.count
+                            (int)(magicShop?.count ?? 0f)
                         }));
                     }
                 });
@@ -897,7 +897,7 @@ public class Other : MonoBehaviour
         {
             RegisterSuperBook(active, magicShop, 100);
         });
-        other.Find("ShopMan/Hundred/MatCount").GetComponent<Text>().text = "天罚残页:" + UIManager.manager.GetBagItem("天罚残页").count;
+        other.Find("ShopMan/Hundred/MatCount").GetComponent<Text>().text = "天罚残页:" + (UIManager.manager.GetBagItem("天罚残页")?.count ?? 0f);
         component2.gameObject.SetActive(true);
         component3.gameObject.SetActive(true);
         component4.gameObject.SetActive(true);
@@ -945,7 +945,7 @@ public class Other : MonoBehaviour
         int.TryParse(state, out num);
         if (num == 0)
         {
-            tran.Find("UpFunction/FunctionBar_Other/Set/LogCount/InputField").GetComponent<InputField>().text = "30";
+            tran.Find("Other/Set/LogCount/InputField").GetComponent<InputField>().text = "30";
         }
         num = Mathf.Clamp(num, 30, 255);
         StartBattle.player.log.maxLogCount = num == 0 ? 30 : num;
@@ -1503,7 +1503,7 @@ public class Other : MonoBehaviour
         int num = -1;
         if (auto)
         {
-            num = StartBattle.player.log.clearGems;
+            num = StartBattle.player.log.clearGems + 1;
         }
         else
         {
@@ -1619,7 +1619,7 @@ public class Other : MonoBehaviour
         int num = -1;
         if (auto)
         {
-            num = StartBattle.player.log.clearEquipment;
+            num = StartBattle.player.log.clearEquipment + 1;
         }
         else
         {
