@@ -100,21 +100,21 @@ public class EncryptionCode
     }
     public static string EncryptionRank(string str)
     {
-        str = str.Replace("\"nickname\"", "\"a\"").Replace("\"artstr\"", "\"b\"")
-        .Replace("\"pvpScore\"", "\"c\"").Replace("\"answerScore\"", "\"d\"")
-        .Replace("\"endlessScore\"", "\"e\"").Replace("\"level\"", "\"f\"").Replace("\"iconpath\"", "\"g\"")
-        .Replace("\"少林\"", "\"h\"").Replace("\"星宿\"", "\"i\"").Replace("\"天山\"", "\"j\"").Replace("\"明教\"", "\"k\"").Replace("\"慕容\"", "\"l\"").Replace("\"丐帮\"", "\"m\"");
+        str = str.Replace("\"nickname\":", "\"a\":").Replace("\"artstr\":", "\"b\":")
+        .Replace("\"pvpScore\":", "\"c\":").Replace("\"answerScore\":", "\"d\":")
+        .Replace("\"endlessScore\":", "\"e\":").Replace("\"level\":", "\"f\":").Replace("\"iconpath\":", "\"g\":")
+        .Replace("\"b\":\"少林\"", "\"b\":\"h\"").Replace("\"b\":\"星宿\"", "\"b\":\"i\"").Replace("\"b\":\"天山\"", "\"b\":\"j\"").Replace("\"b\":\"明教\"", "\"b\":\"k\"").Replace("\"b\":\"慕容\"", "\"b\":\"l\"").Replace("\"b\":\"丐帮\"", "\"b\":\"m\"");
         return str;
     }
     public static string DecryptionRank(string str)
     {
         try
         {
-            str = str.Replace("\"a\"", "\"nickname\"").Replace("\"b\"", "\"artstr\"")
-        .Replace("\"c\"", "\"pvpScore\"").Replace("\"d\"", "\"answerScore\"")
-        .Replace("\"e\"", "\"endlessScore\"").Replace("\"f\"", "\"level\"").Replace("\"g\"", "\"iconpath\"")
-        .Replace("\"h\"", "\"少林\"").Replace("\"i\"", "\"星宿\"").Replace("\"j\"", "\"天山\"").Replace("\"k\"", "\"明教\"")
-        .Replace("\"l\"", "\"慕容\"").Replace("\"m\"", "\"丐帮\"");
+            str = str.Replace("\"a\":", "\"nickname\":").Replace("\"b\":", "\"artstr\":")
+        .Replace("\"c\":", "\"pvpScore\":").Replace("\"d\":", "\"answerScore\":")
+        .Replace("\"e\":", "\"endlessScore\":").Replace("\"f\":", "\"level\":").Replace("\"g\":", "\"iconpath\":")
+        .Replace("\"artstr\":\"h\"", "\"artstr\":\"少林\"").Replace("\"artstr\":\"i\"", "\"artstr\":\"星宿\"").Replace("\"artstr\":\"j\"", "\"artstr\":\"天山\"").Replace("\"artstr\":\"k\"", "\"artstr\":\"明教\"")
+        .Replace("\"artstr\":\"l\"", "\"artstr\":\"慕容\"").Replace("\"artstr\":\"m\"", "\"artstr\":\"丐帮\"");
         }
         catch { }
         return str;

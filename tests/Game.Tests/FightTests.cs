@@ -94,6 +94,15 @@ public class FightTests
         Assert.False(Play.Shown("Fight/NormalLevel/Down"));
         Play.Click("Fight/NormalLevel/Up");
         Assert.Equal("断魂崖", Play.Text("Fight/NormalLevel/NormalLevelItem0/Text"));
+        Play.Click("Fight/NormalLevel/Down");
+        Play.Click("DownFunction/Other");
+        Play.Click("UpFunction/FunctionBar_Other/Set");
+        Play.Toggle("Other/Set/Filter/Toggle", true);
+        Play.Click("DownFunction/Fight");
+        Play.Click("UpFunction/FunctionBar_Fight/Button");
+        Assert.Null(Play.Text("Fight/NormalLevel/NormalLevelItem0/Text"));
+        Play.Click("Fight/NormalLevel/Up");
+        Assert.Equal("天池", Play.Text("Fight/NormalLevel/NormalLevelItem0/Text"));
     }
 
     [Fact]

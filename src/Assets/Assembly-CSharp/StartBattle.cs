@@ -687,7 +687,7 @@ public class StartBattle : MonoBehaviour
 			{
 				pagecount = maplist.Count % count;
 			}
-			int c = ((maplist.Count <= count) ? maplist.Count : pagecount);
+			int c = Math.Min(count, maplist.Count - i2);
 			if (page == 0 && maplist.Count > count)
 			{
 				c = count;
