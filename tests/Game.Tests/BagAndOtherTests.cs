@@ -423,6 +423,10 @@ public class BagAndOtherTests
         Assert.EndsWith("没有符合条件的宝石", Play.RollTips);
         Assert.False(Play.Shown("Other/Make/SelectGems"));
         Assert.Equal(2, Play.Count("一级攻击宝石"));
+        Play.Give("九级攻击宝石", 3);
+        Play.Click("Other/Make/GemCompose");
+        Assert.False(Play.Shown("Other/Make/SelectGems"));
+        Assert.Equal(3, Play.Count("九级攻击宝石"));
     }
 
     [Fact]

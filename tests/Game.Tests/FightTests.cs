@@ -430,10 +430,16 @@ public class FightTests
         Passed(3);
         Play.Click("UpFunction/FunctionBar_Fight/Button");
         Play.Click("UpFunction/FunctionBar_Fight/Button (4)");
+        Assert.True(Play.Shown("Fight/Collection/CopyItem0/Button"));
+        Play.Click("DragUI");
+        Play.Click("DragPanel/SaveGame");
+        Play.Start(Host.DataFolder);
+        Play.Click("DownFunction/Fight");
+        Play.Click("UpFunction/FunctionBar_Fight/Button (4)");
         Play.Click("Fight/Collection/CopyItem0/Button");
         Assert.EndsWith("本次挖矿2.00小时，获得物品1440件", Play.RollTips);
         Assert.True(Play.Count("碎石头") > 1000);
-        Assert.Empty(p.logcollection);
+        Assert.Empty(Play.Player.logcollection);
     }
 
     [Theory]

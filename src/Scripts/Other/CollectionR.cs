@@ -34,7 +34,7 @@ public class CollectionR : MonoBehaviour
 				string title = string.Empty;
 				title = lc.id;
 				if (now > old) {
-					if (lc.alreadyCount == 1) {
+					if (lc.alreadyCount <= 1) {
 						lc.alreadyCount = 0;
 
 	

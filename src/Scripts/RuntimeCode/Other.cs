@@ -1289,7 +1289,7 @@ public class Other : MonoBehaviour
         component.onClick.RemoveAllListeners();
         component.onClick.AddListener(delegate ()
         {
-            List<Item> show = UIManager.manager.knapsack.itemList.FindAll(t => t.bigtype == 3f && t.count >= 3f).OrderByDescending(t => t.quality).ToList<Item>();
+            List<Item> show = UIManager.manager.knapsack.itemList.FindAll(t => t.bigtype == 3f && t.count >= 3f && t.quality < 9f).OrderByDescending(t => t.quality).ToList<Item>();
             Debug.Log(show.Count);
             int page = 0;
             if (show.Count < 1)
