@@ -420,7 +420,7 @@ public class FightTests
     [Fact]
     public void GatheringPaysOutAfterItsTime()
     {
-        Player p = Fighter();
+        Fighter();
         Gather(0, "2");
         Assert.EndsWith("开始工作！", Play.RollTips);
         Assert.False(Play.Shown("Fight/Collection"));

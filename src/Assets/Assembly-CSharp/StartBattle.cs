@@ -687,7 +687,7 @@ public class StartBattle : MonoBehaviour
 			{
 				pagecount = maplist.Count % count;
 			}
-			int c = Math.Min(count, maplist.Count - i2);
+			int c = Math.Min(pagecount, maplist.Count - i2);
 			if (page == 0 && maplist.Count > count)
 			{
 				c = count;
