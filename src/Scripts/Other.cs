@@ -6,22 +6,16 @@ using UnityEngine.UI;
 
 public class Other : MonoBehaviour
 {
-    // Token: 0x04000B28 RID: 2856
     private Transform tran;
 
-    // Token: 0x04000B29 RID: 2857
-    private bool why;
+    private bool hasEvent;
 
-    // Token: 0x04000B2A RID: 2858
     private Transform other;
 
-    // Token: 0x04000B2B RID: 2859
     private Player player;
 
-    // Token: 0x04000B2C RID: 2860
     private readonly int limitlv = 990;
 
-    // Token: 0x06000672 RID: 1650 RVA: 0x00031048 File Offset: 0x0002F248
     public void Register()
     {
         tran = UIManager.manager.tran;
@@ -62,7 +56,7 @@ public class Other : MonoBehaviour
         {
             HelloBmob.manager.CheckVersion(true, false);
         });
-        base.transform.Find("Event/MagicBox").GetComponent<Button>().onClick.AddListener(new UnityEngine.Events.UnityAction(MagicBox));
+        base.transform.Find("Event/MagicBox").GetComponent<Button>().onClick.AddListener(MagicBox);
         for (int i = 0; i < base.transform.Find("Event").childCount; i++)
         {
             base.transform.Find("Event").GetChild(i).gameObject.SetActive(false);
@@ -71,10 +65,10 @@ public class Other : MonoBehaviour
         {
             ClearEquipment(false);
         });
-        Dropdown component = base.transform.Find("Make/ClearEquipment/Dropdown").GetComponent<Dropdown>();
-        component.ClearOptions();
-        component.onValueChanged.AddListener(new UnityEngine.Events.UnityAction<int>(SetAutoClearEquipment));
-        component.AddOptions(new List<string>
+        Dropdown equipmentDropdown = base.transform.Find("Make/ClearEquipment/Dropdown").GetComponent<Dropdown>();
+        equipmentDropdown.ClearOptions();
+        equipmentDropdown.onValueChanged.AddListener(SetAutoClearEquipment);
+        equipmentDropdown.AddOptions(new List<string>
         {
             HelloBmob.manager.GetQualityColor(false, 1f, "1星装备"),
             HelloBmob.manager.GetQualityColor(false, 2f, "2星装备"),
@@ -90,10 +84,10 @@ public class Other : MonoBehaviour
         {
             ClearGems(false);
         });
-        Dropdown component2 = base.transform.Find("Make/ClearGemstone/Dropdown").GetComponent<Dropdown>();
-        component2.ClearOptions();
-        component2.onValueChanged.AddListener(new UnityEngine.Events.UnityAction<int>(SetAutoClearGems));
-        component2.AddOptions(new List<string>
+        Dropdown gemDropdown = base.transform.Find("Make/ClearGemstone/Dropdown").GetComponent<Dropdown>();
+        gemDropdown.ClearOptions();
+        gemDropdown.onValueChanged.AddListener(SetAutoClearGems);
+        gemDropdown.AddOptions(new List<string>
         {
             HelloBmob.manager.GetQualityColor(false, 1f, "1级宝石"),
             HelloBmob.manager.GetQualityColor(false, 2f, "2级宝石"),
@@ -107,17 +101,17 @@ public class Other : MonoBehaviour
         });
         tran.Find("Other/Set/LogCount/InputField").GetComponent<InputField>().onEndEdit.AddListener(delegate (string a)
         {
-            int num = 0;
-            int.TryParse(tran.Find("Other/Set/LogCount/InputField").GetComponent<InputField>().text, out num);
-            StartBattle.player.log.maxLogCount = Mathf.Clamp(num, 30, 120);
+            int count = 0;
+            int.TryParse(tran.Find("Other/Set/LogCount/InputField").GetComponent<InputField>().text, out count);
+            StartBattle.player.log.maxLogCount = Mathf.Clamp(count, 30, 120);
             HelloBmob.manager.ShowRollTip("设置成功");
             HelloBmob.manager.ShowRollTip("战斗记录最多将显示" + StartBattle.player.log.maxLogCount + "条");
         });
-        tran.Find("Other/Set/Filter/Toggle").GetComponent<Toggle>().onValueChanged.AddListener(new UnityEngine.Events.UnityAction<bool>(SetMapFilter));
+        tran.Find("Other/Set/Filter/Toggle").GetComponent<Toggle>().onValueChanged.AddListener(SetMapFilter);
 
-        tran.Find("Other/Set/AutoUseYB/Toggle").GetComponent<Toggle>().onValueChanged.AddListener(new UnityEngine.Events.UnityAction<bool>(AutoUseYB));
+        tran.Find("Other/Set/AutoUseYB/Toggle").GetComponent<Toggle>().onValueChanged.AddListener(AutoUseYB);
 
-        tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (22)").GetComponent<Toggle>().onValueChanged.AddListener(new UnityEngine.Events.UnityAction<bool>(SelectAll));
+        tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (22)").GetComponent<Toggle>().onValueChanged.AddListener(SelectAll);
         tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (0)/Text").GetComponent<Text>().text = "金攻";
         tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (1)/Text").GetComponent<Text>().text = "木攻";
         tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (2)/Text").GetComponent<Text>().text = "水攻";
@@ -141,7 +135,6 @@ public class Other : MonoBehaviour
         tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (20)/Text").GetComponent<Text>().text = "生命";
     }
 
-    // Token: 0x06000673 RID: 1651 RVA: 0x000317E4 File Offset: 0x0002F9E4
     public void SelectNode(string nowselect)
     {
         Transform tran = UIManager.manager.tran;
@@ -187,7 +180,7 @@ public class Other : MonoBehaviour
         }
         if (nowselect == "Event")
         {
-            EventALL();
+            EventAll();
             return;
         }
         if (nowselect == "Fix")
@@ -196,15 +189,14 @@ public class Other : MonoBehaviour
         }
     }
 
-    // Token: 0x06000674 RID: 1652 RVA: 0x000319C0 File Offset: 0x0002FBC0
-    private void EventALL()
+    private void EventAll()
     {
         player = StartBattle.player;
-        why = false;
+        hasEvent = false;
         other = UIManager.manager.tran.Find("Other/Event");
         if (player.level > 20f && player.magicevent == "MAGIC")
         {
-            why = true;
+            hasEvent = true;
             other.Find("MagicBox").gameObject.SetActive(true);
         }
         //transfer 跳转
@@ -219,29 +211,28 @@ public class Other : MonoBehaviour
         StoneMan();
         //宝石api
         GemsMan();
-        //Eventing 暗器api
-        HeadWeap_1();
-        HeadWeap_2();
+        //暗器api
+        HiddenWeapon();
+        HiddenWeaponLV();
         //时装api
-        FunctionCoat_1();
-        FuctionCoat_2();
+        Armor();
+        ArmorLV();
         //坐骑api
-        Mounts_1();
-        Mounts_2();
+        Mounts();
+        MountsLV();
         //法宝api
         MagicWeaponLV();
-        if (!why)
+        if (!hasEvent)
         {
             HelloBmob.manager.ShowRollTip("这里似乎什么都没有");
         }
     }
 
-    // Token: 0x06000675 RID: 1653 RVA: 0x00031AD0 File Offset: 0x0002FCD0
     private void MagicWeaponLV()
     {
-        int num = (int)player.artifact;
-        int num2 = (int)player.artifact2;
-        if (player.level < 90f || (num == 9 && num2 >= 9))
+        int artifact = (int)player.artifact;
+        int artifact2 = (int)player.artifact2;
+        if (player.level < 90f || (artifact == 9 && artifact2 >= 9))
         {
             return;
         }
@@ -249,11 +240,11 @@ public class Other : MonoBehaviour
         Item item2 = UIManager.manager.GetBagItem("朱雀宝珠");
         Item item3 = UIManager.manager.GetBagItem("白虎宝珠");
         Item item4 = UIManager.manager.GetBagItem("玄武宝珠");
-        int needcount = (num + 1) * 10 + (int)player.artifact2 * 90;
+        int needcount = (artifact + 1) * 10 + (int)player.artifact2 * 90;
         bool flag = item != null && item2 != null && item3 != null && item4 != null && item.count >= needcount && item2.count >= needcount && item3.count >= needcount && item4.count >= needcount;
         if (flag)
         {
-            why = true;
+            hasEvent = true;
             Button component = other.Find("MagicWeaponLV").GetComponent<Button>();
             component.onClick.RemoveAllListeners();
             component.onClick.AddListener(delegate ()
@@ -267,13 +258,11 @@ public class Other : MonoBehaviour
                 HelloBmob.manager.ShowRollTip("消耗" + needcount + "个朱雀宝珠");
                 HelloBmob.manager.ShowRollTip("消耗" + needcount + "个白虎宝珠");
                 HelloBmob.manager.ShowRollTip("消耗" + needcount + "个玄武宝珠");
-                Player player = this.player;
                 player.artifact += 1;
-                if (num >= 9)
+                if (artifact >= 9)
                 {
-                    player = this.player;
                     player.artifact2 += 1;
-                    this.player.artifact = Rebirth.Zero;
+                    player.artifact = Rebirth.Zero;
                 }
                 StartBattle.player.BaseEquipmentInit(false);
                 other.Find("MagicWeaponLV").gameObject.SetActive(false);
@@ -283,13 +272,12 @@ public class Other : MonoBehaviour
         other.Find("MagicWeaponLV").gameObject.SetActive(flag);
     }
 
-    // Token: 0x06000676 RID: 1654 RVA: 0x00031DF4 File Offset: 0x0002FFF4
-    private void Mounts_2()
+    private void MountsLV()
     {
-        bool flag = player.equipmentlist[9].use && player.equipmentlist[9].level < (float)limitlv;
+        bool flag = player.equipmentlist[9].use && player.equipmentlist[9].level < limitlv;
         if (flag)
         {
-            why = true;
+            hasEvent = true;
             Item item = UIManager.manager.GetBagItem("龙血石");
             int target = (player.equipmentlist[9].level > 100f) ? 100 : ((int)Mathf.Pow(10f, player.equipmentlist[9].level / 100f + 1.09f));
             if (item != null && (int)item.count >= target)
@@ -314,13 +302,12 @@ public class Other : MonoBehaviour
         other.Find("MountsLV").gameObject.SetActive(flag);
     }
 
-    // Token: 0x06000677 RID: 1655 RVA: 0x00031F3C File Offset: 0x0003013C
-    private void Mounts_1()
+    private void Mounts()
     {
         bool flag = !player.equipmentlist[9].use;
         if (flag)
         {
-            why = true;
+            hasEvent = true;
             Item item = UIManager.manager.GetBagItem("龙血石");
             if (item != null && item.count >= 100f)
             {
@@ -343,13 +330,12 @@ public class Other : MonoBehaviour
         other.Find("Mounts").gameObject.SetActive(flag);
     }
 
-    // Token: 0x06000678 RID: 1656 RVA: 0x00032014 File Offset: 0x00030214
-    private void FuctionCoat_2()
+    private void ArmorLV()
     {
-        bool flag = player.equipmentlist[8].use && player.equipmentlist[8].level < (float)limitlv;
+        bool flag = player.equipmentlist[8].use && player.equipmentlist[8].level < limitlv;
         if (flag)
         {
-            why = true;
+            hasEvent = true;
             Item item = UIManager.manager.GetBagItem("龙鳞");
             int target = (player.equipmentlist[8].level > 100f) ? 100 : ((int)Mathf.Pow(10f, player.equipmentlist[8].level / 100f + 1.09f));
             if (item != null && (int)item.count >= target)
@@ -374,13 +360,12 @@ public class Other : MonoBehaviour
         other.Find("ArmorLV").gameObject.SetActive(flag);
     }
 
-    // Token: 0x06000679 RID: 1657 RVA: 0x0003215C File Offset: 0x0003035C
-    private void FunctionCoat_1()
+    private void Armor()
     {
         bool flag = !player.equipmentlist[8].use;
         if (flag)
         {
-            why = true;
+            hasEvent = true;
             Item item = UIManager.manager.GetBagItem("龙鳞");
             if (item != null && item.count >= 100f)
             {
@@ -403,13 +388,12 @@ public class Other : MonoBehaviour
         other.Find("Armor").gameObject.SetActive(flag);
     }
 
-    // Token: 0x0600067A RID: 1658 RVA: 0x00032234 File Offset: 0x00030434
-    private void HeadWeap_2()
+    private void HiddenWeaponLV()
     {
-        bool flag = player.equipmentlist[11].use && player.equipmentlist[11].level < (float)limitlv;
+        bool flag = player.equipmentlist[11].use && player.equipmentlist[11].level < limitlv;
         if (flag)
         {
-            why = true;
+            hasEvent = true;
             Item item = UIManager.manager.GetBagItem("空冥石");
             int target = (player.equipmentlist[11].level > 100f) ? 100 : ((int)Mathf.Pow(10f, player.equipmentlist[11].level / 100f + 1.09f));
             if (item != null && (int)item.count >= target)
@@ -434,13 +418,12 @@ public class Other : MonoBehaviour
         other.Find("HiddenWeaponLV").gameObject.SetActive(flag);
     }
 
-    // Token: 0x0600067B RID: 1659 RVA: 0x0003237C File Offset: 0x0003057C
-    private void HeadWeap_1()
+    private void HiddenWeapon()
     {
         bool flag = !player.equipmentlist[11].use;
         if (flag)
         {
-            why = true;
+            hasEvent = true;
             Item item = UIManager.manager.GetBagItem("绿松石");
             if (item != null && item.count >= 50f)
             {
@@ -463,14 +446,13 @@ public class Other : MonoBehaviour
         other.Find("HiddenWeapon").gameObject.SetActive(flag);
     }
 
-    // Token: 0x0600067C RID: 1660 RVA: 0x00032454 File Offset: 0x00030654
     private void GemsMan()
     {
-        bool flag = (float)player.log.gemstoneScore > 28800f;
+        bool flag = player.log.gemstoneScore > 28800f;
         other.Find("GemStoneMan").gameObject.SetActive(flag);
         if (flag)
         {
-            why = true;
+            hasEvent = true;
             Button component = other.Find("GemStoneMan").GetComponent<Button>();
             component.onClick.RemoveAllListeners();
             component.onClick.AddListener(delegate ()
@@ -488,12 +470,12 @@ public class Other : MonoBehaviour
                 dictionary.Add("白银宝石", 140000);
                 dictionary.Add("蓝玉宝石", 140000);
                 dictionary.Add("翡翠宝石", 140000);
-                int num = other.Find("ShopMan").childCount - 2;
+                int slotCount = other.Find("ShopMan").childCount - 2;
                 other.Find("ShopMan").gameObject.SetActive(true);
                 flag = false;
                 List<string> list = dictionary.Keys.ToList<string>();
                 List<int> list2 = dictionary.Values.ToList<int>();
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < slotCount; i++)
                 {
                     Button component2 = other.Find("ShopMan").GetChild(i + 2).GetComponent<Button>();
                     if (i < dictionary.Count)
@@ -506,7 +488,7 @@ public class Other : MonoBehaviour
                         component2.onClick.RemoveAllListeners();
                         component2.onClick.AddListener(delegate ()
                         {
-                            if ((float)player.log.gemstoneScore >= (float)buycount)
+                            if (player.log.gemstoneScore >= buycount)
                             {
                                 Item item3 = UIManager.manager.GetItem(nick, 0);
                                 UIManager.manager.knapsack.AddItem(item3, true, 1, 50);
@@ -544,48 +526,47 @@ public class Other : MonoBehaviour
         }
     }
 
-    // Token: 0x0600067D RID: 1661 RVA: 0x00032524 File Offset: 0x00030724
     private void Transfer()
     {
         bool flag = false;
         if (player.rb == Rebirth.Zero && player.level == 59f)
         {
-            why = true;
+            hasEvent = true;
             flag = true;
         }
         else if (player.rb == Rebirth.One && player.level == 89f)
         {
-            why = true;
+            hasEvent = true;
             flag = true;
         }
         else if (player.rb == Rebirth.Two && player.level == 119f)
         {
-            why = true;
+            hasEvent = true;
             flag = true;
         }
         else if (player.rb == Rebirth.Three && player.level == 149f)
         {
-            why = true;
+            hasEvent = true;
             flag = true;
         }
         else if (player.rb == Rebirth.Four && player.level == 179f)
         {
-            why = true;
+            hasEvent = true;
             flag = true;
         }
         else if (player.rb == Rebirth.Five && player.level == 209f)
         {
-            why = true;
+            hasEvent = true;
             flag = true;
         }
         else if (player.rb == Rebirth.Six && player.level == 239f)
         {
-            why = true;
+            hasEvent = true;
             flag = true;
         }
         else if (player.rb == Rebirth.Seven && player.level == 255f)
         {
-            why = true;
+            hasEvent = true;
             flag = true;
         }
         other.Find("Transfer").gameObject.SetActive(flag);
@@ -608,7 +589,6 @@ public class Other : MonoBehaviour
         StartBattle.player.log.autoyb = state;
     }
 
-    // Token: 0x0600067E RID: 1662 RVA: 0x000327C8 File Offset: 0x000309C8
     private void RecoverySkillBook()
     {
         Item skillitem = UIManager.manager.knapsack.itemList.FirstOrDefault((Item t) => !t.lockItem && (t.madeType == 88f || t.madeType == 89f));
@@ -623,7 +603,7 @@ public class Other : MonoBehaviour
         }
         if (skillitem != null && skillitem.count > 0f)
         {
-            why = true;
+            hasEvent = true;
             skillbutton.onClick.RemoveAllListeners();
             skillbutton.onClick.AddListener(delegate ()
             {
@@ -632,32 +612,32 @@ public class Other : MonoBehaviour
                     HelloBmob.manager.ShowRollTip("该技能书不能回收");
                     return;
                 }
-                float num2 = 500f;
+                float price = 500f;
                 switch ((int)skillitem.level)
                 {
                     case 25:
-                        num2 = skillitem.YBprice * 0.02f;
+                        price = skillitem.YBprice * 0.02f;
                         break;
                     case 45:
-                        num2 = skillitem.YBprice * 0.05f;
+                        price = skillitem.YBprice * 0.05f;
                         break;
                     case 65:
-                        num2 = skillitem.YBprice * 0.05f;
+                        price = skillitem.YBprice * 0.05f;
                         break;
                     case 85:
-                        num2 = skillitem.YBprice * 0.04f;
+                        price = skillitem.YBprice * 0.04f;
                         break;
                     case 90:
-                        num2 = skillitem.YBprice * 0.05f;
+                        price = skillitem.YBprice * 0.05f;
                         break;
                     case 75:
-                        num2 = skillitem.YBprice * 0.05f;
+                        price = skillitem.YBprice * 0.05f;
                         break;
                 }
                 Item item = UIManager.manager.GetItem("6001334", 1);
-                int count = (int)(skillitem.count * num2 * 0.01f);
+                int count = (int)(skillitem.count * price * 0.01f);
                 UIManager.manager.knapsack.AddItem(item, true, count, 27);
-                HelloBmob.manager.ShowRollTip("回收成功，获得元宝*" + (int)skillitem.count * num2);
+                HelloBmob.manager.ShowRollTip("回收成功，获得元宝*" + (int)skillitem.count * price);
                 UIManager.manager.knapsack.AddItem(skillitem, false, (int)skillitem.count, 28);
                 skillbutton.gameObject.SetActive(false);
                 UIManager.manager.SaveGame(false, true);
@@ -666,7 +646,6 @@ public class Other : MonoBehaviour
         skillbutton.gameObject.SetActive(skillitem != null);
     }
 
-    // Token: 0x0600067F RID: 1663 RVA: 0x00032900 File Offset: 0x00030B00
     private void MagicStoneMan()
     {
         Item magicShop = UIManager.manager.GetBagItem("小魔石");
@@ -674,7 +653,7 @@ public class Other : MonoBehaviour
         other.Find("MagicShopMan").gameObject.SetActive(flag);
         if (flag)
         {
-            why = true;
+            hasEvent = true;
             Button component = other.Find("MagicShopMan").GetComponent<Button>();
             component.onClick.RemoveAllListeners();
             component.onClick.AddListener(delegate ()
@@ -687,23 +666,23 @@ public class Other : MonoBehaviour
     private void RegisterStoneShop(Item magicShop, int shift)
     {
         Dictionary<string, int> dictionary = new Dictionary<string, int>();
-        float num = (1f + (int)player.rb * 0.25f) * shift;
+        float priceRate = (1f + (int)player.rb * 0.25f) * shift;
         HelloBmob.manager.ShowRollTip("每次转生价格都会上涨25%");
-        dictionary.Add("宝石合成符*" + shift, (int)(5f * num));
-        dictionary.Add("棉布4级*" + shift, (int)(10f * num));
-        dictionary.Add("棉布5级*" + shift, (int)(40f * num));
-        dictionary.Add("重铸石*" + shift, (int)(6f * num));
-        dictionary.Add("门派转换令*" + shift, (int)(200f * num));
-        dictionary.Add("转性丹*" + shift, (int)(88f * num));
-        dictionary.Add("更名卡*" + shift, (int)(128f * num));
-        dictionary.Add("防爆符*" + shift, (int)(15f * num));
-        dictionary.Add("卷轴·强化12*" + shift, (int)(72f * num));
-        int num2 = other.Find("ShopMan").childCount - 2;
+        dictionary.Add("宝石合成符*" + shift, (int)(5f * priceRate));
+        dictionary.Add("棉布4级*" + shift, (int)(10f * priceRate));
+        dictionary.Add("棉布5级*" + shift, (int)(40f * priceRate));
+        dictionary.Add("重铸石*" + shift, (int)(6f * priceRate));
+        dictionary.Add("门派转换令*" + shift, (int)(200f * priceRate));
+        dictionary.Add("转性丹*" + shift, (int)(88f * priceRate));
+        dictionary.Add("更名卡*" + shift, (int)(128f * priceRate));
+        dictionary.Add("防爆符*" + shift, (int)(15f * priceRate));
+        dictionary.Add("卷轴·强化12*" + shift, (int)(72f * priceRate));
+        int slotCount = other.Find("ShopMan").childCount - 2;
         other.Find("ShopMan").gameObject.SetActive(true);
         bool state = false;
         List<string> list = dictionary.Keys.ToList<string>();
         List<int> list2 = dictionary.Values.ToList<int>();
-        for (int i = 0; i < num2; i++)
+        for (int i = 0; i < slotCount; i++)
         {
             Button component = other.Find("ShopMan").GetChild(i + 2).GetComponent<Button>();
             if (i < dictionary.Count)
@@ -780,7 +759,6 @@ public class Other : MonoBehaviour
         component4.gameObject.SetActive(true);
     }
 
-    // Token: 0x06000681 RID: 1665 RVA: 0x00032B58 File Offset: 0x00030D58
     private void SuperBook()
     {
         Item magicShop = UIManager.manager.GetBagItem("天罚残页");
@@ -788,7 +766,7 @@ public class Other : MonoBehaviour
         other.Find("SuperBookMan").gameObject.SetActive(flag);
         if (flag)
         {
-            why = true;
+            hasEvent = true;
             Button component = other.Find("SuperBookMan").GetComponent<Button>();
             component.onClick.RemoveAllListeners();
             component.onClick.AddListener(delegate ()
@@ -821,12 +799,12 @@ public class Other : MonoBehaviour
             HelloBmob.manager.ShowRollTip("100级以上再来找我吧");
             return;
         }
-        int num = other.Find("ShopMan").childCount - 2;
+        int slotCount = other.Find("ShopMan").childCount - 2;
         other.Find("ShopMan").gameObject.SetActive(true);
         active = false;
         List<string> list = dictionary.Keys.ToList<string>();
         List<int> list2 = dictionary.Values.ToList<int>();
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < slotCount; i++)
         {
             Button component = other.Find("ShopMan").GetChild(i + 2).GetComponent<Button>();
             if (i < dictionary.Count)
@@ -903,32 +881,31 @@ public class Other : MonoBehaviour
         component4.gameObject.SetActive(true);
     }
 
-    // Token: 0x06000682 RID: 1666 RVA: 0x00032E8C File Offset: 0x0003108C
     private void StoneMan()
     {
         Item stoneitem = UIManager.manager.GetBagItem("碎石头");
         Button stonebutton = other.Find("StoneMan").GetComponent<Button>();
         if (stoneitem != null && stoneitem.count > 10000f)
         {
-            why = true;
+            hasEvent = true;
             stonebutton.onClick.RemoveAllListeners();
             stonebutton.onClick.AddListener(delegate ()
             {
-                int num = (int)(stoneitem.count / 10000) * 10000;
-                float num2 = num * player.level * 2.33f;
-                player.AddGold(num2, 145);
-                HelloBmob.manager.ShowRollTip("回收" + num + "个碎石头，获得金币*" + num2.ToString("F0"));
+                int stoneCount = (int)(stoneitem.count / 10000) * 10000;
+                float gold = stoneCount * player.level * 2.33f;
+                player.AddGold(gold, 145);
+                HelloBmob.manager.ShowRollTip("回收" + stoneCount + "个碎石头，获得金币*" + gold.ToString("F0"));
                 UIManager.manager.knapsack.AddItem(stoneitem, false, (int)(stoneitem.count / 10000) * 10000, 33);
                 Item bagItem = UIManager.manager.GetBagItem("发光的石头");
                 if (bagItem != null && bagItem.count > 0f)
                 {
-                    num2 = bagItem.count * player.level * 2.33e+06f;
-                    player.AddGold(num2, 146);
+                    gold = bagItem.count * player.level * 2.33e+06f;
+                    player.AddGold(gold, 146);
                     if (player.level < 148)
                     {
                         player.luck++;
                     }
-                    HelloBmob.manager.ShowRollTip("回收" + bagItem.count + "个发光的石头，获得金币*" + num2.ToString("F0"));
+                    HelloBmob.manager.ShowRollTip("回收" + bagItem.count + "个发光的石头，获得金币*" + gold.ToString("F0"));
                     UIManager.manager.knapsack.AddItem(bagItem, false, (int)bagItem.count, 34);
                 }
                 stonebutton.gameObject.SetActive(false);
@@ -938,20 +915,18 @@ public class Other : MonoBehaviour
         stonebutton.gameObject.SetActive(stoneitem != null && stoneitem.count > 10000f);
     }
 
-    // Token: 0x06000683 RID: 1667 RVA: 0x00032FE4 File Offset: 0x000311E4
     private void ControllerLogMax(string state)
     {
-        int num = 0;
-        int.TryParse(state, out num);
-        if (num == 0)
+        int count = 0;
+        int.TryParse(state, out count);
+        if (count == 0)
         {
             tran.Find("Other/Set/LogCount/InputField").GetComponent<InputField>().text = "30";
         }
-        num = Mathf.Clamp(num, 30, 255);
-        StartBattle.player.log.maxLogCount = num == 0 ? 30 : num;
+        count = Mathf.Clamp(count, 30, 255);
+        StartBattle.player.log.maxLogCount = count == 0 ? 30 : count;
     }
 
-    // Token: 0x06000684 RID: 1668 RVA: 0x00033074 File Offset: 0x00031274
     private void OpenMake()
     {
         MakeEquipment();
@@ -960,7 +935,6 @@ public class Other : MonoBehaviour
         ReMake();
     }
 
-    // Token: 0x06000685 RID: 1669 RVA: 0x00033094 File Offset: 0x00031294
     private void MakeEquipment()
     {
         Dropdown level = base.transform.Find("Make/Level").GetComponent<Dropdown>();
@@ -1007,19 +981,19 @@ public class Other : MonoBehaviour
         component2.onClick.RemoveAllListeners();
         component2.onClick.AddListener(delegate ()
         {
-            InputField component3 = transform.Find("Set/MakeEquipment/InputField").GetComponent<InputField>();
-            int num2 = 0;
-            int.TryParse(component3.text, out num2);
-            if (num2 < 1)
+            InputField countInput = transform.Find("Set/MakeEquipment/InputField").GetComponent<InputField>();
+            int makeCount = 0;
+            int.TryParse(countInput.text, out makeCount);
+            if (makeCount < 1)
             {
-                num2 = 1;
+                makeCount = 1;
             }
-            else if (num2 > 100)
+            else if (makeCount > 100)
             {
-                num2 = 100;
-                component3.text = "100";
+                makeCount = 100;
+                countInput.text = "100";
             }
-            for (int j = 0; j < num2; j++)
+            for (int j = 0; j < makeCount; j++)
             {
                 Item bagItem = UIManager.manager.GetBagItem(material.captionText.text);
                 if (bagItem == null)
@@ -1056,18 +1030,17 @@ public class Other : MonoBehaviour
                 equipment.CreatEquipment(type.value, (level.value + 1) * 10, StartBattle.player.nickName, material.value + 1, false, -1, -1f);
                 UIManager.manager.knapsack.AddItem(bagItem, false, 1, madeType);
                 UIManager.manager.knapsack.AddEquipment(equipment, true);
-                int num3 = equipment.qualityName.Count((char t) => t == '★');
-                if (num3 > 5 || num2 == 1)
+                int stars = equipment.qualityName.Count((char t) => t == '★');
+                if (stars > 5 || makeCount == 1)
                 {
-                    HelloBmob.manager.ShowRollTip("得到 " + HelloBmob.manager.GetQualityColor(false, (float)num3, equipment.nickName));
+                    HelloBmob.manager.ShowRollTip("得到 " + HelloBmob.manager.GetQualityColor(false, stars, equipment.nickName));
                 }
             }
-            HelloBmob.manager.ShowRollTip("制作成功，消耗 " + material.captionText.text + "+" + num2 + "个");
+            HelloBmob.manager.ShowRollTip("制作成功，消耗 " + material.captionText.text + "+" + makeCount + "个");
             UIManager.manager.SaveGame(false, true);
         });
     }
 
-    // Token: 0x06000686 RID: 1670 RVA: 0x0003324C File Offset: 0x0003144C
     private void ReMake()
     {
         Button component = base.transform.Find("Make/ReMake").GetComponent<Button>();
@@ -1094,11 +1067,11 @@ public class Other : MonoBehaviour
                     component2.onClick.RemoveAllListeners();
                     component2.onClick.AddListener(delegate ()
                     {
-                        InputField component3 = transform.Find("Set/ReMakeEquipment/InputField").GetComponent<InputField>();
-                        int num = 0;
-                        int.TryParse(component3.text, out num);
-                        num = Mathf.Clamp(num, 1, 501);
-                        int num2 = num;
+                        InputField countInput = transform.Find("Set/ReMakeEquipment/InputField").GetComponent<InputField>();
+                        int times = 0;
+                        int.TryParse(countInput.text, out times);
+                        times = Mathf.Clamp(times, 1, 501);
+                        int usedTimes = times;
                         bool isOn = tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (21)").GetComponent<Toggle>().isOn;
                         List<bool> list = new List<bool>();
                         if (isOn)
@@ -1137,12 +1110,12 @@ public class Other : MonoBehaviour
                             HelloBmob.manager.ShowTip("缺少 重铸石", false, 0);
                             return;
                         }
-                        if (num > 1 && bagItem.count < num)
+                        if (times > 1 && bagItem.count < times)
                         {
                             HelloBmob.manager.ShowTip("重铸石数量不足，请检查是否有多次重铸的设置", false, 0);
                             return;
                         }
-                        for (int j = 0; j < num; j++)
+                        for (int j = 0; j < times; j++)
                         {
                             string madein = e.madein;
                             DepthClone.Clone<Equipment>(ref e);
@@ -1152,43 +1125,43 @@ public class Other : MonoBehaviour
                             e.nickName = "S";
                             equipment.CreatEquipment((int)e.madeType, (int)e.level, madein, -1, false, e.qualityName.Count((char t) => t == '★'), e.quality);
                             equipment.use = true;
-                            bool flag = true;
+                            bool matched = true;
                             if (isOn)
                             {
-                                bool flag2 = equipment.madeType == 0f || equipment.madeType == 1f || equipment.madeType == 2f || equipment.madeType == 3f;
-                                if (flag2)
+                                bool attackType = equipment.madeType == 0f || equipment.madeType == 1f || equipment.madeType == 2f || equipment.madeType == 3f;
+                                if (attackType)
                                 {
                                     if (list[0] && equipment.goldAttack <= 0f)
                                     {
-                                        flag = false;
+                                        matched = false;
                                     }
                                     if (list[1] && equipment.woodAttack <= 0f)
                                     {
-                                        flag = false;
+                                        matched = false;
                                     }
                                     if (list[2] && equipment.waterAttack <= 0f)
                                     {
-                                        flag = false;
+                                        matched = false;
                                     }
                                     if (list[3] && equipment.fireAttack <= 0f)
                                     {
-                                        flag = false;
+                                        matched = false;
                                     }
                                     if (list[4] && equipment.earthAttack <= 0f)
                                     {
-                                        flag = false;
+                                        matched = false;
                                     }
                                     if (list[5] && equipment.attack <= 0f)
                                     {
-                                        flag = false;
+                                        matched = false;
                                     }
                                     if (list[6] && equipment.hitRate <= 0f)
                                     {
-                                        flag = false;
+                                        matched = false;
                                     }
                                     if (list[19] && equipment.crit <= 0f)
                                     {
-                                        flag = false;
+                                        matched = false;
                                     }
                                     if (equipment.intensifyAttack > 0f && equipment.intensifyHitrate > 0f && equipment.intensifyCrit > 0f)
                                     {
@@ -1199,67 +1172,67 @@ public class Other : MonoBehaviour
                                 {
                                     if (list[7] && equipment.goldDefence <= 0f)
                                     {
-                                        flag = false;
+                                        matched = false;
                                     }
                                     if (list[8] && equipment.woodDefence <= 0f)
                                     {
-                                        flag = false;
+                                        matched = false;
                                     }
                                     if (list[9] && equipment.waterDefence <= 0f)
                                     {
-                                        flag = false;
+                                        matched = false;
                                     }
                                     if (list[10] && equipment.fireDefence <= 0f)
                                     {
-                                        flag = false;
+                                        matched = false;
                                     }
                                     if (list[11] && equipment.earthDefence <= 0f)
                                     {
-                                        flag = false;
+                                        matched = false;
                                     }
                                     if (list[12] && equipment.defence <= 0f)
                                     {
-                                        flag = false;
+                                        matched = false;
                                     }
                                     if (list[13] && equipment.dodge <= 0f)
                                     {
-                                        flag = false;
+                                        matched = false;
                                     }
                                     if (list[20] && equipment.maxHp <= 0f)
                                     {
-                                        flag = false;
+                                        matched = false;
                                     }
                                 }
                                 if (list[14] && equipment.strongPoint <= 0f)
                                 {
-                                    flag = false;
+                                    matched = false;
                                 }
                                 if (list[15] && equipment.healthPoint <= 0f)
                                 {
-                                    flag = false;
+                                    matched = false;
                                 }
                                 if (list[16] && equipment.bodyPoint <= 0f)
                                 {
-                                    flag = false;
+                                    matched = false;
                                 }
                                 if (list[17] && equipment.staminaPoint <= 0f)
                                 {
-                                    flag = false;
+                                    matched = false;
                                 }
                                 if (list[18] && equipment.allPoint <= 0f)
                                 {
-                                    flag = false;
+                                    matched = false;
                                 }
                             }
-                            if (isOn && flag)
+                            if (isOn && matched)
                             {
-                                num2 = ++j;
+                                usedTimes = ++j;
                                 HelloBmob.manager.ShowTip("恭喜你！\n过滤条件达成！", false, 0);
                                 break;
                             }
                         }
-                        UIManager.manager.knapsack.AddItem(bagItem, false, num2, 51);
-                        HelloBmob.manager.ShowRollTip("重铸成功！共" + num2 + "次");
+                        UIManager.manager.knapsack.AddItem(bagItem, false, usedTimes, 51);
+                        HelloBmob.manager.ShowRollTip("重铸成功！共" + usedTimes + "次");
                         StartBattle.player.equipmentlist[index] = equipment;
                         base.transform.Find("Make/SelectEquipment").gameObject.SetActive(false);
                         UIManager.manager.knapsack.ShowEquipment(true, equipment, null, ItemState.OnBody, false, true);
@@ -1271,7 +1244,6 @@ public class Other : MonoBehaviour
         });
     }
 
-    // Token: 0x06000687 RID: 1671 RVA: 0x00033534 File Offset: 0x00031734
     private void ComposeMat()
     {
         Button component = base.transform.Find("Make/OtherCompose").GetComponent<Button>();
@@ -1282,7 +1254,6 @@ public class Other : MonoBehaviour
         });
     }
 
-    // Token: 0x06000688 RID: 1672 RVA: 0x0003358C File Offset: 0x0003178C
     private void ComposeGems()
     {
         Button component = base.transform.Find("Make/GemCompose").GetComponent<Button>();
@@ -1303,61 +1274,60 @@ public class Other : MonoBehaviour
             component2.onClick.AddListener(delegate ()
             {
                 page--;
-                NewMethod(show, page, false);
+                ShowGemPage(show, page, false);
             });
             Button component3 = base.transform.Find("Make/SelectGems/Down").GetComponent<Button>();
             component3.onClick.RemoveAllListeners();
             component3.onClick.AddListener(delegate ()
             {
                 page++;
-                NewMethod(show, page, false);
+                ShowGemPage(show, page, false);
             });
-            NewMethod(show, page, true);
+            ShowGemPage(show, page, true);
         });
     }
 
-    // Token: 0x06000689 RID: 1673 RVA: 0x00033614 File Offset: 0x00031814
-    private void NewMethod(List<Item> show, int page, bool close)
+    private void ShowGemPage(List<Item> show, int page, bool close)
     {
         //response the page
-        bool active = true;
-        bool active2 = true;
-        int num = Mathf.CeilToInt((float)(show.Count / 12));
+        bool downActive = true;
+        bool upActive = true;
+        int maxPage = Mathf.CeilToInt(show.Count / 12);
         if (show.Count % 12 == 0)
         {
-            num--;
+            maxPage--;
         }
-        if (num == 0)
+        if (maxPage == 0)
         {
-            active = false;
-            active2 = false;
+            downActive = false;
+            upActive = false;
         }
         if (page <= 0)
         {
-            active2 = false;
+            upActive = false;
         }
-        if (page >= num)
+        if (page >= maxPage)
         {
-            active = false;
+            downActive = false;
         }
-        base.transform.Find("Make/SelectGems/Down").gameObject.SetActive(active);
-        base.transform.Find("Make/SelectGems/Up").gameObject.SetActive(active2);
+        base.transform.Find("Make/SelectGems/Down").gameObject.SetActive(downActive);
+        base.transform.Find("Make/SelectGems/Up").gameObject.SetActive(upActive);
 
         //fix the item
-        int num2 = show.Count % 12;
-        if (page + 1 <= num || num2 == 0)
+        int gridCount = show.Count % 12;
+        if (page + 1 <= maxPage || gridCount == 0)
         {
-            num2 = 12;
+            gridCount = 12;
         }
         for (int i = 0; i < 12; i++)
         {
             Transform transform = base.transform.Find("Make/SelectGems/GemItem" + i);
             bool flag = false;
-            int num3 = page * 12 + i;
-            if (num3 >= 0 && num2 > i)
+            int index = page * 12 + i;
+            if (index >= 0 && gridCount > i)
             {
                 flag = true;
-                Item item = show[num3];
+                Item item = show[index];
                 DepthClone.Clone<Item>(ref item);
                 transform.GetComponentInChildren<Text>().text = HelloBmob.manager.GetQualityColor(false, item.quality, item.nickName) + "*" + item.count;
                 Button component = transform.GetComponent<Button>();
@@ -1436,9 +1406,9 @@ public class Other : MonoBehaviour
                                 return;
                             }
                         }
-                        float num4 = (float)UnityEngine.Random.Range(0, 1000000);
+                        float roll = UnityEngine.Random.Range(0, 1000000);
                         UIManager.manager.knapsack.AddItem(item, false, count, 53);
-                        if (num4 < percent * 10000f)
+                        if (roll < percent * 10000f)
                         {
                             HelloBmob.manager.ShowRollTip("合成成功");
                             string mynick = nickname;
@@ -1465,87 +1435,85 @@ public class Other : MonoBehaviour
         }
     }
 
-    // Token: 0x0600068A RID: 1674 RVA: 0x00033740 File Offset: 0x00031940
     private float Compose(Item item, int count, bool pick)
     {
-        float num = 0f;
+        float percent = 0f;
         if (item != null && (int)item.count >= count)
         {
-            int num2 = 35;
+            int basePercent = 35;
             if (count == 4)
             {
-                num2 = 55;
+                basePercent = 55;
             }
             else if (count == 5)
             {
-                num2 = 75;
+                basePercent = 75;
             }
             if (pick)
             {
-                num = num2 + 25;
+                percent = basePercent + 25;
             }
             else
             {
-                num = num2;
+                percent = basePercent;
             }
         }
         else
         {
             HelloBmob.manager.ShowRollTip("数量不足");
         }
-        base.transform.Find("Make/SelectGems/Compose/Percent/Text").GetComponent<Text>().text = "当前成功率" + num + "%";
-        return num;
+        base.transform.Find("Make/SelectGems/Compose/Percent/Text").GetComponent<Text>().text = "当前成功率" + percent + "%";
+        return percent;
     }
 
-    // Token: 0x0600068B RID: 1675 RVA: 0x000337C8 File Offset: 0x000319C8
     public void ClearGems(bool auto)
     {
-        int num = -1;
+        int maxLevel = -1;
         if (auto)
         {
-            num = StartBattle.player.log.clearGems + 1;
+            maxLevel = StartBattle.player.log.clearGems + 1;
         }
         else
         {
             string text = base.transform.Find("Make/ClearGemstone/Dropdown").GetComponent<Dropdown>().captionText.text;
             if (text.Contains("1级宝石"))
             {
-                num = 1;
+                maxLevel = 1;
             }
             else if (text.Contains("2级宝石"))
             {
-                num = 2;
+                maxLevel = 2;
             }
             else if (text.Contains("3级宝石"))
             {
-                num = 3;
+                maxLevel = 3;
             }
             else if (text.Contains("4级宝石"))
             {
-                num = 4;
+                maxLevel = 4;
             }
             else if (text.Contains("5级宝石"))
             {
-                num = 5;
+                maxLevel = 5;
             }
             else if (text.Contains("6级宝石"))
             {
-                num = 6;
+                maxLevel = 6;
             }
             else if (text.Contains("7级宝石"))
             {
-                num = 7;
+                maxLevel = 7;
             }
             else if (text.Contains("8级宝石"))
             {
-                num = 8;
+                maxLevel = 8;
             }
             else if (text.Contains("9级宝石"))
             {
-                num = 9;
+                maxLevel = 9;
             }
         }
-        for (int i = 1; i <= num; i++)
+        for (int i = 1; i <= maxLevel; i++)
         {
             List<Item> list = UIManager.manager.knapsack.itemList.FindAll((Item t) => t.madeType == 51 + i);
             if (list.Count >= 1)
@@ -1565,9 +1533,9 @@ public class Other : MonoBehaviour
                         }
                         DepthClone.Clone<Item>(ref item);
                         UIManager.manager.knapsack.AddItem(item, false, (int)item.count, 55);
-                        int num2 = (int)(item.YBprice * 0.8f * item.count);
-                        HelloBmob.manager.ShowRollTip("清理" + item.nickName + "共" + item.count + "件获得宝石积分" + num2);
-                        StartBattle.player.log.gemstoneScore += num2;
+                        int score = (int)(item.YBprice * 0.8f * item.count);
+                        HelloBmob.manager.ShowRollTip("清理" + item.nickName + "共" + item.count + "件获得宝石积分" + score);
+                        StartBattle.player.log.gemstoneScore += score;
                     }
                 }
             }
@@ -1575,11 +1543,10 @@ public class Other : MonoBehaviour
         UIManager.manager.SaveGame(false, true);
     }
 
-    // Token: 0x0600068D RID: 1677 RVA: 0x00033920 File Offset: 0x00031B20
-    private void GetLevelGems(int num, ref string nicknum)
+    private void GetLevelGems(int level, ref string nickname)
     {
         string text = "一";
-        switch (num)
+        switch (level)
         {
             case 2:
                 text = "二";
@@ -1609,59 +1576,58 @@ public class Other : MonoBehaviour
                 text = "一";
                 break;
         }
-        string oldValue = nicknum.Substring(0, 1);
-        nicknum = nicknum.Replace(oldValue, text);
+        string oldValue = nickname.Substring(0, 1);
+        nickname = nickname.Replace(oldValue, text);
     }
 
-    // Token: 0x0600068E RID: 1678 RVA: 0x000339E0 File Offset: 0x00031BE0
     public void ClearEquipment(bool auto)
     {
-        int num = -1;
+        int maxStar = -1;
         if (auto)
         {
-            num = StartBattle.player.log.clearEquipment + 1;
+            maxStar = StartBattle.player.log.clearEquipment + 1;
         }
         else
         {
             string text = base.transform.Find("Make/ClearEquipment/Dropdown").GetComponent<Dropdown>().captionText.text;
             if (text.Contains("1星装备"))
             {
-                num = 1;
+                maxStar = 1;
             }
             else if (text.Contains("2星装备"))
             {
-                num = 2;
+                maxStar = 2;
             }
             else if (text.Contains("3星装备"))
             {
-                num = 3;
+                maxStar = 3;
             }
             else if (text.Contains("4星装备"))
             {
-                num = 4;
+                maxStar = 4;
             }
             else if (text.Contains("5星装备"))
             {
-                num = 5;
+                maxStar = 5;
             }
             else if (text.Contains("6星装备"))
             {
-                num = 6;
+                maxStar = 6;
             }
             else if (text.Contains("7星装备"))
             {
-                num = 7;
+                maxStar = 7;
             }
             else if (text.Contains("8星装备"))
             {
-                num = 8;
+                maxStar = 8;
             }
             else if (text.Contains("9星装备"))
             {
-                num = 9;
+                maxStar = 9;
             }
         }
-        for (int i = 1; i <= num; i++)
+        for (int i = 1; i <= maxStar; i++)
         {
             string target = string.Empty.PadLeft(i, '★') + string.Empty.PadLeft(9 - i, '☆');
             List<Equipment> list = UIManager.manager.knapsack.equipmentList.FindAll((Equipment t) => t.qualityName == target);
@@ -1734,13 +1700,12 @@ public class Other : MonoBehaviour
         tran.Find("Other/Set/ReMakeEquipment/RemakeToggle (20)").GetComponent<Toggle>().isOn = state;
     }
 
-    // Token: 0x06000690 RID: 1680 RVA: 0x00034B28 File Offset: 0x00032D28
     private void MagicBox()
     {
         Equipment equipment = new Equipment();
         equipment.CreatEquipment(UnityEngine.Random.Range(0, 8), (int)StartBattle.player.level, "魔法宝箱", 5, false, -1, -1f);
         UIManager.manager.knapsack.AddEquipment(equipment, true);
-        HelloBmob.manager.ShowRollTip("得到 " + HelloBmob.manager.GetQualityColor(false, (float)equipment.qualityName.Count((char t) => t == '★'), equipment.nickName));
+        HelloBmob.manager.ShowRollTip("得到 " + HelloBmob.manager.GetQualityColor(false, equipment.qualityName.Count((char t) => t == '★'), equipment.nickName));
         StartBattle.player.magicevent = "NOMAIGC";
         base.transform.Find("Event/MagicBox").gameObject.SetActive(false);
         UIManager.manager.SaveGame(false, true);
