@@ -163,7 +163,7 @@ public class StartBattle : MonoBehaviour
 		tran.Find("BOSS/OneKey").GetComponent<Button>().onClick.AddListener(delegate
 		{
 			HelloBmob.manager.nolog = true;
-			List<Map> list = (from t in UIManager.manager.Loadconfig.map.FindAll((Map t) => t.maptype == 4 && (float)t.level <= player.level + 25f)
+			List<Map> list = (from t in UIManager.manager.Loadconfig.map.FindAll((Map t) => t.maptype == 4 && t.level <= player.level + 25f)
 				orderby t.level
 				select t).ToList();
 			for (int i = 0; i < list.Count; i++)
@@ -217,7 +217,7 @@ public class StartBattle : MonoBehaviour
 
 	private void OneKeyMopping(int mt, int enery)
 	{
-		List<Map> list = (from t in UIManager.manager.Loadconfig.map.FindAll((Map t) => t.maptype == mt && (float)t.level <= player.level + 25f)
+		List<Map> list = (from t in UIManager.manager.Loadconfig.map.FindAll((Map t) => t.maptype == mt && t.level <= player.level + 25f)
 			orderby t.level
 			select t).ToList();
 		float mg = 0f;
@@ -268,19 +268,19 @@ public class StartBattle : MonoBehaviour
 				{
 					tempce += 0.4f;
 					float tmphp = player.hp / player.maxHp;
-					if ((double)tmphp > 0.7)
+					if (tmphp > 0.7)
 					{
 						tempce += 0.1f;
 					}
-					if ((double)tmphp > 0.8)
+					if (tmphp > 0.8)
 					{
 						tempce += 0.1f;
 					}
-					if ((double)tmphp > 0.9)
+					if (tmphp > 0.9)
 					{
 						tempce += 0.1f;
 					}
-					if ((double)tmphp > 0.99)
+					if (tmphp > 0.99)
 					{
 						tempce += 0.2f;
 					}
@@ -366,7 +366,7 @@ public class StartBattle : MonoBehaviour
 				return;
 			}
 		}
-		if ((float)clearupCount > cc)
+		if (clearupCount > cc)
 		{
 			HelloBmob.manager.ShowRollTip("次数或者精力不足或者副本次数和精力不足");
 			return;
@@ -391,10 +391,10 @@ public class StartBattle : MonoBehaviour
 		case 3:
 			if (lc != null && lc.die && lc.addcount >= 3f)
 			{
-				if (lc.alreadyCount < lc.limitCount && lc.limitCount - lc.alreadyCount >= (float)clearupCount)
+				if (lc.alreadyCount < lc.limitCount && lc.limitCount - lc.alreadyCount >= clearupCount)
 				{
-					getGold = (float)clearupCount * monsterlist.Sum((Monster t) => t.gold);
-					getExp = (float)clearupCount * monsterlist.Sum((Monster t) => t.exp);
+					getGold = clearupCount * monsterlist.Sum((Monster t) => t.gold);
+					getExp = clearupCount * monsterlist.Sum((Monster t) => t.exp);
 					StartCoroutine(ClearUpLevel(clearupCount, true));
 					lc.addcount += clearupCount;
 					lc.alreadyCount += clearupCount;
@@ -415,7 +415,7 @@ public class StartBattle : MonoBehaviour
 			break;
 		}
 		player.AddGold(getGold, 142);
-		player.AddEnergy((float)(-clearupCount) * singleforce, 125);
+		player.AddEnergy(-clearupCount * singleforce, 125);
 		player.AddExp(getExp, 122);
 		if (copy)
 		{
@@ -558,7 +558,7 @@ public class StartBattle : MonoBehaviour
 		cMap.introduce = "消耗：" + count + "点精力\n掉落：" + drops;
 		tran.Find("Tip/Content").GetComponent<Text>().text = cMap.introduce;
 		tran.Find("Tip").gameObject.SetActive(true);
-		tran.Find("Tip/MoppingUp").gameObject.SetActive((double)cMap.level >= 25.0);
+		tran.Find("Tip/MoppingUp").gameObject.SetActive(cMap.level >= 25.0);
 		Button add = tran.Find("Tip/Add").GetComponent<Button>();
 		add.GetComponentInChildren<Text>().text = ((maptype == 2) ? "增加次数" : "购买食物");
 		add.gameObject.SetActive(maptype == 1 || maptype == 2);
@@ -566,17 +566,17 @@ public class StartBattle : MonoBehaviour
 		add.onClick.AddListener(delegate
 		{
 			LogCopy lc = null;
-			bool num2 = true;
+			bool canBuy = true;
 			if (maptype == 2)
 			{
 				lc = player.logCopy.FirstOrDefault((LogCopy _t) => _t.id == cMap.id);
 				if (lc == null)
 				{
 					HelloBmob.manager.ShowTip("次数还有很多呢(・-・*)");
-					num2 = false;
+					canBuy = false;
 				}
 			}
-			if (num2)
+			if (canBuy)
 			{
 				ShowBuyTip(lc);
 				Button s = tran.Find("CopyDialog/Sure").GetComponent<Button>();
@@ -584,13 +584,13 @@ public class StartBattle : MonoBehaviour
 				s.onClick.RemoveAllListeners();
 				s.onClick.AddListener(delegate
 				{
-					float num = ShowBuyTip(lc);
+					float price = ShowBuyTip(lc);
 					string temp = string.Empty;
-					if ((int)player.YB > num)
+					if ((int)player.YB > price)
 					{
 						Item item2 = UIManager.manager.GetItem("咖喱饭");
-						temp = "消耗" + (int)num + "元宝，" + ((lc == null) ? ("得到" + HelloBmob.manager.GetQualityColor(false, item2.quality, item2.nickName) + "*1") : "副本次数+1");
-						player.AddYB(0f - num, 104);
+						temp = "消耗" + (int)price + "元宝，" + ((lc == null) ? ("得到" + HelloBmob.manager.GetQualityColor(false, item2.quality, item2.nickName) + "*1") : "副本次数+1");
+						player.AddYB(-price, 104);
 						if (lc != null)
 						{
 							lc.limitCount += 1f;
@@ -602,7 +602,7 @@ public class StartBattle : MonoBehaviour
 						else
 						{
 							player.log.maxbuyfood++;
-							if ((float)player.log.maxbuyfood > 16f)
+							if (player.log.maxbuyfood > 16f)
 							{
 								StartCoroutine(AddComponentMen());
 							}
@@ -635,9 +635,9 @@ public class StartBattle : MonoBehaviour
 
 	private float ShowBuyTip(LogCopy mc)
 	{
-		int Ton = (int)((mc == null) ? player.log.maxbuyfood : (mc.limitCount + 1f - 3f));
-		float useyb = 800f * Mathf.Pow(1.6f, (mc == null) ? player.log.maxbuyfood : Ton);
-		string temp = "第" + (Ton + ((maptype == 1) ? 1 : 0)) + "次购买需要花费" + (int)useyb + "元宝";
+		int buyTimes = (int)((mc == null) ? player.log.maxbuyfood : (mc.limitCount + 1f - 3f));
+		float useyb = 800f * Mathf.Pow(1.6f, (mc == null) ? player.log.maxbuyfood : buyTimes);
+		string temp = "第" + (buyTimes + ((maptype == 1) ? 1 : 0)) + "次购买需要花费" + (int)useyb + "元宝";
 		if (maptype == 1)
 		{
 			Item item = UIManager.manager.GetItem("咖喱饭");
@@ -658,8 +658,7 @@ public class StartBattle : MonoBehaviour
 		for (int j = 0; j < node.Count; j++)
 		{
 			string s = node[j];
-			bool k = false;
-			k = ((nowselect == s) ? true : false);
+			bool k = nowselect == s;
 			tran.Find(s).gameObject.SetActive(k);
 		}
 		List<Map> maplist = null;
@@ -673,7 +672,7 @@ public class StartBattle : MonoBehaviour
 		{
 			maptype = 1;
 			float minlevel = ((!player.log.mapfilter) ? 0f : (player.level - 25f));
-			maplist = (from t in UIManager.manager.Loadconfig.map.FindAll((Map t) => t.maptype == 1 && t.level > minlevel && t.level <= (float)maxlevel)
+			maplist = (from t in UIManager.manager.Loadconfig.map.FindAll((Map t) => t.maptype == 1 && t.level > minlevel && t.level <= maxlevel)
 				orderby t.level
 				select t).ToList();
 			count = 12;
@@ -796,7 +795,7 @@ public class StartBattle : MonoBehaviour
 				Map map21 = UIManager.manager.Loadconfig.map.FirstOrDefault((Map t) => t.id == "5070107");
 				map21.level = 999f;
 			}
-			maplist = (from t in UIManager.manager.Loadconfig.map.FindAll((Map t) => t.maptype == maptype && (float)t.level <= (float)maxlevel)
+			maplist = (from t in UIManager.manager.Loadconfig.map.FindAll((Map t) => t.maptype == maptype && t.level <= maxlevel)
 				orderby t.level
 				select t).ToList();
 			int i3 = page * count;
@@ -805,25 +804,25 @@ public class StartBattle : MonoBehaviour
 			{
 				c2 = count;
 			}
-			for (int num2 = 0; num2 < count; num2++)
+			for (int i = 0; i < count; i++)
 			{
-				Map map22 = null;
-				if (num2 < c2)
+				Map map = null;
+				if (i < c2)
 				{
-					map22 = maplist[i3 + num2];
+					map = maplist[i3 + i];
 				}
-				Button b2 = tran.Find(file2 + num2).GetComponent<Button>();
+				Button b2 = tran.Find(file2 + i).GetComponent<Button>();
 				b2.onClick.RemoveAllListeners();
-				b2.interactable = map22 != null;
+				b2.interactable = map != null;
 				b2.onClick.AddListener(delegate
 				{
-					SelectMap(map22);
+					SelectMap(map);
 				});
-				Text detail = tran.Find(file2 + num2 + "/Text").GetComponent<Text>();
-				if (map22 != null)
+				Text detail = tran.Find(file2 + i + "/Text").GetComponent<Text>();
+				if (map != null)
 				{
-					detail.text = "Lv." + map22.level + string.Empty + map22.nickName;
-					LogCopy logCopy = player.logCopy.FirstOrDefault((LogCopy t) => t.id == map22.id);
+					detail.text = "Lv." + map.level + string.Empty + map.nickName;
+					LogCopy logCopy = player.logCopy.FirstOrDefault((LogCopy t) => t.id == map.id);
 					if (logCopy == null)
 					{
 						logCopy = new LogCopy();
@@ -835,7 +834,7 @@ public class StartBattle : MonoBehaviour
 						{
 							logCopy.limitCount = 1f;
 						}
-						tran.Find(file2 + num2 + "/Text (1)").GetComponent<Text>().text = "剩余次数:" + (logCopy.limitCount - logCopy.alreadyCount);
+						tran.Find(file2 + i + "/Text (1)").GetComponent<Text>().text = "剩余次数:" + (logCopy.limitCount - logCopy.alreadyCount);
 					}
 					else if (maptype == 4)
 					{
@@ -843,19 +842,19 @@ public class StartBattle : MonoBehaviour
 						{
 							TimeSpan forwardbir = now - Convert.ToDateTime(EncryptionCode.Decrypt(logCopy.birthtime));
 							bool mok = forwardbir.TotalSeconds > 0.0;
-							tran.Find(file2 + num2).GetComponent<Button>().interactable = mok;
-							tran.Find(file2 + num2 + "/Text (1)").GetComponent<Text>().text = (mok ? string.Empty : forwardbir.ToString());
+							tran.Find(file2 + i).GetComponent<Button>().interactable = mok;
+							tran.Find(file2 + i + "/Text (1)").GetComponent<Text>().text = (mok ? string.Empty : forwardbir.ToString());
 						}
 						else
 						{
-							tran.Find(file2 + num2 + "/Text (1)").GetComponent<Text>().text = string.Empty;
+							tran.Find(file2 + i + "/Text (1)").GetComponent<Text>().text = string.Empty;
 						}
 					}
 				}
 				else
 				{
 					detail.text = null;
-					tran.Find(file2 + num2 + "/Text (1)").GetComponent<Text>().text = string.Empty;
+					tran.Find(file2 + i + "/Text (1)").GetComponent<Text>().text = string.Empty;
 				}
 			}
 		}
@@ -863,7 +862,7 @@ public class StartBattle : MonoBehaviour
 		{
 			return;
 		}
-		float over = (int)Mathf.Ceil((float)maplist.Count / (float)count) - 1;
+		float over = (int)Mathf.Ceil((float)maplist.Count / count) - 1;
 		bool active1 = true;
 		bool active2 = true;
 		if (over == 0f)
@@ -875,7 +874,7 @@ public class StartBattle : MonoBehaviour
 		{
 			active2 = false;
 		}
-		if ((float)page >= over)
+		if (page >= over)
 		{
 			active1 = false;
 		}
@@ -888,11 +887,11 @@ public class StartBattle : MonoBehaviour
 		thiswin = win;
 		if (!cMap.clearup)
 		{
-			RePlayer();
+			Replay();
 		}
 	}
 
-	public void RePlayer()
+	public void Replay()
 	{
 		StopAllCoroutines();
 		if (isPlayback)
@@ -925,127 +924,127 @@ public class StartBattle : MonoBehaviour
 
 	private void AttackEnemy()
 	{
-		if (ISHit(player.hitRate, monster.dodge))
+		if (IsHit(player.hitRate, monster.dodge))
 		{
-			float num6 = 0f;
+			float artDamage = 0f;
 			float hh = 1f;
-			float num12 = monster.goldDefence - player.RegoldDefence;
-			if (num12 < 0f)
+			float artDefence = monster.goldDefence - player.RegoldDefence;
+			if (artDefence < 0f)
 			{
-				num12 = 0f;
+				artDefence = 0f;
 			}
-			if (player.goldAttack > num12)
+			if (player.goldAttack > artDefence)
 			{
 				if (player.art == Art.ShaoLin)
 				{
 					hh = 2.33f;
 				}
-				num6 += (player.goldAttack - num12) * hh;
+				artDamage += (player.goldAttack - artDefence) * hh;
 			}
 			hh = 1f;
-			num12 = monster.woodDefence - player.RewoodDefence;
-			if (num12 < 0f)
+			artDefence = monster.woodDefence - player.RewoodDefence;
+			if (artDefence < 0f)
 			{
-				num12 = 0f;
+				artDefence = 0f;
 			}
-			if (player.woodAttack > num12)
+			if (player.woodAttack > artDefence)
 			{
 				if (player.art == Art.XingXiu)
 				{
 					hh = 2.33f;
 				}
-				num6 += (player.woodAttack - num12) * hh;
+				artDamage += (player.woodAttack - artDefence) * hh;
 			}
 			hh = 1f;
-			num12 = monster.waterDefence - player.RewaterDefence;
-			if (num12 < 0f)
+			artDefence = monster.waterDefence - player.RewaterDefence;
+			if (artDefence < 0f)
 			{
-				num12 = 0f;
+				artDefence = 0f;
 			}
-			if (player.waterAttack > num12)
+			if (player.waterAttack > artDefence)
 			{
 				if (player.art == Art.TianShan)
 				{
 					hh = 2.33f;
 				}
-				num6 += (player.waterAttack - num12) * hh;
+				artDamage += (player.waterAttack - artDefence) * hh;
 			}
 			hh = 1f;
-			num12 = monster.fireDefence - player.RefireDefence;
-			if (num12 < 0f)
+			artDefence = monster.fireDefence - player.RefireDefence;
+			if (artDefence < 0f)
 			{
-				num12 = 0f;
+				artDefence = 0f;
 			}
-			if (player.fireAttack > num12)
+			if (player.fireAttack > artDefence)
 			{
 				if (player.art == Art.MingJiao)
 				{
 					hh = 2.33f;
 				}
-				num6 += (player.fireAttack - num12) * hh;
+				artDamage += (player.fireAttack - artDefence) * hh;
 			}
 			hh = 1f;
-			num12 = monster.earthDefence - player.ReearthDefence;
-			if (num12 < 0f)
+			artDefence = monster.earthDefence - player.ReearthDefence;
+			if (artDefence < 0f)
 			{
-				num12 = 0f;
+				artDefence = 0f;
 			}
-			if (player.earthAttack > num12)
+			if (player.earthAttack > artDefence)
 			{
 				if (player.art == Art.MuRong)
 				{
 					hh = 2.33f;
 				}
-				num6 += (player.earthAttack - num12) * hh;
+				artDamage += (player.earthAttack - artDefence) * hh;
 			}
 			if (player.art == Art.GaiBang)
 			{
 				hh = 1.45f;
-				num6 *= hh;
+				artDamage *= hh;
 			}
 			Skill skill = player.skill[(roundNum - 1) % 5];
-			float num13 = 0f;
-			float num3 = player.attack;
-			UseSkill(skill, ref num6, ref num3, ref num13);
-			num13 += num6 * 14.85f;
-			if (num3 > monster.defence)
+			float damage = 0f;
+			float attack = player.attack;
+			UseSkill(skill, ref artDamage, ref attack, ref damage);
+			damage += artDamage * 14.85f;
+			if (attack > monster.defence)
 			{
-				num13 += num3 - monster.defence;
+				damage += attack - monster.defence;
 			}
 			else
 			{
-				num13 += 1f;
+				damage += 1f;
 			}
 			string cd = string.Empty;
-			num13 *= UnityEngine.Random.Range(0.9f, 1.1f);
+			damage *= UnityEngine.Random.Range(0.9f, 1.1f);
 			if (skill.nickName == "越战越勇")
 			{
 				float heat = monster.hp / monster.maxHp;
 				if (heat < 0.6f)
 				{
 					float bonus = 0.6f - heat;
-					float per = 0.05f + num6 * 0.0001f * 0.009f;
-					num13 += num13 * per * (bonus * 100f);
+					float per = 0.05f + artDamage * 0.0001f * 0.009f;
+					damage += damage * per * (bonus * 100f);
 				}
 			}
-			if (ISCrit(player.crit, monster.critRisistance))
+			if (IsCrit(player.crit, monster.critRisistance))
 			{
-				num13 *= player.critTime;
+				damage *= player.critTime;
 				cd = "(<color=red>暴</color>)";
 			}
-			num13 *= 1f + player.heart8.currentLevel * 0.005f;
+			damage *= 1f + player.heart8.currentLevel * 0.005f;
 			if (skill.nickName == "天罚")
 			{
-				num13 += monster.hp * 0.12f;
+				damage += monster.hp * 0.12f;
 			}
 			else if (skill.nickName == "真·天罚")
 			{
-				num13 += monster.maxHp * 0.12f;
+				damage += monster.maxHp * 0.12f;
 			}
-			string msg = ConvertNum(num13) + "</color>点伤害" + cd;
-			monster.hp -= num13;
+			string msg = ConvertNum(damage) + "</color>点伤害" + cd;
+			monster.hp -= damage;
 			log.Add("[" + roundNum + "]你使出<color=green>" + skill.nickName + "</color>对怪物造成<color=green>" + msg);
-			logvalue.Add((long)num13);
+			logvalue.Add((long)damage);
 			if (monster.hp <= 0f)
 			{
 				Win(skill);
@@ -1062,18 +1061,18 @@ public class StartBattle : MonoBehaviour
 
 	private void AttackPlayer()
 	{
-		float num = 0f;
-		if (ISHit(monster.hitRate, player.dodge))
+		float damage = 0f;
+		if (IsHit(monster.hitRate, player.dodge))
 		{
 			if (monster.attack > player.defence)
 			{
-				num = monster.attack - player.defence;
+				damage = monster.attack - player.defence;
 			}
 			else
 			{
-				num = 1f;
+				damage = 1f;
 			}
-			float num4 = 0f;
+			float artDamage = 0f;
 			float tt = 1f;
 			if (monster.goldAttack > player.goldDefence)
 			{
@@ -1081,7 +1080,7 @@ public class StartBattle : MonoBehaviour
 				{
 					tt = 2.33f;
 				}
-				num4 += (monster.goldAttack - player.goldDefence) * tt;
+				artDamage += (monster.goldAttack - player.goldDefence) * tt;
 			}
 			tt = 1f;
 			if (monster.woodAttack > player.woodDefence)
@@ -1090,7 +1089,7 @@ public class StartBattle : MonoBehaviour
 				{
 					tt = 2.33f;
 				}
-				num4 += (monster.woodAttack - player.woodDefence) * tt;
+				artDamage += (monster.woodAttack - player.woodDefence) * tt;
 			}
 			tt = 1f;
 			if (monster.waterAttack > player.waterDefence)
@@ -1099,7 +1098,7 @@ public class StartBattle : MonoBehaviour
 				{
 					tt = 2.33f;
 				}
-				num4 += (monster.waterAttack - player.waterDefence) * tt;
+				artDamage += (monster.waterAttack - player.waterDefence) * tt;
 			}
 			tt = 1f;
 			if (monster.fireAttack > player.fireDefence)
@@ -1108,7 +1107,7 @@ public class StartBattle : MonoBehaviour
 				{
 					tt = 2.33f;
 				}
-				num4 += (monster.fireAttack - player.fireDefence) * tt;
+				artDamage += (monster.fireAttack - player.fireDefence) * tt;
 			}
 			tt = 1f;
 			if (monster.earthAttack > player.earthDefence)
@@ -1117,26 +1116,26 @@ public class StartBattle : MonoBehaviour
 				{
 					tt = 2.33f;
 				}
-				num4 += (monster.earthAttack - player.earthDefence) * tt;
+				artDamage += (monster.earthAttack - player.earthDefence) * tt;
 			}
 			if (monster.art == Art.GaiBang)
 			{
 				tt = 1.45f;
-				num4 *= tt;
+				artDamage *= tt;
 			}
-			num += num4 * 14.85f;
+			damage += artDamage * 14.85f;
 			string cd = string.Empty;
-			if (ISCrit(monster.crit, player.critRisistance))
+			if (IsCrit(monster.crit, player.critRisistance))
 			{
-				num *= monster.critTime;
+				damage *= monster.critTime;
 				cd = "(<color=red>暴</color>)";
 			}
-			num *= UnityEngine.Random.Range(0.9f, 1.1f);
-			num *= 1f - player.heart7.currentLevel * 0.002f;
-			string mg = ConvertNum(num) + "</color>点伤害" + cd;
-			player.hp -= num;
+			damage *= UnityEngine.Random.Range(0.9f, 1.1f);
+			damage *= 1f - player.heart7.currentLevel * 0.002f;
+			string mg = ConvertNum(damage) + "</color>点伤害" + cd;
+			player.hp -= damage;
 			log.Add("[" + roundNum + "]怪物使用<color=green>" + monster.skill + "</color>对你造成<color=green>" + mg);
-			logvalue.Add((long)num);
+			logvalue.Add((long)damage);
 			if (player.hp < 1f)
 			{
 				bool alive = true;
@@ -1165,7 +1164,7 @@ public class StartBattle : MonoBehaviour
 		else
 		{
 			log.Add("[" + roundNum + "]你闪避了怪物的攻击");
-			logvalue.Add(num);
+			logvalue.Add(damage);
 		}
 		roundNum++;
 		if (roundNum > player.maxRoundNum)
@@ -1182,11 +1181,11 @@ public class StartBattle : MonoBehaviour
 	private string ConvertNum(float num)
 	{
 		string str = string.Empty;
-		if ((double)num > 100000000.0)
+		if (num > 100000000.0)
 		{
 			str = (num * 1E-08).ToString("F2") + "亿";
 		}
-		else if ((double)num > 10000.0)
+		else if (num > 10000.0)
 		{
 			str = (num * 0.0001).ToString("F2") + "万";
 		}
@@ -1308,7 +1307,7 @@ public class StartBattle : MonoBehaviour
 				if (lc != null)
 				{
 					lc.wince = player.ce;
-					if ((float)cMap.currentIndex > lc.maxFloor)
+					if (cMap.currentIndex > lc.maxFloor)
 					{
 						lc.maxFloor = (int)cMap.currentIndex;
 					}
@@ -1393,7 +1392,7 @@ public class StartBattle : MonoBehaviour
 		cMap.maxIndex = monsterlist.Count - 1;
 		if (maptype == 1)
 		{
-			float ran = UnityEngine.Random.Range(1, (!((double)player.level > 30.0)) ? 4860 : 1458);
+			float ran = UnityEngine.Random.Range(1, player.level > 30f ? 1458 : 4860);
 			if (ran > 0f && ran < 27f)
 			{
 				monster.StrengthenAttack(MonsterStrength.Normal);
@@ -1474,7 +1473,7 @@ public class StartBattle : MonoBehaviour
 			{
 				monster.StrengthenExp(MonsterStrength.Lord);
 			}
-			else if ((double)ran == 240.0 || (double)ran == 300.0 || (double)ran == 390.0 || (double)ran == 466.0)
+			else if (ran == 240f || ran == 300f || ran == 390f || ran == 466f)
 			{
 				float ran2 = UnityEngine.Random.Range(1, 100);
 				ran = ((!(ran2 < 10f)) ? ((ran2 > 15f && ran2 < 35f) ? 390f : ((ran2 > 50f && ran2 < 80f) ? 300f : 240f)) : 466f);
@@ -1571,7 +1570,7 @@ public class StartBattle : MonoBehaviour
 		}
 		if (player.energy > count)
 		{
-			player.AddEnergy(0f - count, 126);
+			player.AddEnergy(-count, 126);
 		}
 		else
 		{
@@ -1622,37 +1621,37 @@ public class StartBattle : MonoBehaviour
 		}
 		else if (cMap.id == "5070103")
 		{
-			for (int num5 = 0; num5 < 102; num5++)
+			for (int i = 0; i < 102; i++)
 			{
-				monsterlist.Add(UIManager.manager.Loadconfig.GetMonster((5025000 + num5).ToString()));
+				monsterlist.Add(UIManager.manager.Loadconfig.GetMonster((5025000 + i).ToString()));
 			}
 		}
 		else if (cMap.id == "5070104")
 		{
-			for (int num4 = 0; num4 < 102; num4++)
+			for (int i = 0; i < 102; i++)
 			{
-				monsterlist.Add(UIManager.manager.Loadconfig.GetMonster((5025102 + num4).ToString()));
+				monsterlist.Add(UIManager.manager.Loadconfig.GetMonster((5025102 + i).ToString()));
 			}
 		}
 		else if (cMap.id == "5070105")
 		{
-			for (int num3 = 0; num3 < 102; num3++)
+			for (int i = 0; i < 102; i++)
 			{
-				monsterlist.Add(UIManager.manager.Loadconfig.GetMonster((5025204 + num3).ToString()));
+				monsterlist.Add(UIManager.manager.Loadconfig.GetMonster((5025204 + i).ToString()));
 			}
 		}
 		else if (cMap.id == "5070106")
 		{
-			for (int num2 = 0; num2 < 102; num2++)
+			for (int i = 0; i < 102; i++)
 			{
-				monsterlist.Add(UIManager.manager.Loadconfig.GetMonster((5025306 + num2).ToString()));
+				monsterlist.Add(UIManager.manager.Loadconfig.GetMonster((5025306 + i).ToString()));
 			}
 		}
 		else if (cMap.id == "5070107")
 		{
-			for (int num = 0; num < 102; num++)
+			for (int i = 0; i < 102; i++)
 			{
-				monsterlist.Add(UIManager.manager.Loadconfig.GetMonster((5025408 + num).ToString()));
+				monsterlist.Add(UIManager.manager.Loadconfig.GetMonster((5025408 + i).ToString()));
 			}
 		}
 		else
@@ -1721,7 +1720,7 @@ public class StartBattle : MonoBehaviour
 					if (key == "9001001")
 					{
 						float ran = UnityEngine.Random.Range(1, 26);
-						if ((double)ran >= 18.0 && (double)ran <= 22.0)
+						if (ran >= 18f && ran <= 22f)
 						{
 							continue;
 						}
@@ -1739,7 +1738,7 @@ public class StartBattle : MonoBehaviour
 							float.TryParse(tmpyb, out var dyb);
 							player.AddYB(dyb, 105);
 						}
-						else if ((double)item.madeType == 26.0)
+						else if (item.madeType == 26f)
 						{
 							if (CheckFood(item))
 							{
@@ -1751,7 +1750,7 @@ public class StartBattle : MonoBehaviour
 							UIManager.manager.knapsack.AddItem(item, true, 1, 8);
 						}
 					}
-					else if ((double)item.madeType == 26.0)
+					else if (item.madeType == 26f)
 					{
 						if (CheckFood(item))
 						{
@@ -1765,7 +1764,7 @@ public class StartBattle : MonoBehaviour
 					continue;
 				}
 				Equipment equip = new Equipment();
-				equip.CreatEquipment(quality, (int)((m.level >= (float)maxlv) ? minlv : m.level), m.nickName, m.boss ? 2 : 1, false);
+				equip.CreatEquipment(quality, (int)((m.level >= maxlv) ? minlv : m.level), m.nickName, m.boss ? 2 : 1, false);
 				temp = "在" + cMap.nickName + "得到 " + HelloBmob.manager.GetQualityColor(false, equip.qualityName.Count((char t) => t == '★'), equip.nickName);
 				HelloBmob.manager.ShowRollTip(temp);
 				UIManager.manager.knapsack.AddEquipment(equip);
@@ -1783,7 +1782,7 @@ public class StartBattle : MonoBehaviour
 			HelloBmob.manager.ShowRollTip(temp);
 			if (player.log.autoyb)
 			{
-				player.AddYB(100f * (float)pcount, 106);
+				player.AddYB(100f * pcount, 106);
 			}
 			else
 			{
@@ -1935,8 +1934,8 @@ public class StartBattle : MonoBehaviour
 						allhit += cvalue;
 						eround++;
 					}
-					cDamage = ((alldamage <= 1f) ? 0f : (alldamage / (float)mround));
-					cHit = ((allhit <= 1f) ? 0f : (allhit / (float)eround));
+					cDamage = ((alldamage <= 1f) ? 0f : (alldamage / mround));
+					cHit = ((allhit <= 1f) ? 0f : (allhit / eround));
 					index++;
 					UpdateUI();
 					yield return new WaitForSeconds(speed);
@@ -1991,7 +1990,7 @@ public class StartBattle : MonoBehaviour
 				GetComponentInParent<Canvas>().targetDisplay = 2;
 			}
 			int dcount = shiftcount;
-			if ((float)(dcount * k) > fc)
+			if (dcount * k > fc)
 			{
 				dcount = (int)fc % shiftcount;
 			}
@@ -2050,15 +2049,15 @@ public class StartBattle : MonoBehaviour
 				{
 					UIManager.manager.knapsack.AddItem(cItem, true, (int)item.Value, 11);
 				}
-				string tempshow3 = item.Key + (int)item.Value + "个";
-				HelloBmob.manager.ShowRollTip(tempshow3);
+				string tip = item.Key + (int)item.Value + "个";
+				HelloBmob.manager.ShowRollTip(tip);
 			}
 		}
 		UIManager.manager.PanelState(false);
 		UIManager.manager.SaveGame();
 	}
 
-	private bool ISHit(float hit, float dodge)
+	private bool IsHit(float hit, float dodge)
 	{
 		float ranhit = hit / (hit + 1.61f * dodge) * 100000f;
 		float ran = UnityEngine.Random.Range(0, 100000);
@@ -2069,7 +2068,7 @@ public class StartBattle : MonoBehaviour
 		return false;
 	}
 
-	private bool ISCrit(float crit, float critdistance)
+	private bool IsCrit(float crit, float critdistance)
 	{
 		float rancrit = crit / (critdistance * 10f) * 100000f;
 		float ran = UnityEngine.Random.Range(0, 100000);
@@ -2111,14 +2110,10 @@ public class StartBattle : MonoBehaviour
 		gem.Add(player.E12hole);
 		for (int i = 0; i < gem.Count; i++)
 		{
-			Item item = gem[i][0];
-			Item item2 = gem[i][1];
-			Item item3 = gem[i][2];
-			Item item4 = gem[i][3];
-			temp.Add(item);
-			temp.Add(item2);
-			temp.Add(item3);
-			temp.Add(item4);
+			temp.Add(gem[i][0]);
+			temp.Add(gem[i][1]);
+			temp.Add(gem[i][2]);
+			temp.Add(gem[i][3]);
 		}
 		return temp;
 	}
