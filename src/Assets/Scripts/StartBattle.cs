@@ -183,7 +183,7 @@ public class StartBattle : MonoBehaviour
 		{
 			hangup = true;
 			tran.Find("BGClick").gameObject.SetActive(false);
-			UIManager.manager.SelectDownFuction("Role");
+			UIManager.manager.SelectDownFunction("Role");
 		});
 		tran.Find("BGClick/HangUp2").GetComponent<Button>().onClick.AddListener(delegate
 		{

@@ -28,7 +28,7 @@ public class UIManager : MonoBehaviour
 
 	public Ranking ranklist;
 
-	private GetNetTime gnt;
+	private GetNetTime netTime;
 
 	private float cTime;
 
@@ -36,17 +36,17 @@ public class UIManager : MonoBehaviour
 
 	private float nextenergy = 50000f;
 
-	private float cctimer = 1200f;
+	private float priceTimer = 1200f;
 
 	private int nowselectSign = 1;
 
-	private int starttimetime;
+	private int frameCount;
 
-	private int endtimetime;
+	private int energyTicks;
 
 	private void Start()
 	{
-		this.gnt = Camera.main.GetComponent<GetNetTime>();
+		this.netTime = Camera.main.GetComponent<GetNetTime>();
 		UIManager.manager = this;
 		this.tran = base.transform;
 		this.tran.Find("StartGame/SureNickname/RandomSelectName").gameObject.SetActive(false);
@@ -57,21 +57,21 @@ public class UIManager : MonoBehaviour
 	{
 		float realtimeSinceStartup = Time.realtimeSinceStartup;
 		Player player = StartBattle.player;
-		this.starttimetime++;
+		this.frameCount++;
 		if (this.nextenergy < realtimeSinceStartup)
 		{
-			this.endtimetime++;
+			this.energyTicks++;
 			this.nextenergy = realtimeSinceStartup + 1f;
 			player.AddEnergy(player.excessenergy, 140);
 		}
 		if (realtimeSinceStartup - this.cTime >= 10f && StartBattle.player.level > 10f)
 		{
-			float num = realtimeSinceStartup - this.cTime;
-			string text = "欢迎回来\n外出期间恢复精力" + (int)num + "点";
+			float awayTime = realtimeSinceStartup - this.cTime;
+			string text = "欢迎回来\n外出期间恢复精力" + (int)awayTime + "点";
 			HelloBmob.manager.ShowTip(text, true, 0);
 			HelloBmob.manager.Log(text);
 			this.cTime = realtimeSinceStartup;
-			player.AddEnergy(player.excessenergy * num, 141);
+			player.AddEnergy(player.excessenergy * awayTime, 141);
 		}
 		else
 		{
@@ -82,10 +82,10 @@ public class UIManager : MonoBehaviour
 		{
 			this.savetimer = 1f;
 		}
-		this.cctimer -= 1f;
-		if (this.cctimer < 0f)
+		this.priceTimer -= 1f;
+		if (this.priceTimer < 0f)
 		{
-			this.cctimer = 1200f;
+			this.priceTimer = 1200f;
 			StartBattle.player.price = this.knapsack.itemList.Sum((Item t) => t.YBprice * t.count);
 		}
 	}
@@ -216,10 +216,8 @@ public class UIManager : MonoBehaviour
 				"\n"
 			});
 		}
-		string str3 = str;
-		str = str3 + "精力：" + (int)player.energy + "/" + (int)player.maxenergy + "\n金攻：<color=#f1f100ff>" + (int)player.goldAttack + text + "\n木攻：<color=#00a000ff>" + (int)player.woodAttack + text + "\n水攻：<color=#00c0ffff>" + (int)player.waterAttack + text + "\n火攻：<color=#c40000ff>" + (int)player.fireAttack + text + "\n土攻：<color=#c76114ff>" + (int)player.earthAttack + text + "\n魔核：" + player.killbosscount + "\n金币：" + this.ConvertNum(player.gold) + "\n当前经验：" + this.ConvertNum(player.exp);
-		str3 = str2;
-		str2 = str3 + "精力恢复：" + player.excessenergy.ToString("F2") + "点/s\n金防：<color=#f1f100ff>" + (int)player.goldDefence + text + "\n木防：<color=#00a000ff>" + (int)player.woodDefence + text + "\n水防：<color=#00c0ffff>" + (int)player.waterDefence + text + "\n火防：<color=#c40000ff>" + (int)player.fireDefence + text + "\n土防：<color=#c76114ff>" + (int)player.earthDefence + text + "\n魂魄：" + (long)player.killcount + "\n宝石积分：" + (int)player.log.gemstoneScore + "\n升级经验：" + this.ConvertNum(player.maxExp);
+		str += "精力：" + (int)player.energy + "/" + (int)player.maxenergy + "\n金攻：<color=#f1f100ff>" + (int)player.goldAttack + text + "\n木攻：<color=#00a000ff>" + (int)player.woodAttack + text + "\n水攻：<color=#00c0ffff>" + (int)player.waterAttack + text + "\n火攻：<color=#c40000ff>" + (int)player.fireAttack + text + "\n土攻：<color=#c76114ff>" + (int)player.earthAttack + text + "\n魔核：" + player.killbosscount + "\n金币：" + this.ConvertNum(player.gold) + "\n当前经验：" + this.ConvertNum(player.exp);
+		str2 += "精力恢复：" + player.excessenergy.ToString("F2") + "点/s\n金防：<color=#f1f100ff>" + (int)player.goldDefence + text + "\n木防：<color=#00a000ff>" + (int)player.woodDefence + text + "\n水防：<color=#00c0ffff>" + (int)player.waterDefence + text + "\n火防：<color=#c40000ff>" + (int)player.fireDefence + text + "\n土防：<color=#c76114ff>" + (int)player.earthDefence + text + "\n魂魄：" + (long)player.killcount + "\n宝石积分：" + (int)player.log.gemstoneScore + "\n升级经验：" + this.ConvertNum(player.maxExp);
 		if (details)
 		{
 			this.UseText("Role/State/BGClick/Left", str);
@@ -230,9 +228,9 @@ public class UIManager : MonoBehaviour
 			{
 				this.tran.Find("Role").gameObject.SetActive(true);
 			}
-			Button component = this.tran.Find("Role/State/BGClick/Return").GetComponent<Button>();
-			component.onClick.RemoveAllListeners();
-			component.onClick.AddListener(delegate()
+			Button returnButton = this.tran.Find("Role/State/BGClick/Return").GetComponent<Button>();
+			returnButton.onClick.RemoveAllListeners();
+			returnButton.onClick.AddListener(delegate()
 			{
 				if (this.nowselectSign != 1)
 				{
@@ -294,10 +292,7 @@ public class UIManager : MonoBehaviour
 		}
 		else
 		{
-			HelloBmob manager = HelloBmob.manager;
-			bool flag = false;
-			string qualityName = player.equipmentlist[smalltype].qualityName;
-			text = manager.GetQualityColor(flag, qualityName.Count((char t) => t == '★'), equipment.NewName() + player.equipmentlist[smalltype].nickName);
+			text = HelloBmob.manager.GetQualityColor(false, equipment.qualityName.Count((char t) => t == '★'), equipment.NewName() + equipment.nickName);
 		}
 		this.tran.Find("Role/State/EquipmentItem" + smalltype + "/Name").GetComponent<Text>().text = text;
 	}
@@ -324,30 +319,30 @@ public class UIManager : MonoBehaviour
 
 	private void RegisterDownFunction()
 	{
-		this.SelectDownFuction("Role");
+		this.SelectDownFunction("Role");
 		this.tran.Find("DownFunction/Fight").GetComponent<Button>().onClick.AddListener(delegate()
 		{
-			this.SelectDownFuction("Fight");
+			this.SelectDownFunction("Fight");
 		});
 		this.tran.Find("DownFunction/Role").GetComponent<Button>().onClick.AddListener(delegate()
 		{
-			this.SelectDownFuction("Role");
+			this.SelectDownFunction("Role");
 		});
 		this.tran.Find("DownFunction/Article").GetComponent<Button>().onClick.AddListener(delegate()
 		{
-			this.SelectDownFuction("Article");
+			this.SelectDownFunction("Article");
 		});
 		this.tran.Find("DownFunction/Shop").GetComponent<Button>().onClick.AddListener(delegate()
 		{
-			this.SelectDownFuction("Shop");
+			this.SelectDownFunction("Shop");
 		});
 		this.tran.Find("DownFunction/Other").GetComponent<Button>().onClick.AddListener(delegate()
 		{
-			this.SelectDownFuction("Other");
+			this.SelectDownFunction("Other");
 		});
 	}
 
-	public void SelectDownFuction(string nowselect)
+	public void SelectDownFunction(string nowselect)
 	{
 		StartBattle.player.CalculateBaseAttribute();
 		List<string> list = new List<string>
@@ -362,23 +357,15 @@ public class UIManager : MonoBehaviour
 		{
 			nowselect = list[0];
 		}
-		bool flag = false;
-		bool activeInHierarchy = this.tran.Find("Fight").GetComponent<StartBattle>().hangup;
+		bool hangup = this.tran.Find("Fight").GetComponent<StartBattle>().hangup;
 		for (int i = 0; i < list.Count; i++)
 		{
 			string text = list[i];
-			if (nowselect == text)
+			bool selected = nowselect == text;
+			this.tran.Find("UpFunction/FunctionBar_" + text).gameObject.SetActive(selected);
+			if (!hangup || text != "Fight")
 			{
-				flag = true;
-			}
-			else
-			{
-				flag = false;
-			}
-			this.tran.Find("UpFunction/FunctionBar_" + text).gameObject.SetActive(flag);
-			if (!activeInHierarchy || text != "Fight")
-			{
-				this.tran.Find(text).gameObject.SetActive(flag);
+				this.tran.Find(text).gameObject.SetActive(selected);
 			}
 		}
 		this.nowselectSign = 2;
@@ -394,7 +381,7 @@ public class UIManager : MonoBehaviour
 		}
 		else if (nowselect == "Fight")
 		{
-			if (activeInHierarchy)
+			if (hangup)
 			{
 				this.tran.Find("Fight/BGClick").gameObject.SetActive(true);
 			}
@@ -421,11 +408,11 @@ public class UIManager : MonoBehaviour
 		{
 			this.tran.Find("Fight/BigLog").gameObject.SetActive(false);
 		}
-		bool flag2 = nowselect == "Role";
+		bool roleSelected = nowselect == "Role";
 		HelloBmob.manager.mainUI = (nowselect == "Role");
-		this.tran.Find("BG/big").gameObject.SetActive(!flag2);
-		this.tran.Find("BG/smallA").gameObject.SetActive(flag2);
-		this.tran.Find("BG/smallB").gameObject.SetActive(flag2);
+		this.tran.Find("BG/big").gameObject.SetActive(!roleSelected);
+		this.tran.Find("BG/smallA").gameObject.SetActive(roleSelected);
+		this.tran.Find("BG/smallB").gameObject.SetActive(roleSelected);
 		this.tran.Find("Fight/Tip").gameObject.SetActive(false);
 		this.tran.Find("ShowObject").gameObject.SetActive(false);
 	}
@@ -449,7 +436,7 @@ public class UIManager : MonoBehaviour
 		player.log.version = Application.version;
 		if (this.savetimer < 2f && !cloud)
 		{
-			this.gnt.EncryptionTimer();
+			this.netTime.EncryptionTimer();
 		}
 		if (!player.equipmentlist[10].use)
 		{
@@ -502,15 +489,15 @@ public class UIManager : MonoBehaviour
 		{
 			this.Loadconfig.LoadSkill(true);
 			DateTime networkTime = Camera.main.GetComponent<GetNetTime>().GetNetworkTime();
-			string text2 = networkTime.ToString(GetNetTime.timeformat);
-			StartBattle.player.log.exittime = EncryptionCode.Encrypt(text2);
+			string now = networkTime.ToString(GetNetTime.timeformat);
+			StartBattle.player.log.exittime = EncryptionCode.Encrypt(now);
 			StartBattle.player.nickName = "村里的希望";
 			StartBattle.player.critTime = 1.5f;
 			StartBattle.player.hpAbsorb = 0f;
-			StartBattle.player.log.signlist.Add(EncryptionCode.Encrypt(text2));
+			StartBattle.player.log.signlist.Add(EncryptionCode.Encrypt(now));
 			StartBattle.player.bl.Add(new BuyLog());
 			StartBattle.player.SetBuylog();
-			StartBattle.player.log.birthtime = text2;
+			StartBattle.player.log.birthtime = now;
 			StartBattle.player.md5 = SignatureVerify.myHash;
 			this.ShowBlackBG(true);
 			increment.ChangeIcon(null);
@@ -522,8 +509,8 @@ public class UIManager : MonoBehaviour
 			this.Enter();
 			if (!string.IsNullOrEmpty(StartBattle.player.log.version))
 			{
-				float num;
-				if (float.TryParse(StartBattle.player.log.version.Replace(".", string.Empty), out num) && num > 100f && num <= 1115f)
+				float version;
+				if (float.TryParse(StartBattle.player.log.version.Replace(".", string.Empty), out version) && version > 100f && version <= 1115f)
 				{
 					StartBattle.player.luck = 0f;
 				}
@@ -583,17 +570,14 @@ public class UIManager : MonoBehaviour
 		this.RegisterTopFunction();
 		player.SetHeartMaxLevel(255);
 		DateTime networkTime = Camera.main.GetComponent<GetNetTime>().GetNetworkTime();
-		this.gnt.DecryptTimer(networkTime);
+		this.netTime.DecryptTimer(networkTime);
 		this.RegisterDownFunction();
 		this.nextenergy = 0f;
 	}
 
 	public string GetID()
 	{
-		LogSetting log = StartBattle.player.log;
-		int makeitemcount = log.makeitemcount;
-		log.makeitemcount = makeitemcount + 1;
-		string text = makeitemcount.ToString().PadLeft(5, '0');
+		string text = (StartBattle.player.log.makeitemcount++).ToString().PadLeft(5, '0');
 		return SystemInfo.deviceUniqueIdentifier.Substring(0, 6) + text + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
 	}
 
