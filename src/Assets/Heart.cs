@@ -185,11 +185,10 @@ public class Heart
 
     private void ShowSkill(Skill skill,bool select,int index=-1)
 	{
-		bool flag = select;
 		if (select) {
             bool interactable = skill.use;
 			Button button = UIManager.manager.tran.Find ("Role/ShowSkill/Selection").GetComponent<Button> ();
-			bool flag2 = true;
+			bool canSelect = true;
             if(StartBattle.player.heart1.skill1.id != skill.id)
             {
                 int art = (int)StartBattle.player.art;
@@ -197,7 +196,7 @@ public class Heart
                 {
                     if (skill.targetCount != art)
                     {
-                        flag2 = false;
+                        canSelect = false;
                         HelloBmob.manager.ShowRollTip("无法使用其他门派的技能");
                     }
                 }
@@ -205,23 +204,23 @@ public class Heart
             if (StartBattle.player.skill.FirstOrDefault((Skill t) => t.nickName == skill.nickName)!=null && skill.nickName != "基本剑术")
             {
                 HelloBmob.manager.ShowRollTip("技能列表已经有这个技能了");
-                flag2 = false;
+                canSelect = false;
             }
             if (skill.nickName.Contains("天罚"))
             {
                 if (StartBattle.player.skill.FirstOrDefault((Skill t) => t.nickName.Contains("天罚")) != null)
                 {
                     HelloBmob.manager.ShowRollTip("技能列表已经有这个技能了");
-                    flag2 = false;
+                    canSelect = false;
                 }
             }              
             if (skill.introduce.Contains("被动"))
-                flag2 = false;
-            button.interactable=flag2;
+                canSelect = false;
+            button.interactable=canSelect;
 			button.onClick.RemoveAllListeners ();
             button.onClick.AddListener(() => { SelectSkill(index, skill, interactable); });
 		}
-		UIManager.manager.tran.Find ("Role/ShowSkill/Selection").gameObject.SetActive (flag);
+		UIManager.manager.tran.Find ("Role/ShowSkill/Selection").gameObject.SetActive (select);
 		UIManager.manager.tran.Find ("Role/ShowSkill").gameObject.SetActive (true);
 		UIManager.manager.UseText ("Role/ShowSkill/Name", skill.nickName);
 		UIManager.manager.UseText ("Role/ShowSkill/Introduce", skill.introduce);

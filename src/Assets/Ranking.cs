@@ -13,7 +13,7 @@ public class Ranking : MonoBehaviour
 
     public RankType ranktype;
 
-    string s;
+    string rankText;
 
     void Start()
     {
@@ -75,49 +75,43 @@ public class Ranking : MonoBehaviour
         }
         currentPage = Mathf.Clamp(currentPage, 1, 9);
 
-        int mAa = (currentPage - 1) * 12;
-        int mEe = mAa + 12;
-        if (currentPage >= 9 || mEe > 199)
+        int start = (currentPage - 1) * 12;
+        int end = start + 12;
+        if (currentPage >= 9 || end > 199)
         {
-            mEe = mAa + 4;
+            end = start + 4;
         }
         int index = 0;
 
-        if (mAa < 0)
+        if (start < 0)
         {
-            mAa = 0;
+            start = 0;
         }
 
-        string lv = string.Empty;
-        string[] aa = Regex.Split(s, "#######", RegexOptions.IgnoreCase);
-        string ii = string.Empty;
-        int m = 0;
+        string score = string.Empty;
+        string[] lists = Regex.Split(rankText, "#######", RegexOptions.IgnoreCase);
+        string list = string.Empty;
         switch (ranktype)
         {
             case RankType.RankLevel:
-                m = 0;
-                ii = aa[m];
+                list = lists[0];
                 break;
             case RankType.RankCe:
-                m = 1;
-                ii = aa[m];
+                list = lists[1];
                 break;
             case RankType.RankAnswer:
-                m = 2;
-                ii = aa[m];
+                list = lists[2];
                 break;
             case RankType.RankPVP:
-                m = 3;
-                ii = aa[m];
+                list = lists[3];
                 break;
             case RankType.RankEndless:
-                m = 4;
-                ii = aa[m];
+                list = lists[4];
                 break;
         }
         List<RankPlayer> inRankPlayers = new List<RankPlayer>();
-        string[] bb = Regex.Split(ii, "PPP", RegexOptions.IgnoreCase);
-        foreach (var item in bb)
+        string[] entries = Regex.Split(list, "PPP", RegexOptions.IgnoreCase);
+        foreach (var item in entries)
         {
             if (item.Length > 20)
             {
@@ -126,7 +120,7 @@ public class Ranking : MonoBehaviour
         }
 
         List<string> nickname = new List<string>();
-        for (int i = mAa; i < mEe; i++)
+        for (int i = start; i < end; i++)
         {
             index++;
             if (i < inRankPlayers.Count)
@@ -139,19 +133,19 @@ public class Ranking : MonoBehaviour
                 switch (ranktype)
                 {
                     case RankType.RankLevel:
-                        lv = mb.level.ToString();
+                        score = mb.level.ToString();
                         break;
                     case RankType.RankCe:
-                        lv = mb.ce.ToString();
+                        score = mb.ce.ToString();
                         break;
                     case RankType.RankAnswer:
-                        lv = mb.answerScore.ToString();
+                        score = mb.answerScore.ToString();
                         break;
                     case RankType.RankPVP:
-                        lv = mb.pvpScore.ToString();
+                        score = mb.pvpScore.ToString();
                         break;
                     case RankType.RankEndless:
-                        lv = mb.endlessScore.ToString();
+                        score = mb.endlessScore.ToString();
                         break;
                 }
 
@@ -182,7 +176,7 @@ public class Ranking : MonoBehaviour
 
                 transform.Find("Ranklist/RankItem" + index + "/Name").GetComponent<Text>().text = mb.nickname;
                 transform.Find("Ranklist/RankItem" + index + "/Art").GetComponent<Text>().text = mb.artstr;
-                transform.Find("Ranklist/RankItem" + index + "/Grade").GetComponent<Text>().text = ((int)float.Parse(lv)).ToString();
+                transform.Find("Ranklist/RankItem" + index + "/Grade").GetComponent<Text>().text = ((int)float.Parse(score)).ToString();
 
                 transform.Find("Ranklist/RankItem" + index).gameObject.SetActive(true);
             }
@@ -195,9 +189,9 @@ public class Ranking : MonoBehaviour
                 }
             }
         }
-        if (mEe % 12 != 0)
+        if (end % 12 != 0)
         {
-            for (int i = mEe; i < 12 + mAa; i++)
+            for (int i = end; i < 12 + start; i++)
             {
                 index++;
                 transform.Find("Ranklist/RankItem" + index).gameObject.SetActive(false);
@@ -211,7 +205,7 @@ public class Ranking : MonoBehaviour
     public void Open(string str)
     {
         gameObject.SetActive(true);
-        s= EncryptionCode.DecryptionRank(str);
+        rankText= EncryptionCode.DecryptionRank(str);
         Page(3);
     }
 }

@@ -110,14 +110,14 @@ public class GetNetTime : MonoBehaviour
             HelloBmob.manager.QuestionLog(7, "时间异常\n" + dt.ToString(timeformat));
             return;
         }
-        string chengingcha = EncryptionCode.Encrypt(dt.ToString("yyyy-MM-dd"));
-        if (StartBattle.player.log.signlist.Contains(chengingcha))
+        string signDate = EncryptionCode.Encrypt(dt.ToString("yyyy-MM-dd"));
+        if (StartBattle.player.log.signlist.Contains(signDate))
         {
             HelloBmob.manager.ShowRollTip("你已经签到过了");
         }
         else
         {
-            StartBattle.player.ResetDay(chengingcha);
+            StartBattle.player.ResetDay(signDate);
             int id = 6001394;
             //每月签到
             int count = (StartBattle.player.log.signlist.Count - 1) % 30;
