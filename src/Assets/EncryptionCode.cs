@@ -46,7 +46,7 @@ public class EncryptionCode
     {
         if (string.IsNullOrEmpty(zippedString) || zippedString.Length==0)
             return string.Empty;
-        byte[] _byte = Convert.FromBase64String(zippedString.ToString());
+        byte[] _byte = Convert.FromBase64String(zippedString);
         if (zippedString.Contains("H4sIAAAAAAA"))
             return Encoding.UTF8.GetString(Decompress(_byte));
         const string key = "KEY_HERE";// 密钥
@@ -73,7 +73,7 @@ public class EncryptionCode
             }
         }
     }
-    private static byte[] Compresss(byte[] rawData)
+    private static byte[] Compress(byte[] rawData)
     {
         MemoryStream ms = new MemoryStream();
         GZipStream compressedzipStream = new GZipStream(ms, CompressionMode.Compress, true);

@@ -76,12 +76,10 @@ public class Loading : MonoBehaviour
     private IEnumerator StartLoading()
     {
         float i = 0;
-        float pro = 0;
         async = SceneManager.LoadSceneAsync(loadName);
         async.allowSceneActivation = false;
         while (i < 100)
         {
-            pro = async.progress;
             if (i < async.progress * 100)
             {
                 i++;

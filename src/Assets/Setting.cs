@@ -76,7 +76,7 @@ public class Setting : MonoBehaviour
 
     public void Exit(bool sure=false)
     {
-        bool canDo = sure ? true : false;
+        bool canDo = sure;
         if (!string.IsNullOrEmpty(previousExitState) && previousExitState == EventSystem.current.currentSelectedGameObject.name)
         {
             canDo = true;

@@ -187,11 +187,11 @@ public class Increment
 								{
 									if (k > 9018000 && k <= 9022009)
 									{
-										StartBattle.player.holelist[i][j] = DragUI.NewMethod(item, index + 1, true);
+										StartBattle.player.holelist[i][j] = DragUI.ChangeAttribute(item, index + 1, true);
 									}
 									else if (k > 9008000 && k <= 9012009)
 									{
-										StartBattle.player.holelist[i][j] = DragUI.NewMethod(item, index + 1, true);
+										StartBattle.player.holelist[i][j] = DragUI.ChangeAttribute(item, index + 1, true);
 									}
 								}
 							}

@@ -115,40 +115,40 @@ public class DragUI:MonoBehaviour{
 			gold.GetComponentInChildren<Text>().text="转换为金属性";
 			gold.onClick.RemoveAllListeners();
 			gold.onClick.AddListener(()=>{
-				NewMethod(item,1);
+				ChangeAttribute(item,1);
 			});
 			Button wood=tras.GetChild(2).GetComponent<Button>();
 			wood.GetComponentInChildren<Text>().text="转换为木属性";
 			wood.onClick.RemoveAllListeners();
 			wood.onClick.AddListener(()=>{
-				NewMethod(item,2);
+				ChangeAttribute(item,2);
 			});
 			Button water=tras.GetChild(3).GetComponent<Button>();
 			water.GetComponentInChildren<Text>().text="转换为水属性";
 			water.onClick.RemoveAllListeners();
 			water.onClick.AddListener(()=>{
-				NewMethod(item,3);
+				ChangeAttribute(item,3);
 			});
 			Button fire=tras.GetChild(4).GetComponent<Button>();
 			fire.GetComponentInChildren<Text>().text="转换为火属性";
 			fire.onClick.RemoveAllListeners();
 			fire.onClick.AddListener(()=>{
-				NewMethod(item,4);
+				ChangeAttribute(item,4);
 			});
 			Button earth=tras.GetChild(5).GetComponent<Button>();
 			earth.GetComponentInChildren<Text>().text="转换为土属性";
 			earth.onClick.RemoveAllListeners();
 			earth.onClick.AddListener(()=>{
-				NewMethod(item,5);
+				ChangeAttribute(item,5);
 			});
 		}
 	}
 	/// <returns>消耗后得到的物品</returns>
-	public static Item NewMethod(Item item,int index,bool use=false){
+	public static Item ChangeAttribute(Item item,int index,bool use=false){
 		if(item!=null&&item.count>0){
-			Item dicechange=UIManager.manager.GetBagItem("属性转换符");
+			Item converter=UIManager.manager.GetBagItem("属性转换符");
 			if(use==false){
-				if(dicechange==null||dicechange.count<1){
+				if(converter==null||converter.count<1){
 					HelloBmob.manager.ShowRollTip("需要消耗属性转换符一张");
 					return null;
 				}
@@ -179,7 +179,7 @@ public class DragUI:MonoBehaviour{
 				return get;
 			}
 			UIManager.manager.knapsack.AddItem(item,false,1,92);
-			UIManager.manager.knapsack.AddItem(dicechange,false,1,93);
+			UIManager.manager.knapsack.AddItem(converter,false,1,93);
 			UIManager.manager.knapsack.AddItem(get,true,1,94);
 			HelloBmob.manager.ShowRollTip("转换成功");
 		}
@@ -271,8 +271,8 @@ public class DragUI:MonoBehaviour{
 	void AddStr(string addstr,ref string target,bool add,string p){
 		if(!target.Contains(addstr)){
 			target+=addstr;
-			float dp3=float.Parse(p)/1000000;
-			target+=dp3.ToString("P");
+			float rate=float.Parse(p)/1000000;
+			target+=rate.ToString("P");
 			if(add){
 				target+="、\n";
 			}
@@ -282,10 +282,10 @@ public class DragUI:MonoBehaviour{
 		Button clear=tran.Find("QuickEat").GetComponent<Button>();
 		clear.onClick.RemoveAllListeners();
 		clear.onClick.AddListener(()=>{
-			QuickEatSure1(true);
+			QuickEatPlan(true);
 		});
 	}
-	public void QuickEatSure1(bool sure){
+	public void QuickEatPlan(bool sure){
 		Player player=StartBattle.player;
 			float dis_energy=player.maxenergy-player.energy;//需要恢复的精力
 			float max_energy=player.maxenergy;

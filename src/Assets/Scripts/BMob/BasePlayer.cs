@@ -222,8 +222,8 @@ public class BasePlayer : BaseRole {
                 }
             }
         }
-		int tempAsh = (int)rb;
-		if (tempAsh > 1) {
+		int rebirth = (int)rb;
+		if (rebirth > 1) {
 			allPoint += 384f;
 		}
         allPoint += answerScore * 10;//答题奖励永久加属性
@@ -249,33 +249,33 @@ public class BasePlayer : BaseRole {
         crit += eCrit + baseCrit;
         critRisistance += eCritRisistance + baseCritRisistance;
 
-        if (tempAsh > 0)
+        if (rebirth > 0)
         {
-            switch ((int)art)
+            switch (art)
             {
-                case 0:           //少林
+                case Art.ShaoLin:
                     hitRate *= 1.05f;
                     crit *= 1.05f;
                     break;
-                case 1:            //星宿
+                case Art.XingXiu:
                     attack *= 1.07f;
                     defence *= 1.07f;
                     maxHp *= 1.07f;
                     break;
-                case 2:            //天山
+                case Art.TianShan:
                     attack *= 1.07f;
                     crit *= 1.05f;
                     break;
-                case 3:            //明教
+                case Art.MingJiao:
                     defence *= 1.105f;
                     maxHp *= 1.105f;
                     break;
-                case 4:            //慕容
+                case Art.MuRong:
                     hitRate *= 1.04f;
                     dodge *= 1.04f;
 					crit*=1.035f;
                     break;
-                case 5:           //丐帮
+                case Art.GaiBang:
                     dodge *= 1.02f;
                     attack *= 1.02f;
                     defence *= 1.02f;
@@ -285,32 +285,32 @@ public class BasePlayer : BaseRole {
                     break;
             }
         }
-        if (tempAsh > 2)
+        if (rebirth > 2)
         {
 
-			switch((int)art)
+			switch(art)
 			{
-			case 0:    //金攻石
+			case Art.ShaoLin:    //金攻石
 				goldAttack += 5000;
                 goldDefence += 2316;
 				break;
-			case 1:    //木攻石
+			case Art.XingXiu:    //木攻石
 				woodAttack+=5000;
 				woodDefence+=2316;
 				break;
-			case 2:    //水攻石
+			case Art.TianShan:    //水攻石
 				waterAttack+=5000;
 				waterDefence+=2316;
 				break;
-			case 3:    //火攻石
+			case Art.MingJiao:    //火攻石
 				fireAttack+=5000;
 				fireDefence+=2316;
 				break;
-			case 4:    //土攻石
+			case Art.MuRong:    //土攻石
 				earthAttack+=5000;
 				earthDefence+=2316;
 				break;
-			case 5:
+			case Art.GaiBang:
 				goldAttack+=1600;
 				woodAttack+=1600;
 				waterAttack+=1600;

@@ -211,7 +211,7 @@ public class Reward
 /// 收集物品数据
 /// </summary>
 [System.Serializable]
-public class CollcetionItem
+public class CollectionItem
 {
 }
 /// <summary>
