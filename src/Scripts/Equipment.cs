@@ -727,7 +727,7 @@ public void CreatEquipment(int _madeType,int lv,string made="",int mq=-1,bool go
             up.onClick.AddListener(delegate()
             {
                 page--;
-                NewMethod(tran, holelist, show, page, false);
+                ShowGemPage(tran, holelist, show, page, false);
 
             });
             Button down = tran.Find("ShowObject/InlayEquipment/SelectGem/Down").GetComponent<Button>();
@@ -736,9 +736,9 @@ public void CreatEquipment(int _madeType,int lv,string made="",int mq=-1,bool go
             down.onClick.AddListener(delegate()
             {
                 page++;
-                NewMethod(tran, holelist, show, page, false);
+                ShowGemPage(tran, holelist, show, page, false);
             });
-            NewMethod(tran, holelist, show, page, true);
+            ShowGemPage(tran, holelist, show, page, true);
 
 
 
@@ -854,7 +854,7 @@ public void CreatEquipment(int _madeType,int lv,string made="",int mq=-1,bool go
         });
     }
     //动态显示宝石
-    private void NewMethod(Transform tran, List<Item> holelist, List<Item> show, int page, bool close)
+    private void ShowGemPage(Transform tran, List<Item> holelist, List<Item> show, int page, bool close)
     {
 
 

@@ -11,7 +11,7 @@ using Random = UnityEngine.Random;
 public class Player : BasePlayer
 {
 
-    private int MAXEXP;
+    private int maxExpTimes;
     public int md5;
     public bool cdk = true;
     private int cvip;
@@ -105,7 +105,7 @@ public class Player : BasePlayer
             SelectNode("Achievement");
         });
         InitArt();
-        MAXEXP = (int)rb * 5 + 5;
+        maxExpTimes = (int)rb * 5 + 5;
         Button vipbu = UIManager.manager.tran.Find("Role/Blessing/VIPView").GetComponent<Button>();
         vipbu.onClick.AddListener(ShowVIP);
         Button vipgold = UIManager.manager.tran.Find("Role/Blessing/VIPViewPanel/Gold").GetComponent<Button>();
@@ -304,8 +304,8 @@ public class Player : BasePlayer
 
     private void ShowVIP()
     {
-        string num1 = string.Empty;
-        string num2 = string.Empty;
+        string upText = string.Empty;
+        string downText = string.Empty;
         string text = "<size=45><color=yellow>VIP" + cvip + "专享礼包</color></size>\n";
         if (cvip == 0)
         {
@@ -313,41 +313,41 @@ public class Player : BasePlayer
         }
         if (cvip == 12)
         {
-            num1 = "黄金特权";
-            num2 = "VIP12专享礼包";
+            upText = "黄金特权";
+            downText = "VIP12专享礼包";
         }
         else if (cvip == 13)
         {
             text = "<size=45><color=yellow>黄金礼包</color></size>\n\n";
-            num1 = "黄金特权";
-            num2 = "VIP12特权";
+            upText = "黄金特权";
+            downText = "VIP12特权";
         }
         else if (cvip == 14)
         {
             text = "<size=45><color=yellow>钻石礼包</color></size>\n\n";
-            num1 = "钻石特权";
-            num2 = "黄金特权";
+            upText = "钻石特权";
+            downText = "黄金特权";
         }
         else if (cvip < 15 && cvip >= 0)
         {
             if (cvip == 0)
             {
-                num2 = "首充礼包";
+                downText = "首充礼包";
             }
             else
             {
-                num2 = "VIP" + cvip + "专享礼包";
+                downText = "VIP" + cvip + "专享礼包";
             }
-            num1 = "VIP" + (cvip + 1) + "专享礼包";
+            upText = "VIP" + (cvip + 1) + "专享礼包";
         }
         else
         {
             return;
         }
-        UIManager.manager.tran.Find("Role/Blessing/VIPViewPanel/VIPViewUp/Text").GetComponent<Text>().text = num1;
-        UIManager.manager.tran.Find("Role/Blessing/VIPViewPanel/VIPViewDown/Text").GetComponent<Text>().text = num2;
+        UIManager.manager.tran.Find("Role/Blessing/VIPViewPanel/VIPViewUp/Text").GetComponent<Text>().text = upText;
+        UIManager.manager.tran.Find("Role/Blessing/VIPViewPanel/VIPViewDown/Text").GetComponent<Text>().text = downText;
         string[] vips = Resources.Load<TextAsset>("Config/Card").text.Split('#');
-        string[] vipss = vips[1].Split(',');
+        string[] itemIds = vips[1].Split(',');
         string[] item;
         switch (cvip)
         {
@@ -365,7 +365,7 @@ public class Player : BasePlayer
             {
                 continue;
             }
-            Item p = UIManager.manager.GetItem(vipss[i], 1);
+            Item p = UIManager.manager.GetItem(itemIds[i], 1);
             if (p != null && p.id != "6001362")
             {
                 text += HelloBmob.manager.GetQualityColor(false, p.quality, p.nickName) + "*" + count + "\n";
@@ -414,7 +414,7 @@ public class Player : BasePlayer
                 qy = 5;
                 break;
         }
-        string vn = "VIP" + (cvip == 0 ? "首充礼包" : cvip.ToString());
+        string vipName = "VIP" + (cvip == 0 ? "首充礼包" : cvip.ToString());
         if (cvip == 13)
         {
             text = "<size=45><color=yellow>黄金礼包每日可领取\n</color></size>\n" +
@@ -435,7 +435,7 @@ public class Player : BasePlayer
         }
         else
         {
-            text += "\n<color=orange>" + vn + "特权</color>\n签到可获得" + qy + "倍奖励\n每日可领取:" + item[33];
+            text += "\n<color=orange>" + vipName + "特权</color>\n签到可获得" + qy + "倍奖励\n每日可领取:" + item[33];
         }
         UIManager.manager.tran.Find("Role/Blessing/VIPViewPanel/Text").GetComponent<Text>().text = text;
         UIManager.manager.tran.Find("Role/Blessing/VIPViewPanel").gameObject.SetActive(true);
@@ -625,12 +625,12 @@ public class Player : BasePlayer
                 num = 1;
                 break;
         }
-        int artqh = (int)StartBattle.player.artifact2;
-        if (artqh > 0)
+        int artifactLevel = (int)StartBattle.player.artifact2;
+        if (artifactLevel > 0)
         {
-            num = artqh * 2.9f + quality * 0.29f;
+            num = artifactLevel * 2.9f + quality * 0.29f;
         }
-        equipment.nickName = (artqh > 0 ? "+" + artqh : string.Empty) + text[2];
+        equipment.nickName = (artifactLevel > 0 ? "+" + artifactLevel : string.Empty) + text[2];
         equipment.attack = float.Parse(text[8]) * num;
         equipment.hitRate = float.Parse(text[9]) * num;
         equipment.crit = float.Parse(text[10]) * num;
@@ -872,7 +872,7 @@ public class Player : BasePlayer
     public void AddYB(float count, int type)
     {
         buylog.LogADD(type.ToString(), (long)count, count > 0);
-        YB += (float)(int)count;
+        YB += (int)count;
         UIManager.manager.UpdateTopUI(false, false);
     }
 
@@ -904,7 +904,7 @@ public class Player : BasePlayer
                 level += 1;
                 Levelup();
             }
-            exp = exp > maxExp * MAXEXP ? maxExp * MAXEXP : exp;//满级的exp
+            exp = exp > maxExp * maxExpTimes ? maxExp * maxExpTimes : exp;//满级的exp
         }
     }
 
@@ -1448,8 +1448,8 @@ public class Player : BasePlayer
 
     public bool Transfer()
     {
-        float mokila = float.PositiveInfinity;
-        float mokilb = float.PositiveInfinity;
+        float needKill = float.PositiveInfinity;
+        float needBossKill = float.PositiveInfinity;
         string nicknamev = "无";
         string nicknamex = "无";
         string nicknamey = "无";
@@ -1461,8 +1461,8 @@ public class Player : BasePlayer
         {
             case 59:
                 title += "筑基";
-                mokila = 20000;
-                mokilb = 30;
+                needKill = 20000;
+                needBossKill = 30;
                 nicknamev = "小魔石";
                 nicknamex = "强化石";
                 nicknamey = "碎石头";
@@ -1472,8 +1472,8 @@ public class Player : BasePlayer
                 break;
             case 89:
                 title += "结丹";
-                mokila = 150000;
-                mokilb = 200;
+                needKill = 150000;
+                needBossKill = 200;
                 nicknamev = "极冰石胆";
                 nicknamex = "重铸石";
                 nicknamey = "空冥石";
@@ -1483,8 +1483,8 @@ public class Player : BasePlayer
                 break;
             case 119:
                 title += "元婴";
-                mokila = 1500000f - (this.endlessScore - 45f) * 10000f;
-                mokilb = 4200;
+                needKill = 1500000f - (this.endlessScore - 45f) * 10000f;
+                needBossKill = 4200;
                 nicknamev = "天罚残页";
                 nicknamex = "龙血石";
                 nicknamey = "龙鳞";
@@ -1514,9 +1514,9 @@ public class Player : BasePlayer
         Item temp = UIManager.manager.GetBagItem(nicknamev);
         Item temp1 = UIManager.manager.GetBagItem(nicknamex);
         Item temp2 = UIManager.manager.GetBagItem(nicknamey);
-        switch ((int)rb)
+        switch (rb)
         {
-            case 1:
+            case Rebirth.One:
                 if (equipmentlist[11].level < 30)
                 {
                     HelloBmob.manager.ShowRollTip("转职任务1:需要将暗器等级提升至30级");
@@ -1528,7 +1528,7 @@ public class Player : BasePlayer
                     return false;
                 }
                 break;
-            case 2:
+            case Rebirth.Two:
                 if (heart1.currentLevel < 100 || heart2.currentLevel < 100 || heart3.currentLevel < 100 || heart4.currentLevel < 100 || heart5.currentLevel < 100 || heart6.currentLevel < 100 || heart7.currentLevel < 100 || heart8.currentLevel < 100)
                 {
                     HelloBmob.manager.ShowRollTip("转职任务1:需要将前八本心法等级提升至100级");
@@ -1541,44 +1541,44 @@ public class Player : BasePlayer
                 }
                 break;
         }
-        if (temp != null && temp1 != null && temp2 != null && killcount >= mokila && killbosscount >= mokilb && temp.count >= countv && temp1.count >= countx && temp2.count >= county)
+        if (temp != null && temp1 != null && temp2 != null && killcount >= needKill && killbosscount >= needBossKill && temp.count >= countv && temp1.count >= countx && temp2.count >= county)
         {
             UIManager.manager.knapsack.AddItem(temp, false, countv, 101);
             UIManager.manager.knapsack.AddItem(temp1, false, countx, 102);
             UIManager.manager.knapsack.AddItem(temp2, false, county, 103);
             string str = string.Empty;
             string str2 = string.Empty;
-            switch ((int)rb)
+            switch (rb)
             {
-                case 0:
+                case Rebirth.Zero:
                     rb = Rebirth.One;
                     heart2.use = true;
                     str = "转职成功，学会一转心法" + heart2.nickName;
                     str2 = "转职成功，获得一转属性加成";
                     break;
-                case 1:
+                case Rebirth.One:
                     rb = Rebirth.Two;
                     heart4.use = true;
                     str = "转职成功，学会二转心法" + heart4.nickName;
                     str2 = "转职成功，获得二转属性加成";
                     break;
-                case 2:
+                case Rebirth.Two:
                     rb = Rebirth.Three;
                     str2 = "转职成功，获得三转属性加成";
                     break;
-                case 3:
+                case Rebirth.Three:
                     rb = Rebirth.Four;
                     break;
-                case 4:
+                case Rebirth.Four:
                     rb = Rebirth.Five;
                     break;
-                case 5:
+                case Rebirth.Five:
                     rb = Rebirth.Six;
                     break;
-                case 6:
+                case Rebirth.Six:
                     rb = Rebirth.Seven;
                     break;
-                case 7:
+                case Rebirth.Seven:
                     rb = Rebirth.Eight;
                     break;
                 default:
@@ -1594,15 +1594,15 @@ public class Player : BasePlayer
         {
             Item itemz = UIManager.manager.GetBagItem("魂魄");
             Item itemx = UIManager.manager.GetBagItem("魔核");
-            HelloBmob.manager.ShowTip(title + "需要获得\n" + HelloBmob.manager.GetQualityColor(false, itemz.quality, itemz.nickName) + ":" + StartBattle.player.killcount + "/" + mokila + "\n"
-                + HelloBmob.manager.GetQualityColor(false, itemx.quality, itemx.nickName) + ":" + StartBattle.player.killbosscount + "/" + mokilb + "\n"
+            HelloBmob.manager.ShowTip(title + "需要获得\n" + HelloBmob.manager.GetQualityColor(false, itemz.quality, itemz.nickName) + ":" + StartBattle.player.killcount + "/" + needKill + "\n"
+                + HelloBmob.manager.GetQualityColor(false, itemx.quality, itemx.nickName) + ":" + StartBattle.player.killbosscount + "/" + needBossKill + "\n"
                 + HelloBmob.manager.GetQualityColor(false, temp.quality, temp.nickName) + ":" + (temp == null ? 0 : temp.count) + "/" + countv
                 + "\n" + HelloBmob.manager.GetQualityColor(false, temp1.quality, temp1.nickName) + ":" + (temp1 == null ? 0 : temp1.count) + "/" + countx
                 + "\n" + HelloBmob.manager.GetQualityColor(false, temp2.quality, temp2.nickName) + ":" + (temp2 == null ? 0 : temp2.count) + "/" + county, false, 1);
         }
         catch
         {
-            HelloBmob.manager.ShowTip(title + "需要获得\n魂魄:" + StartBattle.player.killcount + "/" + mokila + "\n魔核:" + StartBattle.player.killbosscount + "/" + mokilb + "\n" + nicknamev + ":" + (temp == null ? 0 : temp.count) + "/" + countv
+            HelloBmob.manager.ShowTip(title + "需要获得\n魂魄:" + StartBattle.player.killcount + "/" + needKill + "\n魔核:" + StartBattle.player.killbosscount + "/" + needBossKill + "\n" + nicknamev + ":" + (temp == null ? 0 : temp.count) + "/" + countv
                 + "\n" + nicknamex + ":" + (temp1 == null ? 0 : temp1.count) + "/" + countx + "\n" + nicknamey + ":" + (temp2 == null ? 0 : temp2.count) + "/"
                 + county);
         }
