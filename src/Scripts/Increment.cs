@@ -10,7 +10,7 @@ using System;
 /// </summary>
 public class Increment
 {
-    public void ChangenickName()
+    public void ChangeNickName()
     {
         UIManager.manager.tran.Find("TopPanel/BGClick").gameObject.SetActive(true);
         UIManager.manager.tran.Find("TopPanel/BGClick/Title").GetComponent<Text>().text = "更名换姓";
@@ -136,29 +136,29 @@ public class Increment
 		
 		string s = Resources.Load<TextAsset>("Config/PlayerArt").text;
 		string[] strs = s.Split('#');
-		string[] sxxx = null;
+		string[] artRow = null;
 		switch (art)
 		{
 			case Art.ShaoLin: 
-				sxxx = strs[1].Split(',');
+				artRow = strs[1].Split(',');
 				break;
 			case Art.XingXiu: 
-				sxxx = strs[2].Split(',');
+				artRow = strs[2].Split(',');
 				break;
 			case Art.TianShan: 
-				sxxx = strs[3].Split(',');
+				artRow = strs[3].Split(',');
 				break;
 			case Art.MingJiao: 
-				sxxx = strs[4].Split(',');
+				artRow = strs[4].Split(',');
 				break;
 			case Art.MuRong: 
-				sxxx = strs[5].Split(',');
+				artRow = strs[5].Split(',');
 				break;
 			case Art.GaiBang: 
-				sxxx = strs[6].Split(',');
+				artRow = strs[6].Split(',');
 				break;
 		}
-		st(sxxx, 10, 18f);
+		ShowGrowth(artRow, 10, 18f);
 		
 		UIManager.manager.UseText("SelectArt/SureJoin/Tip&Introduce", str + "\n\n<color=red>你确定要加入么</color>");
 		var sure = tran.Find("SelectArt/SureJoin/Sure").GetComponent<Button>();
@@ -211,22 +211,22 @@ public class Increment
 			UIManager.manager.SaveGame(false, true);
 		});
 		
-		void st(string[] aaa, int start, float num)
+		void ShowGrowth(string[] row, int start, float num)
         {
             var map = tran.Find("SelectArt/GameObject/MapProgress (1)/Image").GetComponent<Image>();
-            map.fillAmount = float.Parse(aaa[start]) / 18f;
+            map.fillAmount = float.Parse(row[start]) / 18f;
             var map1 = tran.Find("SelectArt/GameObject/MapProgress (2)/Image").GetComponent<Image>();
-            map1.fillAmount = float.Parse(aaa[start + 1]) / 17f;
+            map1.fillAmount = float.Parse(row[start + 1]) / 17f;
             var map2 = tran.Find("SelectArt/GameObject/MapProgress (3)/Image").GetComponent<Image>();
-            map2.fillAmount = float.Parse(aaa[start + 2]) / 80f;
+            map2.fillAmount = float.Parse(row[start + 2]) / 80f;
             var map3 = tran.Find("SelectArt/GameObject/MapProgress (4)/Image").GetComponent<Image>();
-            map3.fillAmount = float.Parse(aaa[start + 3]) / 17f;
+            map3.fillAmount = float.Parse(row[start + 3]) / 17f;
             var map4 = tran.Find("SelectArt/GameObject/MapProgress (5)/Image").GetComponent<Image>();
-            map4.fillAmount = float.Parse(aaa[start + 4]) / 6f;
+            map4.fillAmount = float.Parse(row[start + 4]) / 6f;
             var map5 = tran.Find("SelectArt/GameObject/MapProgress (6)/Image").GetComponent<Image>();
-            map5.fillAmount = float.Parse(aaa[start + 5]) / 0.1f;
+            map5.fillAmount = float.Parse(row[start + 5]) / 0.1f;
             var map6 = tran.Find("SelectArt/GameObject/MapProgress (7)/Image").GetComponent<Image>();
-            map6.fillAmount = float.Parse(aaa[start + 6]) / 0.08f;
+            map6.fillAmount = float.Parse(row[start + 6]) / 0.08f;
         }
 	}
 	
@@ -313,24 +313,24 @@ public class Increment
 
 	public void ChangeIcon(Item item = null)
 	{
-		bool b = StartBattle.player.sex;
+		bool boy = StartBattle.player.sex;
 		if (item != null)
-			if (b && item.smalltype >= 200 || (!b && item.smalltype < 200))
+			if (boy && item.smalltype >= 200 || (!boy && item.smalltype < 200))
 			{
 				HelloBmob.manager.ShowRollTip("无法使用异性头像。。。");
 				return;
 			}
 
-		string str = b ? "icon/Boy/" : "icon/Girl/";
+		string str = boy ? "icon/Boy/" : "icon/Girl/";
 		if (item == null)
 		{
 			item = new Item();
-			item.smalltype = b ? 100 : 200;
+			item.smalltype = boy ? 100 : 200;
 		}
 		var icon = Resources.Load<Sprite>(str + item.smalltype);
 		if (icon == null)
 		{
-			icon = Resources.Load<Sprite>(str + (b ? "100" : "200"));
+			icon = Resources.Load<Sprite>(str + (boy ? "100" : "200"));
 		}
 		StartBattle.player.iconpath = item.smalltype;
 		UIManager.manager.tran.Find("Top/Icon").GetComponent<Image>().sprite = icon;
@@ -338,7 +338,6 @@ public class Increment
 
 	public string GetName()
 	{
-		List<string> ss = new List<string>();
 		string[] strs = Resources.Load<TextAsset>("Config/Names").text.Split(',');
 		int i = UnityEngine.Random.Range(0, strs.Length);
 		return strs[i];

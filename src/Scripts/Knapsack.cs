@@ -388,7 +388,7 @@ public class Knapsack : MonoBehaviour
         else if (name == "更名卡")
         {
             //打开改名窗口时即消耗
-            new Increment().ChangenickName();
+            new Increment().ChangeNickName();
         }
         else if (name == "转性丹")
         {

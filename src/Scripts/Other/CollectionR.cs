@@ -22,7 +22,7 @@ public class CollectionR : MonoBehaviour
 		DateTime now = Camera.main.GetComponent<GetNetTime> ().GetNetworkTime ();
 
 		for (int i = 0; i < 3; i++) {
-			bool isingCollect = false;
+			bool collecting = false;
 
 			//读取文字
 			Text text = transform.Find ("CopyItem" + i + "/Text").GetComponent<Text> ();
@@ -51,13 +51,13 @@ public class CollectionR : MonoBehaviour
 								StartBattle.player.logcollection.Remove (lc);
 								bc.gameObject.SetActive (false);
 
-								CStone (old-birth);
+								CollectLoot (old-birth);
 
 						});
 					} else {
 					}
 				} else {			
-					isingCollect = true;
+					collecting = true;
 				
 					title += "(Loding...)" + (old - now).ToString ();
 
@@ -86,7 +86,7 @@ public class CollectionR : MonoBehaviour
 
 						bc.gameObject.SetActive (false);
 
-						CStone (old-birth);
+						CollectLoot (old-birth);
 
 
 						OnEnable ();
@@ -100,7 +100,7 @@ public class CollectionR : MonoBehaviour
 
 			}
 
-			transform.Find ("CopyItem" + i + "/Cancel").gameObject.SetActive (isingCollect);
+			transform.Find ("CopyItem" + i + "/Cancel").gameObject.SetActive (collecting);
 
 		}
 	}
@@ -121,7 +121,7 @@ public class CollectionR : MonoBehaviour
 			Button buttonSureClearUp = transform.parent.Find ("ClearUp/Sure").GetComponent<Button> ();
 			buttonSureClearUp.onClick.RemoveAllListeners ();
 			buttonSureClearUp.onClick.AddListener (delegate {
-				CollcetionResources ("云罗山脉");
+				CollectResources ("云罗山脉");
 			});
 		});
 		transform.Find ("CopyItem1").GetComponent<Button> ().onClick.AddListener (delegate {
@@ -132,7 +132,7 @@ public class CollectionR : MonoBehaviour
 			Button buttonSureClearUp = transform.parent.Find ("ClearUp/Sure").GetComponent<Button> ();
 			buttonSureClearUp.onClick.RemoveAllListeners ();
 			buttonSureClearUp.onClick.AddListener (delegate {
-				CollcetionResources ("玄灵峡谷");
+				CollectResources ("玄灵峡谷");
 			});
 		});
 			transform.Find ("CopyItem2").GetComponent<Button> ().onClick.AddListener (delegate {
@@ -143,14 +143,14 @@ public class CollectionR : MonoBehaviour
 			Button buttonSureClearUp = transform.parent.Find ("ClearUp/Sure").GetComponent<Button> ();
 			buttonSureClearUp.onClick.RemoveAllListeners ();
 			buttonSureClearUp.onClick.AddListener (delegate {
-				CollcetionResources ("月牙湖");
+				CollectResources ("月牙湖");
 			});
 			});
 
 
 	}
 	 
-	void CollcetionResources (string nick)
+	void CollectResources (string nick)
 	{
 
 		DateTime resourceTime = Camera.main.GetComponent<GetNetTime> ().GetNetworkTime2 ();
@@ -196,7 +196,7 @@ public class CollectionR : MonoBehaviour
 		gameObject.SetActive (false);
 
 	}
-	void CStone(TimeSpan ts){
+	void CollectLoot(TimeSpan ts){
 		if (ts.TotalMinutes < 10) {
 			HelloBmob.manager.ShowRollTip ("什么都没有挖到");
 			return;
@@ -208,37 +208,37 @@ public class CollectionR : MonoBehaviour
 			seconds = 24 * 60 * 60;
 		}
 
-		int temp = (int)seconds / 5;
-		int temb;
+		int rollCount = (int)seconds / 5;
+		int roll;
 		List<string> list = new List<string> ();
 
-		for (int i = 0; i < temp; i++) {
+		for (int i = 0; i < rollCount; i++) {
 			
-			temb = UnityEngine.Random.Range (0, 10800000);
+			roll = UnityEngine.Random.Range (0, 10800000);
 
-			if (temb > 1200000 && temb < 1203500) {
+			if (roll > 1200000 && roll < 1203500) {
 				list.Add ("二级原石");
-			}else if (temb > 25000 && temb < 35000) {
+			}else if (roll > 25000 && roll < 35000) {
 				list.Add ("一级原石");
-			} else if (temb > 2500000 && temb < 2501500) {
+			} else if (roll > 2500000 && roll < 2501500) {
 				list.Add ("三级原石");
-			} else if (temb > 3600000 && temb < 3600800) {
+			} else if (roll > 3600000 && roll < 3600800) {
 				list.Add ("四级原石");
-			} else if (temb > 4800000 && temb < 4804000) {
+			} else if (roll > 4800000 && roll < 4804000) {
 				list.Add ("强化石");
-			} else if (temb > 6000000 && temb < 6003000) {
+			} else if (roll > 6000000 && roll < 6003000) {
 				list.Add ("重铸石");
-			} else if (temb > 6500000 && temb < 6515000) {
+			} else if (roll > 6500000 && roll < 6515000) {
 				list.Add ("绿松石");
-			} else if (temb > 7400000 && temb < 7406000) {
+			} else if (roll > 7400000 && roll < 7406000) {
 				list.Add ("空冥石");
-			} else if (temb > 8880000 && temb < 8881000) {
+			} else if (roll > 8880000 && roll < 8881000) {
 				list.Add ("极冰石胆");
-			} else if (temb > 9500000 && temb < 9512000) {
+			} else if (roll > 9500000 && roll < 9512000) {
 				list.Add ("小魔石");
-			}else if (temb > 9980000 && temb < 9982599) {
+			}else if (roll > 9980000 && roll < 9982599) {
 				list.Add ("龙鳞");
-			}else if (temb > 3840000 && temb < 3842599) {
+			}else if (roll > 3840000 && roll < 3842599) {
 				list.Add ("龙血石");
 			}else {
 				list.Add ("碎石头");
@@ -259,29 +259,29 @@ public class CollectionR : MonoBehaviour
 		List<string> newstring = list.Distinct ().ToList ();
 		for (int i = 0; i < newstring.Count; i++) {
 
-			temb = list.FindAll (t => t == newstring[i]).Count;
+			int count = list.FindAll (t => t == newstring[i]).Count;
 
 			Item temItem = templ.FirstOrDefault (t => t.nickName == newstring [i]);
 
 			DepthClone.Clone (ref temItem);
 
-			UIManager.manager.knapsack.AddItem (temItem, true, temb,3);
+			UIManager.manager.knapsack.AddItem (temItem, true, count,3);
 
-			HelloBmob.manager.ShowRollTip ("挖矿获得 " + HelloBmob.manager.GetQualityColor (false,temItem.quality,temItem.nickName) + "*" + temb);
+			HelloBmob.manager.ShowRollTip ("挖矿获得 " + HelloBmob.manager.GetQualityColor (false,temItem.quality,temItem.nickName) + "*" + count);
 		}
 
 		//绿松石合成
 		Item greenItem = UIManager.manager.GetBagItem ("绿松石");
 		if (greenItem != null && greenItem.count >= 9 && StartBattle.player.equipmentlist[11].use) {
-			int temC = (int)greenItem.count / 9;
+			int groups = (int)greenItem.count / 9;
 			DepthClone.Clone (ref  greenItem);
-			UIManager.manager.knapsack.AddItem(greenItem,false,temC * 9,4);
+			UIManager.manager.knapsack.AddItem(greenItem,false,groups * 9,4);
 
 			Item diaItem = UIManager.manager.GetItem ("空冥石");
 			DepthClone.Clone (ref diaItem);
-			UIManager.manager.knapsack.AddItem (diaItem, true, temC,5);
+			UIManager.manager.knapsack.AddItem (diaItem, true, groups,5);
 
-			HelloBmob.manager.ShowRollTip ("成功将" + temC * 9 +"个绿松石升级为" + temC +"个空冥石");
+			HelloBmob.manager.ShowRollTip ("成功将" + groups * 9 +"个绿松石升级为" + groups +"个空冥石");
 
 		}
 

@@ -18,7 +18,7 @@ public class LoadConfig:MonoBehaviour
 		public void Init ()
 		{
 			LoadMonster ();
-			LoadLeveUp ();
+			LoadLevelUp ();
 			LoadLibrary ();
 
 			LoadMap ();
@@ -74,34 +74,34 @@ public class LoadConfig:MonoBehaviour
 
 		}
 
-	void LoadLeveUp(){
+	void LoadLevelUp(){
 		string[] str = Resources.Load<TextAsset> ("Config/LevelUp").text.Split (new char[] { '#' });
 		for (int i = 1; i < str.Length; i++) {
 			if (string.IsNullOrEmpty (str [i]))
 				continue;
 			string[] temp = str [i].Split (new char[] { ',' });
-			LevelUp i_lu = new LevelUp ();//创建等级消耗对象保存
-			i_lu.level = float.Parse (temp [1]);//将字符串转化为浮
-			i_lu.book135 = float.Parse (temp [2]);
-			i_lu.book246 = float.Parse (temp [3]);
-			i_lu.book789 = float.Parse (temp [4]);
-			i_lu.pet = float.Parse (temp [5]);
-			i_lu.gold = float.Parse (temp [6]);
+			LevelUp levelUp = new LevelUp ();//创建等级消耗对象保存
+			levelUp.level = float.Parse (temp [1]);//将字符串转化为浮
+			levelUp.book135 = float.Parse (temp [2]);
+			levelUp.book246 = float.Parse (temp [3]);
+			levelUp.book789 = float.Parse (temp [4]);
+			levelUp.pet = float.Parse (temp [5]);
+			levelUp.gold = float.Parse (temp [6]);
 
-			i_lu.book135gold = float.Parse (temp [7]);
-			i_lu.book246gold = float.Parse (temp [8]);
-			i_lu.book789gold = float.Parse (temp [9]);
+			levelUp.book135gold = float.Parse (temp [7]);
+			levelUp.book246gold = float.Parse (temp [8]);
+			levelUp.book789gold = float.Parse (temp [9]);
 
 
-			i_lu.intensifyRate = float.Parse(temp[10]);
+			levelUp.intensifyRate = float.Parse(temp[10]);
 
-			i_lu.intensifyGold = float.Parse (temp [11]);
-			i_lu.intensifyValue = float.Parse (temp [12]);
+			levelUp.intensifyGold = float.Parse (temp [11]);
+			levelUp.intensifyValue = float.Parse (temp [12]);
 
-			i_lu.book9 = float.Parse (temp [13]);
-			i_lu.book9gold = float.Parse (temp [14]);
+			levelUp.book9 = float.Parse (temp [13]);
+			levelUp.book9gold = float.Parse (temp [14]);
 
-			levelup.Add (temp[0].Trim(),i_lu);//读取对应的属性（p[0]名字最为键）
+			levelup.Add (temp[0].Trim(),levelUp);//读取对应的属性（p[0]名字最为键）
 		}
 	}
 	public void LoadSkill(bool load){
@@ -174,7 +174,7 @@ public class LoadConfig:MonoBehaviour
 				item.binding = float.Parse (temp [6]);
 				item.maxAdd = float.Parse (temp [7]);
 				item.sale = float.Parse (temp [8]);
-				item.use = temp [9] == "1" ? true : false;
+				item.use = temp [9] == "1";
 				item.getInShop = float.Parse (temp [10]);
 				item.YBprice = float.Parse (temp [11]);
 				item.MBprice = float.Parse (temp [12]);
@@ -248,7 +248,7 @@ public class LoadConfig:MonoBehaviour
 			temp.friendValue = float.Parse(str[32]);
 
 			temp.critTime = 1.5f;
-			switch ((int)int.Parse (str [33])) {
+			switch (int.Parse (str [33])) {
 			case 1:
 				temp.art = Art.ShaoLin;
 				break;
@@ -272,7 +272,7 @@ public class LoadConfig:MonoBehaviour
 
 		temp.exp = (float.Parse (str [34]));
 			temp.skill = str [37];
-			temp.boss = temp.quality >= 4.95f ? true : false;
+			temp.boss = temp.quality >= 4.95f;
 
 			string[] speciitem = str[36].Split(new char[]{'^'});
 
@@ -312,17 +312,17 @@ public class LoadConfig:MonoBehaviour
 
 	void Register(){
 
-		bool s = tran.Find ("StartGame/Enter/SEX").GetComponent<Toggle> ().isOn;
-		StartBattle.player.sex = s;
+		bool sex = tran.Find ("StartGame/Enter/SEX").GetComponent<Toggle> ().isOn;
+		StartBattle.player.sex = sex;
 
 		string nickName = tran.Find("StartGame/SureNickname/InputFieldName/Text").GetComponent<Text>().text;
 		if (string.IsNullOrEmpty(nickName) || nickName.Length > 7){
 			HelloBmob.manager.ShowRollTip ("昵称长度最少一个字符最多七个");
 			return;
 		}
-		bool isSybl = Regex.IsMatch(nickName, @"^[\u4e00-\u9fa5_a-zA-Z0-9]+$");
+		bool isValid = Regex.IsMatch(nickName, @"^[\u4e00-\u9fa5_a-zA-Z0-9]+$");
 		Increment increment = new Increment ();
-		if (isSybl || increment.ContainDefaultName(nickName)) {
+		if (isValid || increment.ContainDefaultName(nickName)) {
 			tran.Find ("StartGame/SureNickname").GetComponent<RectTransform>().localPosition = new Vector2(0,-383);
 
 			StartBattle.player.nickName = nickName;
@@ -330,14 +330,14 @@ public class LoadConfig:MonoBehaviour
 			tran.Find ("StartGame/SureNickname").gameObject.SetActive (false);
 			tran.Find ("StartGame/SureNickname/RandomSelectName").gameObject.SetActive (true);
 			increment.ChangeIcon (null);
-			EnterGame3 ();
+			EnterGame ();
 		} else {
 			HelloBmob.manager.ShowRollTip ("昵称只能是中文，英文字母和数字及下划线");
 		}
 		
 	}
 
-	void EnterGame3(){
+	void EnterGame(){
 		tran.Find ("StartGame").gameObject.SetActive (false);
 		UIManager.manager.ShowBlackBG (false);
 		tran.Find ("Role").gameObject.SetActive (true);
@@ -359,17 +359,17 @@ public class LoadConfig:MonoBehaviour
 		}
 	}
 
-	public Heart ParseHeart(int ht,string[] sp,int index,Heart h)
+	public Heart ParseHeart(int heartIndex,string[] rows,int index,Heart h)
 	{
-		float temlevel = 0;
-		bool tem = false;
+		float oldLevel = 0;
+		bool oldUse = false;
 		if (h == null) {
-			h = new Heart (ht);
+			h = new Heart (heartIndex);
 		} else {
-			temlevel = h.currentLevel;
-			tem = h.use;
+			oldLevel = h.currentLevel;
+			oldUse = h.use;
 		}
-		string[] info = sp [index].Split (new char[] { ',' });
+		string[] info = rows [index].Split (new char[] { ',' });
 		h.id = info [1];
 		h.nickName = info [2];
 		h.introduce = info [3];
@@ -380,30 +380,30 @@ public class LoadConfig:MonoBehaviour
 		h.skill1.nickName = info [7];
 		h.skill1.introduce = info[8];
 		h.skill1.targetCount = int.Parse(info [9]);
-		h.skill1.main = info [10] == "1" ? true : false;
-		info = sp[index+1].Split(new char[] { ',' });
+		h.skill1.main = info [10] == "1";
+		info = rows[index+1].Split(new char[] { ',' });
 		h.skill2.heartIndex = h.heartIndex;
 		h.skill2.id = info [6];
 		h.skill2.nickName = info [7];
 		h.skill2.introduce = info[8];
 		h.skill2.targetCount = int.Parse(info [9]);
-		h.skill2.main = info [10] == "1" ? true : false;
-		info = sp[index+2].Split(new char[] { ',' });
+		h.skill2.main = info [10] == "1";
+		info = rows[index+2].Split(new char[] { ',' });
 		h.skill3.heartIndex = h.heartIndex;
 		h.skill3.id = info [6];
 		h.skill3.nickName = info [7];
 		h.skill3.introduce = info[8];
 		h.skill3.targetCount = int.Parse(info [9]);
-		h.skill3.main = info [10] == "1" ? true : false;
-		info = sp[index+3].Split(new char[] { ',' });
+		h.skill3.main = info [10] == "1";
+		info = rows[index+3].Split(new char[] { ',' });
 		h.skill4.heartIndex = h.heartIndex;
 		h.skill4.id = info [6];
 		h.skill4.nickName = info [7];
 		h.skill4.introduce = info[8];
 		h.skill4.targetCount = int.Parse(info [9]);
-		h.skill4.main = info [10] == "1" ? true : false;
-		h.use = tem;
-		h.currentLevel = temlevel;
+		h.skill4.main = info [10] == "1";
+		h.use = oldUse;
+		h.currentLevel = oldLevel;
 		return h;
 	}
 }
