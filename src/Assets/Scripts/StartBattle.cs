@@ -215,7 +215,7 @@ public class StartBattle : MonoBehaviour
 		tran.Find("BOSS").gameObject.SetActive(false);
 	}
 
-	private void OneKeyMopping(int mt, int enery)
+	private void OneKeyMopping(int mt, int energy)
 	{
 		List<Map> list = (from t in UIManager.manager.Loadconfig.map.FindAll((Map t) => t.maptype == mt && t.level <= player.level + 25f)
 			orderby t.level
@@ -228,7 +228,7 @@ public class StartBattle : MonoBehaviour
 			LogCopy lc = player.logCopy.FirstOrDefault((LogCopy t) => t.id == cMap.id);
 			if (lc != null)
 			{
-				MoppingUp_1(enery, lc, lc.limitCount - lc.alreadyCount, true, ref mg, ref me);
+				FinishMoppingUp(energy, lc, lc.limitCount - lc.alreadyCount, true, ref mg, ref me);
 			}
 		}
 		string msg = "经验+" + UIManager.manager.ConvertNum(me);
@@ -340,11 +340,11 @@ public class StartBattle : MonoBehaviour
 		float mexp = 0f;
 		cb.onClick.AddListener(delegate
 		{
-			MoppingUp_1(singleforce, lc, cc, false, ref mgold, ref mexp);
+			FinishMoppingUp(singleforce, lc, cc, false, ref mgold, ref mexp);
 		});
 	}
 
-	private void MoppingUp_1(float singleforce, LogCopy lc, float mcc, bool copy, ref float mg, ref float me)
+	private void FinishMoppingUp(float singleforce, LogCopy lc, float mcc, bool copy, ref float mg, ref float me)
 	{
 		GetMonsters();
 		float cc = player.energy / singleforce;
@@ -739,61 +739,41 @@ public class StartBattle : MonoBehaviour
 						LogCopy logCopy5 = player.logCopy.FirstOrDefault((LogCopy t) => t.id == "5070106");
 						if (logCopy5 != null && logCopy5.addcount > 0f)
 						{
-							Map map2 = UIManager.manager.Loadconfig.map.FirstOrDefault((Map t) => t.id == "5070104");
-							map2.level = 110f;
-							Map map3 = UIManager.manager.Loadconfig.map.FirstOrDefault((Map t) => t.id == "5070105");
-							map3.level = 130f;
-							Map map4 = UIManager.manager.Loadconfig.map.FirstOrDefault((Map t) => t.id == "5070106");
-							map4.level = 150f;
-							Map map5 = UIManager.manager.Loadconfig.map.FirstOrDefault((Map t) => t.id == "5070107");
-							map5.level = 170f;
+							UIManager.manager.Loadconfig.map.FirstOrDefault((Map t) => t.id == "5070104").level = 110f;
+							UIManager.manager.Loadconfig.map.FirstOrDefault((Map t) => t.id == "5070105").level = 130f;
+							UIManager.manager.Loadconfig.map.FirstOrDefault((Map t) => t.id == "5070106").level = 150f;
+							UIManager.manager.Loadconfig.map.FirstOrDefault((Map t) => t.id == "5070107").level = 170f;
 						}
 						else
 						{
-							Map map6 = UIManager.manager.Loadconfig.map.FirstOrDefault((Map t) => t.id == "5070104");
-							map6.level = 110f;
-							Map map7 = UIManager.manager.Loadconfig.map.FirstOrDefault((Map t) => t.id == "5070105");
-							map7.level = 130f;
-							Map map8 = UIManager.manager.Loadconfig.map.FirstOrDefault((Map t) => t.id == "5070106");
-							map8.level = 150f;
-							Map map9 = UIManager.manager.Loadconfig.map.FirstOrDefault((Map t) => t.id == "5070107");
-							map9.level = 999f;
+							UIManager.manager.Loadconfig.map.FirstOrDefault((Map t) => t.id == "5070104").level = 110f;
+							UIManager.manager.Loadconfig.map.FirstOrDefault((Map t) => t.id == "5070105").level = 130f;
+							UIManager.manager.Loadconfig.map.FirstOrDefault((Map t) => t.id == "5070106").level = 150f;
+							UIManager.manager.Loadconfig.map.FirstOrDefault((Map t) => t.id == "5070107").level = 999f;
 						}
 					}
 					else
 					{
-						Map map10 = UIManager.manager.Loadconfig.map.FirstOrDefault((Map t) => t.id == "5070104");
-						map10.level = 110f;
-						Map map11 = UIManager.manager.Loadconfig.map.FirstOrDefault((Map t) => t.id == "5070105");
-						map11.level = 130f;
-						Map map12 = UIManager.manager.Loadconfig.map.FirstOrDefault((Map t) => t.id == "5070106");
-						map12.level = 999f;
-						Map map13 = UIManager.manager.Loadconfig.map.FirstOrDefault((Map t) => t.id == "5070107");
-						map13.level = 999f;
+						UIManager.manager.Loadconfig.map.FirstOrDefault((Map t) => t.id == "5070104").level = 110f;
+						UIManager.manager.Loadconfig.map.FirstOrDefault((Map t) => t.id == "5070105").level = 130f;
+						UIManager.manager.Loadconfig.map.FirstOrDefault((Map t) => t.id == "5070106").level = 999f;
+						UIManager.manager.Loadconfig.map.FirstOrDefault((Map t) => t.id == "5070107").level = 999f;
 					}
 				}
 				else
 				{
-					Map map14 = UIManager.manager.Loadconfig.map.FirstOrDefault((Map t) => t.id == "5070104");
-					map14.level = 110f;
-					Map map15 = UIManager.manager.Loadconfig.map.FirstOrDefault((Map t) => t.id == "5070105");
-					map15.level = 999f;
-					Map map16 = UIManager.manager.Loadconfig.map.FirstOrDefault((Map t) => t.id == "5070106");
-					map16.level = 999f;
-					Map map17 = UIManager.manager.Loadconfig.map.FirstOrDefault((Map t) => t.id == "5070107");
-					map17.level = 999f;
+					UIManager.manager.Loadconfig.map.FirstOrDefault((Map t) => t.id == "5070104").level = 110f;
+					UIManager.manager.Loadconfig.map.FirstOrDefault((Map t) => t.id == "5070105").level = 999f;
+					UIManager.manager.Loadconfig.map.FirstOrDefault((Map t) => t.id == "5070106").level = 999f;
+					UIManager.manager.Loadconfig.map.FirstOrDefault((Map t) => t.id == "5070107").level = 999f;
 				}
 			}
 			else
 			{
-				Map map18 = UIManager.manager.Loadconfig.map.FirstOrDefault((Map t) => t.id == "5070104");
-				map18.level = 999f;
-				Map map19 = UIManager.manager.Loadconfig.map.FirstOrDefault((Map t) => t.id == "5070105");
-				map19.level = 999f;
-				Map map20 = UIManager.manager.Loadconfig.map.FirstOrDefault((Map t) => t.id == "5070106");
-				map20.level = 999f;
-				Map map21 = UIManager.manager.Loadconfig.map.FirstOrDefault((Map t) => t.id == "5070107");
-				map21.level = 999f;
+				UIManager.manager.Loadconfig.map.FirstOrDefault((Map t) => t.id == "5070104").level = 999f;
+				UIManager.manager.Loadconfig.map.FirstOrDefault((Map t) => t.id == "5070105").level = 999f;
+				UIManager.manager.Loadconfig.map.FirstOrDefault((Map t) => t.id == "5070106").level = 999f;
+				UIManager.manager.Loadconfig.map.FirstOrDefault((Map t) => t.id == "5070107").level = 999f;
 			}
 			maplist = (from t in UIManager.manager.Loadconfig.map.FindAll((Map t) => t.maptype == maptype && t.level <= maxlevel)
 				orderby t.level
@@ -1551,7 +1531,7 @@ public class StartBattle : MonoBehaviour
 		{
 			forwardbir = ((!string.IsNullOrEmpty(logCopy.birthtime)) ? (cudate - Convert.ToDateTime(EncryptionCode.Decrypt(logCopy.birthtime))) : default(TimeSpan));
 			bool bossjpactive = (int)Time.time % 23 < 5;
-			if (player.vip < 5 && bossjpactive && player.log.signlist.Count < 18 && GemMAX().FindAll((Item t) => t.nickName.Contains("九级")).Count > 3)
+			if (player.vip < 5 && bossjpactive && player.log.signlist.Count < 18 && InlaidGems().FindAll((Item t) => t.nickName.Contains("九级")).Count > 3)
 			{
 				base.transform.parent.gameObject.SetActive(false);
 			}
@@ -2092,7 +2072,7 @@ public class StartBattle : MonoBehaviour
 		UIManager.manager.GetComponent<Canvas>().renderMode = RenderMode.WorldSpace;
 	}
 
-	private List<Item> GemMAX()
+	private List<Item> InlaidGems()
 	{
 		List<Item> temp = new List<Item>();
 		List<List<Item>> gem = new List<List<Item>>();
