@@ -648,8 +648,8 @@ public class Other : MonoBehaviour
 
     private void MagicStoneMan()
     {
-        Item magicShop = UIManager.manager.GetBagItem("小魔石");
-        bool flag = magicShop != null && magicShop.count >= 50f;
+        Item magicStone = UIManager.manager.GetBagItem("小魔石");
+        bool flag = magicStone != null && magicStone.count >= 50f;
         other.Find("MagicShopMan").gameObject.SetActive(flag);
         if (flag)
         {
@@ -658,12 +658,12 @@ public class Other : MonoBehaviour
             component.onClick.RemoveAllListeners();
             component.onClick.AddListener(delegate ()
             {
-                RegisterStoneShop(magicShop, 1);
+                RegisterStoneShop(magicStone, 1);
             });
         }
     }
 
-    private void RegisterStoneShop(Item magicShop, int shift)
+    private void RegisterStoneShop(Item magicStone, int shift)
     {
         Dictionary<string, int> dictionary = new Dictionary<string, int>();
         float priceRate = (1f + (int)player.rb * 0.25f) * shift;
@@ -699,11 +699,11 @@ public class Other : MonoBehaviour
                 component.onClick.RemoveAllListeners();
                 component.onClick.AddListener(delegate ()
                 {
-                    magicShop = UIManager.manager.GetBagItem("小魔石");
-                    DepthClone.Clone<Item>(ref magicShop);
-                    if ((magicShop?.count ?? 0f) >= buycount)
+                    magicStone = UIManager.manager.GetBagItem("小魔石");
+                    DepthClone.Clone<Item>(ref magicStone);
+                    if ((magicStone?.count ?? 0f) >= buycount)
                     {
-                        UIManager.manager.knapsack.AddItem(magicShop, false, buycount, 29);
+                        UIManager.manager.knapsack.AddItem(magicStone, false, buycount, 29);
                         Item item3 = UIManager.manager.GetItem(nick, 0);
                         UIManager.manager.knapsack.AddItem(item3, true, shift, 30);
                         HelloBmob.manager.ShowRollTip(string.Concat(new string[]
@@ -724,7 +724,7 @@ public class Other : MonoBehaviour
                             "】需要小魔石*",
                             buycount,
                             "/",
-                            (int)(magicShop?.count ?? 0f)
+                            (int)(magicStone?.count ?? 0f)
                         }));
                     }
                 });
@@ -739,19 +739,19 @@ public class Other : MonoBehaviour
         component2.onClick.RemoveAllListeners();
         component2.onClick.AddListener(delegate ()
         {
-            RegisterStoneShop(magicShop, 1);
+            RegisterStoneShop(magicStone, 1);
         });
         Button component3 = other.Find("ShopMan/Ten").GetComponent<Button>();
         component3.onClick.RemoveAllListeners();
         component3.onClick.AddListener(delegate ()
         {
-            RegisterStoneShop(magicShop, 10);
+            RegisterStoneShop(magicStone, 10);
         });
         Button component4 = other.Find("ShopMan/Hundred").GetComponent<Button>();
         component4.onClick.RemoveAllListeners();
         component4.onClick.AddListener(delegate ()
         {
-            RegisterStoneShop(magicShop, 100);
+            RegisterStoneShop(magicStone, 100);
         });
         other.Find("ShopMan/Hundred/MatCount").GetComponent<Text>().text = "小魔石:" + (UIManager.manager.GetBagItem("小魔石")?.count ?? 0f);
         component2.gameObject.SetActive(true);
@@ -761,8 +761,8 @@ public class Other : MonoBehaviour
 
     private void SuperBook()
     {
-        Item magicShop = UIManager.manager.GetBagItem("天罚残页");
-        bool flag = magicShop != null && magicShop.count >= 150f;
+        Item pages = UIManager.manager.GetBagItem("天罚残页");
+        bool flag = pages != null && pages.count >= 150f;
         other.Find("SuperBookMan").gameObject.SetActive(flag);
         if (flag)
         {
@@ -771,12 +771,12 @@ public class Other : MonoBehaviour
             component.onClick.RemoveAllListeners();
             component.onClick.AddListener(delegate ()
             {
-                RegisterSuperBook(flag, magicShop, 1);
+                RegisterSuperBook(flag, pages, 1);
             });
         }
     }
 
-    private void RegisterSuperBook(bool active, Item magicShop, int shift)
+    private void RegisterSuperBook(bool active, Item pages, int shift)
     {
         Dictionary<string, int> dictionary = new Dictionary<string, int>();
         if (player.level > 100f)
@@ -821,11 +821,11 @@ public class Other : MonoBehaviour
                 component.onClick.RemoveAllListeners();
                 component.onClick.AddListener(delegate ()
                 {
-                    magicShop = UIManager.manager.GetBagItem("天罚残页");
-                    DepthClone.Clone<Item>(ref magicShop);
-                    if ((magicShop?.count ?? 0f) >= buycount)
+                    pages = UIManager.manager.GetBagItem("天罚残页");
+                    DepthClone.Clone<Item>(ref pages);
+                    if ((pages?.count ?? 0f) >= buycount)
                     {
-                        UIManager.manager.knapsack.AddItem(magicShop, false, buycount, 31);
+                        UIManager.manager.knapsack.AddItem(pages, false, buycount, 31);
                         Item item3 = UIManager.manager.GetItem(nick, 0);
                         UIManager.manager.knapsack.AddItem(item3, true, shift, 32);
                         HelloBmob.manager.ShowRollTip(string.Concat(new string[]
@@ -846,7 +846,7 @@ public class Other : MonoBehaviour
                             "】需要天罚残页*",
                             buycount,
                             "/",
-                            (int)(magicShop?.count ?? 0f)
+                            (int)(pages?.count ?? 0f)
                         }));
                     }
                 });
@@ -861,19 +861,19 @@ public class Other : MonoBehaviour
         component2.onClick.RemoveAllListeners();
         component2.onClick.AddListener(delegate ()
         {
-            RegisterSuperBook(active, magicShop, 1);
+            RegisterSuperBook(active, pages, 1);
         });
         Button component3 = other.Find("ShopMan/Ten").GetComponent<Button>();
         component3.onClick.RemoveAllListeners();
         component3.onClick.AddListener(delegate ()
         {
-            RegisterSuperBook(active, magicShop, 10);
+            RegisterSuperBook(active, pages, 10);
         });
         Button component4 = other.Find("ShopMan/Hundred").GetComponent<Button>();
         component4.onClick.RemoveAllListeners();
         component4.onClick.AddListener(delegate ()
         {
-            RegisterSuperBook(active, magicShop, 100);
+            RegisterSuperBook(active, pages, 100);
         });
         other.Find("ShopMan/Hundred/MatCount").GetComponent<Text>().text = "天罚残页:" + (UIManager.manager.GetBagItem("天罚残页")?.count ?? 0f);
         component2.gameObject.SetActive(true);
