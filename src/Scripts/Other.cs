@@ -236,12 +236,12 @@ public class Other : MonoBehaviour
         {
             return;
         }
-        Item item = UIManager.manager.GetBagItem("青龙宝珠");
-        Item item2 = UIManager.manager.GetBagItem("朱雀宝珠");
-        Item item3 = UIManager.manager.GetBagItem("白虎宝珠");
-        Item item4 = UIManager.manager.GetBagItem("玄武宝珠");
+        Item azureDragonOrb = UIManager.manager.GetBagItem("青龙宝珠");
+        Item vermilionBirdOrb = UIManager.manager.GetBagItem("朱雀宝珠");
+        Item whiteTigerOrb = UIManager.manager.GetBagItem("白虎宝珠");
+        Item blackTortoiseOrb = UIManager.manager.GetBagItem("玄武宝珠");
         int needcount = (artifact + 1) * 10 + (int)player.artifact2 * 90;
-        bool flag = item != null && item2 != null && item3 != null && item4 != null && item.count >= needcount && item2.count >= needcount && item3.count >= needcount && item4.count >= needcount;
+        bool flag = azureDragonOrb != null && vermilionBirdOrb != null && whiteTigerOrb != null && blackTortoiseOrb != null && azureDragonOrb.count >= needcount && vermilionBirdOrb.count >= needcount && whiteTigerOrb.count >= needcount && blackTortoiseOrb.count >= needcount;
         if (flag)
         {
             hasEvent = true;
@@ -249,10 +249,10 @@ public class Other : MonoBehaviour
             component.onClick.RemoveAllListeners();
             component.onClick.AddListener(delegate ()
             {
-                UIManager.manager.knapsack.AddItem(item, false, needcount, 40);
-                UIManager.manager.knapsack.AddItem(item2, false, needcount, 41);
-                UIManager.manager.knapsack.AddItem(item3, false, needcount, 42);
-                UIManager.manager.knapsack.AddItem(item4, false, needcount, 43);
+                UIManager.manager.knapsack.AddItem(azureDragonOrb, false, needcount, 40);
+                UIManager.manager.knapsack.AddItem(vermilionBirdOrb, false, needcount, 41);
+                UIManager.manager.knapsack.AddItem(whiteTigerOrb, false, needcount, 42);
+                UIManager.manager.knapsack.AddItem(blackTortoiseOrb, false, needcount, 43);
                 HelloBmob.manager.ShowRollTip("进阶法宝成功");
                 HelloBmob.manager.ShowRollTip("消耗" + needcount + "个青龙宝珠");
                 HelloBmob.manager.ShowRollTip("消耗" + needcount + "个朱雀宝珠");
@@ -473,25 +473,25 @@ public class Other : MonoBehaviour
                 int slotCount = other.Find("ShopMan").childCount - 2;
                 other.Find("ShopMan").gameObject.SetActive(true);
                 flag = false;
-                List<string> list = dictionary.Keys.ToList<string>();
-                List<int> list2 = dictionary.Values.ToList<int>();
+                List<string> nicks = dictionary.Keys.ToList<string>();
+                List<int> buyCounts = dictionary.Values.ToList<int>();
                 for (int i = 0; i < slotCount; i++)
                 {
-                    Button component2 = other.Find("ShopMan").GetChild(i + 2).GetComponent<Button>();
+                    Button slot = other.Find("ShopMan").GetChild(i + 2).GetComponent<Button>();
                     if (i < dictionary.Count)
                     {
                         flag = true;
-                        int buycount = list2[i];
-                        string nick = list[i];
+                        int buycount = buyCounts[i];
+                        string nick = nicks[i];
                         Item item = UIManager.manager.GetItem(nick, 0);
-                        component2.GetComponentInChildren<Text>().text = "兑换" + HelloBmob.manager.GetQualityColor(false, item.quality, item.nickName) + "需要" + buycount + "点宝石积分";
-                        component2.onClick.RemoveAllListeners();
-                        component2.onClick.AddListener(delegate ()
+                        slot.GetComponentInChildren<Text>().text = "兑换" + HelloBmob.manager.GetQualityColor(false, item.quality, item.nickName) + "需要" + buycount + "点宝石积分";
+                        slot.onClick.RemoveAllListeners();
+                        slot.onClick.AddListener(delegate ()
                         {
                             if (player.log.gemstoneScore >= buycount)
                             {
-                                Item item3 = UIManager.manager.GetItem(nick, 0);
-                                UIManager.manager.knapsack.AddItem(item3, true, 1, 50);
+                                Item bought = UIManager.manager.GetItem(nick, 0);
+                                UIManager.manager.knapsack.AddItem(bought, true, 1, 50);
                                 player.log.gemstoneScore -= buycount;
                                 HelloBmob.manager.ShowRollTip(string.Concat(new object[]
                                 {
@@ -520,7 +520,7 @@ public class Other : MonoBehaviour
                     {
                         flag = false;
                     }
-                    component2.gameObject.SetActive(flag);
+                    slot.gameObject.SetActive(flag);
                 }
             });
         }
@@ -680,32 +680,32 @@ public class Other : MonoBehaviour
         int slotCount = other.Find("ShopMan").childCount - 2;
         other.Find("ShopMan").gameObject.SetActive(true);
         bool state = false;
-        List<string> list = dictionary.Keys.ToList<string>();
-        List<int> list2 = dictionary.Values.ToList<int>();
+        List<string> nicks = dictionary.Keys.ToList<string>();
+        List<int> buyCounts = dictionary.Values.ToList<int>();
         for (int i = 0; i < slotCount; i++)
         {
-            Button component = other.Find("ShopMan").GetChild(i + 2).GetComponent<Button>();
+            Button slot = other.Find("ShopMan").GetChild(i + 2).GetComponent<Button>();
             if (i < dictionary.Count)
             {
                 state = true;
-                int buycount = list2[i];
-                string nick = list[i].Split(new char[]
+                int buycount = buyCounts[i];
+                string nick = nicks[i].Split(new char[]
                 {
                     '*'
                 })[0];
-                string mnick = list[i];
+                string mnick = nicks[i];
                 Item item = UIManager.manager.GetItem(nick, 0);
-                component.GetComponentInChildren<Text>().text = "兑换" + HelloBmob.manager.GetQualityColor(false, item.quality, item.nickName) + "需要" + buycount + "个小魔石";
-                component.onClick.RemoveAllListeners();
-                component.onClick.AddListener(delegate ()
+                slot.GetComponentInChildren<Text>().text = "兑换" + HelloBmob.manager.GetQualityColor(false, item.quality, item.nickName) + "需要" + buycount + "个小魔石";
+                slot.onClick.RemoveAllListeners();
+                slot.onClick.AddListener(delegate ()
                 {
                     magicStone = UIManager.manager.GetBagItem("小魔石");
                     DepthClone.Clone<Item>(ref magicStone);
                     if ((magicStone?.count ?? 0f) >= buycount)
                     {
                         UIManager.manager.knapsack.AddItem(magicStone, false, buycount, 29);
-                        Item item3 = UIManager.manager.GetItem(nick, 0);
-                        UIManager.manager.knapsack.AddItem(item3, true, shift, 30);
+                        Item bought = UIManager.manager.GetItem(nick, 0);
+                        UIManager.manager.knapsack.AddItem(bought, true, shift, 30);
                         HelloBmob.manager.ShowRollTip(string.Concat(new string[]
                         {
                             "兑换【",
@@ -733,30 +733,30 @@ public class Other : MonoBehaviour
             {
                 state = false;
             }
-            component.gameObject.SetActive(state);
+            slot.gameObject.SetActive(state);
         }
-        Button component2 = other.Find("ShopMan/One").GetComponent<Button>();
-        component2.onClick.RemoveAllListeners();
-        component2.onClick.AddListener(delegate ()
+        Button oneButton = other.Find("ShopMan/One").GetComponent<Button>();
+        oneButton.onClick.RemoveAllListeners();
+        oneButton.onClick.AddListener(delegate ()
         {
             RegisterStoneShop(magicStone, 1);
         });
-        Button component3 = other.Find("ShopMan/Ten").GetComponent<Button>();
-        component3.onClick.RemoveAllListeners();
-        component3.onClick.AddListener(delegate ()
+        Button tenButton = other.Find("ShopMan/Ten").GetComponent<Button>();
+        tenButton.onClick.RemoveAllListeners();
+        tenButton.onClick.AddListener(delegate ()
         {
             RegisterStoneShop(magicStone, 10);
         });
-        Button component4 = other.Find("ShopMan/Hundred").GetComponent<Button>();
-        component4.onClick.RemoveAllListeners();
-        component4.onClick.AddListener(delegate ()
+        Button hundredButton = other.Find("ShopMan/Hundred").GetComponent<Button>();
+        hundredButton.onClick.RemoveAllListeners();
+        hundredButton.onClick.AddListener(delegate ()
         {
             RegisterStoneShop(magicStone, 100);
         });
         other.Find("ShopMan/Hundred/MatCount").GetComponent<Text>().text = "小魔石:" + (UIManager.manager.GetBagItem("小魔石")?.count ?? 0f);
-        component2.gameObject.SetActive(true);
-        component3.gameObject.SetActive(true);
-        component4.gameObject.SetActive(true);
+        oneButton.gameObject.SetActive(true);
+        tenButton.gameObject.SetActive(true);
+        hundredButton.gameObject.SetActive(true);
     }
 
     private void SuperBook()
@@ -802,32 +802,32 @@ public class Other : MonoBehaviour
         int slotCount = other.Find("ShopMan").childCount - 2;
         other.Find("ShopMan").gameObject.SetActive(true);
         active = false;
-        List<string> list = dictionary.Keys.ToList<string>();
-        List<int> list2 = dictionary.Values.ToList<int>();
+        List<string> nicks = dictionary.Keys.ToList<string>();
+        List<int> buyCounts = dictionary.Values.ToList<int>();
         for (int i = 0; i < slotCount; i++)
         {
-            Button component = other.Find("ShopMan").GetChild(i + 2).GetComponent<Button>();
+            Button slot = other.Find("ShopMan").GetChild(i + 2).GetComponent<Button>();
             if (i < dictionary.Count)
             {
                 active = true;
-                int buycount = list2[i];
-                string nick = list[i].Split(new char[]
+                int buycount = buyCounts[i];
+                string nick = nicks[i].Split(new char[]
                 {
                     '*'
                 })[0];
-                string mnick = list[i];
+                string mnick = nicks[i];
                 Item item = UIManager.manager.GetItem(nick, 0);
-                component.GetComponentInChildren<Text>().text = "兑换" + HelloBmob.manager.GetQualityColor(false, item.quality, item.nickName) + "需要" + buycount + "个天罚残页";
-                component.onClick.RemoveAllListeners();
-                component.onClick.AddListener(delegate ()
+                slot.GetComponentInChildren<Text>().text = "兑换" + HelloBmob.manager.GetQualityColor(false, item.quality, item.nickName) + "需要" + buycount + "个天罚残页";
+                slot.onClick.RemoveAllListeners();
+                slot.onClick.AddListener(delegate ()
                 {
                     pages = UIManager.manager.GetBagItem("天罚残页");
                     DepthClone.Clone<Item>(ref pages);
                     if ((pages?.count ?? 0f) >= buycount)
                     {
                         UIManager.manager.knapsack.AddItem(pages, false, buycount, 31);
-                        Item item3 = UIManager.manager.GetItem(nick, 0);
-                        UIManager.manager.knapsack.AddItem(item3, true, shift, 32);
+                        Item bought = UIManager.manager.GetItem(nick, 0);
+                        UIManager.manager.knapsack.AddItem(bought, true, shift, 32);
                         HelloBmob.manager.ShowRollTip(string.Concat(new string[]
                         {
                             "兑换【",
@@ -855,30 +855,30 @@ public class Other : MonoBehaviour
             {
                 active = false;
             }
-            component.gameObject.SetActive(active);
+            slot.gameObject.SetActive(active);
         }
-        Button component2 = other.Find("ShopMan/One").GetComponent<Button>();
-        component2.onClick.RemoveAllListeners();
-        component2.onClick.AddListener(delegate ()
+        Button oneButton = other.Find("ShopMan/One").GetComponent<Button>();
+        oneButton.onClick.RemoveAllListeners();
+        oneButton.onClick.AddListener(delegate ()
         {
             RegisterSuperBook(active, pages, 1);
         });
-        Button component3 = other.Find("ShopMan/Ten").GetComponent<Button>();
-        component3.onClick.RemoveAllListeners();
-        component3.onClick.AddListener(delegate ()
+        Button tenButton = other.Find("ShopMan/Ten").GetComponent<Button>();
+        tenButton.onClick.RemoveAllListeners();
+        tenButton.onClick.AddListener(delegate ()
         {
             RegisterSuperBook(active, pages, 10);
         });
-        Button component4 = other.Find("ShopMan/Hundred").GetComponent<Button>();
-        component4.onClick.RemoveAllListeners();
-        component4.onClick.AddListener(delegate ()
+        Button hundredButton = other.Find("ShopMan/Hundred").GetComponent<Button>();
+        hundredButton.onClick.RemoveAllListeners();
+        hundredButton.onClick.AddListener(delegate ()
         {
             RegisterSuperBook(active, pages, 100);
         });
         other.Find("ShopMan/Hundred/MatCount").GetComponent<Text>().text = "天罚残页:" + (UIManager.manager.GetBagItem("天罚残页")?.count ?? 0f);
-        component2.gameObject.SetActive(true);
-        component3.gameObject.SetActive(true);
-        component4.gameObject.SetActive(true);
+        oneButton.gameObject.SetActive(true);
+        tenButton.gameObject.SetActive(true);
+        hundredButton.gameObject.SetActive(true);
     }
 
     private void StoneMan()
@@ -938,48 +938,48 @@ public class Other : MonoBehaviour
     private void MakeEquipment()
     {
         Dropdown level = base.transform.Find("Make/Level").GetComponent<Dropdown>();
-        List<string> list = new List<string>();
+        List<string> levelNames = new List<string>();
         for (int i = 10; i <= StartBattle.player.level; i += 10)
         {
-            list.Add(i + "级");
+            levelNames.Add(i + "级");
         }
         level.ClearOptions();
-        level.AddOptions(list);
-        level.value = list.Count - 1;
+        level.AddOptions(levelNames);
+        level.value = levelNames.Count - 1;
         Dropdown type = base.transform.Find("Make/Type").GetComponent<Dropdown>();
-        List<string> list2 = new List<string>();
-        list2.Add("戒指");
-        list2.Add("护符");
-        list2.Add("武器");
-        list2.Add("项链");
-        list2.Add("裤子");
-        list2.Add("衣服");
-        list2.Add("头盔");
-        list2.Add("鞋子");
+        List<string> typeNames = new List<string>();
+        typeNames.Add("戒指");
+        typeNames.Add("护符");
+        typeNames.Add("武器");
+        typeNames.Add("项链");
+        typeNames.Add("裤子");
+        typeNames.Add("衣服");
+        typeNames.Add("头盔");
+        typeNames.Add("鞋子");
         type.ClearOptions();
-        type.AddOptions(list2);
+        type.AddOptions(typeNames);
         type.value = 0;
         Dropdown material = base.transform.Find("Make/Material").GetComponent<Dropdown>();
-        List<string> list3 = new List<string>();
-        list3.Add("棉布1级");
-        list3.Add("棉布2级");
-        list3.Add("棉布3级");
-        list3.Add("棉布4级");
-        list3.Add("棉布5级");
+        List<string> materialNames = new List<string>();
+        materialNames.Add("棉布1级");
+        materialNames.Add("棉布2级");
+        materialNames.Add("棉布3级");
+        materialNames.Add("棉布4级");
+        materialNames.Add("棉布5级");
         material.ClearOptions();
-        material.AddOptions(list3);
+        material.AddOptions(materialNames);
         material.value = 0;
-        Button component = base.transform.Find("Make/View").GetComponent<Button>();
-        component.onClick.RemoveAllListeners();
-        component.onClick.AddListener(delegate ()
+        Button viewButton = base.transform.Find("Make/View").GetComponent<Button>();
+        viewButton.onClick.RemoveAllListeners();
+        viewButton.onClick.AddListener(delegate ()
         {
             Equipment e = new Equipment();
             e.CreatEquipment(type.value, (level.value + 1) * 10, "极品预览", material.value + 1, true, -1, -1f);
             UIManager.manager.knapsack.ShowEquipment(true, e, null, ItemState.OnBody, false, true);
         });
-        Button component2 = base.transform.Find("Make/Make").GetComponent<Button>();
-        component2.onClick.RemoveAllListeners();
-        component2.onClick.AddListener(delegate ()
+        Button makeButton = base.transform.Find("Make/Make").GetComponent<Button>();
+        makeButton.onClick.RemoveAllListeners();
+        makeButton.onClick.AddListener(delegate ()
         {
             InputField countInput = transform.Find("Set/MakeEquipment/InputField").GetComponent<InputField>();
             int makeCount = 0;
@@ -1063,9 +1063,9 @@ public class Other : MonoBehaviour
                 {
                     int index = i;
                     gameObject.GetComponentInChildren<Text>().text = e.nickName;
-                    Button component2 = gameObject.GetComponent<Button>();
-                    component2.onClick.RemoveAllListeners();
-                    component2.onClick.AddListener(delegate ()
+                    Button entry = gameObject.GetComponent<Button>();
+                    entry.onClick.RemoveAllListeners();
+                    entry.onClick.AddListener(delegate ()
                     {
                         InputField countInput = transform.Find("Set/ReMakeEquipment/InputField").GetComponent<InputField>();
                         int times = 0;
@@ -1269,16 +1269,16 @@ public class Other : MonoBehaviour
                 return;
             }
             base.transform.Find("Make/SelectGems").gameObject.SetActive(true);
-            Button component2 = base.transform.Find("Make/SelectGems/Up").GetComponent<Button>();
-            component2.onClick.RemoveAllListeners();
-            component2.onClick.AddListener(delegate ()
+            Button upButton = base.transform.Find("Make/SelectGems/Up").GetComponent<Button>();
+            upButton.onClick.RemoveAllListeners();
+            upButton.onClick.AddListener(delegate ()
             {
                 page--;
                 ShowGemPage(show, page, false);
             });
-            Button component3 = base.transform.Find("Make/SelectGems/Down").GetComponent<Button>();
-            component3.onClick.RemoveAllListeners();
-            component3.onClick.AddListener(delegate ()
+            Button downButton = base.transform.Find("Make/SelectGems/Down").GetComponent<Button>();
+            downButton.onClick.RemoveAllListeners();
+            downButton.onClick.AddListener(delegate ()
             {
                 page++;
                 ShowGemPage(show, page, false);
@@ -1346,30 +1346,30 @@ public class Other : MonoBehaviour
                     percent = Compose(item, count, pick);
                     base.transform.Find("Make/SelectGems/Compose/Pick/Text").GetComponent<Text>().text = (pick ? "取回宝石合成符" : "放入宝石合成符");
                     base.transform.Find("Make/SelectGems/Compose").gameObject.SetActive(true);
-                    Button component2 = base.transform.Find("Make/SelectGems/Compose/Three").GetComponent<Button>();
-                    component2.onClick.RemoveAllListeners();
-                    component2.onClick.AddListener(delegate ()
+                    Button threeButton = base.transform.Find("Make/SelectGems/Compose/Three").GetComponent<Button>();
+                    threeButton.onClick.RemoveAllListeners();
+                    threeButton.onClick.AddListener(delegate ()
                     {
                         count = 3;
                         percent = Compose(item, count, pick);
                     });
-                    Button component3 = base.transform.Find("Make/SelectGems/Compose/Four").GetComponent<Button>();
-                    component3.onClick.RemoveAllListeners();
-                    component3.onClick.AddListener(delegate ()
+                    Button fourButton = base.transform.Find("Make/SelectGems/Compose/Four").GetComponent<Button>();
+                    fourButton.onClick.RemoveAllListeners();
+                    fourButton.onClick.AddListener(delegate ()
                     {
                         count = 4;
                         percent = Compose(item, count, pick);
                     });
-                    Button component4 = base.transform.Find("Make/SelectGems/Compose/Five").GetComponent<Button>();
-                    component4.onClick.RemoveAllListeners();
-                    component4.onClick.AddListener(delegate ()
+                    Button fiveButton = base.transform.Find("Make/SelectGems/Compose/Five").GetComponent<Button>();
+                    fiveButton.onClick.RemoveAllListeners();
+                    fiveButton.onClick.AddListener(delegate ()
                     {
                         count = 5;
                         percent = Compose(item, count, pick);
                     });
-                    Button component5 = base.transform.Find("Make/SelectGems/Compose/Pick").GetComponent<Button>();
-                    component5.onClick.RemoveAllListeners();
-                    component5.onClick.AddListener(delegate ()
+                    Button pickButton = base.transform.Find("Make/SelectGems/Compose/Pick").GetComponent<Button>();
+                    pickButton.onClick.RemoveAllListeners();
+                    pickButton.onClick.AddListener(delegate ()
                     {
                         Item bagItem = UIManager.manager.GetBagItem("宝石合成符");
                         if (bagItem != null && (int)bagItem.count >= 1)
@@ -1383,9 +1383,9 @@ public class Other : MonoBehaviour
                             HelloBmob.manager.ShowRollTip("缺少宝石合成符");
                         }
                     });
-                    Button component6 = base.transform.Find("Make/SelectGems/Compose/Finish").GetComponent<Button>();
-                    component6.onClick.RemoveAllListeners();
-                    component6.onClick.AddListener(delegate ()
+                    Button finishButton = base.transform.Find("Make/SelectGems/Compose/Finish").GetComponent<Button>();
+                    finishButton.onClick.RemoveAllListeners();
+                    finishButton.onClick.AddListener(delegate ()
                     {
                         item = UIManager.manager.GetBagItem(nickname);
                         if (item == null || (int)item.count < count)
