@@ -136,11 +136,11 @@ public class GetNetTime : MonoBehaviour
 			//开始奖励
 			Item item = UIManager.manager.GetItem(id.ToString(), 1);
             Item gem = UIManager.manager.GetItem("6001336", 1);
-            Item item2 = UIManager.manager.GetItem("青椒肉丝", 0);
+            Item food = UIManager.manager.GetItem("青椒肉丝", 0);
             HelloBmob.manager.ShowRollTip("得到签到奖励" + QualityName(item) + "*" + shift2);
-            HelloBmob.manager.ShowRollTip("得到签到奖励" + QualityName(item2) + "*" + shift2);
+            HelloBmob.manager.ShowRollTip("得到签到奖励" + QualityName(food) + "*" + shift2);
             HelloBmob.manager.ShowRollTip("得到签到奖励" + QualityName(gem) + "*" + (recount / 500 * shift2));
-            UIManager.manager.knapsack.AddItem(item2, true, shift2, 81);
+            UIManager.manager.knapsack.AddItem(food, true, shift2, 81);
             UIManager.manager.knapsack.AddItem(item, true, shift2, 82);
             UIManager.manager.knapsack.AddItem(gem, true, recount / 500 * shift2, 83);
             //特殊赠送

@@ -588,8 +588,8 @@ public class StartBattle : MonoBehaviour
 					string temp = string.Empty;
 					if ((int)player.YB > price)
 					{
-						Item item2 = UIManager.manager.GetItem("咖喱饭");
-						temp = "消耗" + (int)price + "元宝，" + ((lc == null) ? ("得到" + HelloBmob.manager.GetQualityColor(false, item2.quality, item2.nickName) + "*1") : "副本次数+1");
+						Item food = UIManager.manager.GetItem("咖喱饭");
+						temp = "消耗" + (int)price + "元宝，" + ((lc == null) ? ("得到" + HelloBmob.manager.GetQualityColor(false, food.quality, food.nickName) + "*1") : "副本次数+1");
 						player.AddYB(-price, 104);
 						if (lc != null)
 						{
@@ -606,7 +606,7 @@ public class StartBattle : MonoBehaviour
 							{
 								StartCoroutine(AddComponentMen());
 							}
-							UIManager.manager.knapsack.AddItem(item2, true, 1, 6);
+							UIManager.manager.knapsack.AddItem(food, true, 1, 6);
 						}
 					}
 					else
@@ -1752,13 +1752,13 @@ public class StartBattle : MonoBehaviour
 		}
 		if (m.boss && cMap.maptype == 4)
 		{
-			Item item3 = UIManager.manager.GetItem("100元宝");
+			Item ingot = UIManager.manager.GetItem("100元宝");
 			int pcount = (int)(m.level / 44.7f);
 			if (pcount <= 0)
 			{
 				pcount = 1;
 			}
-			temp = "在" + cMap.nickName + "得到 " + HelloBmob.manager.GetQualityColor(false, (int)item3.quality, item3.nickName);
+			temp = "在" + cMap.nickName + "得到 " + HelloBmob.manager.GetQualityColor(false, (int)ingot.quality, ingot.nickName);
 			HelloBmob.manager.ShowRollTip(temp);
 			if (player.log.autoyb)
 			{
@@ -1766,7 +1766,7 @@ public class StartBattle : MonoBehaviour
 			}
 			else
 			{
-				UIManager.manager.knapsack.AddItem(item3, true, pcount, 10);
+				UIManager.manager.knapsack.AddItem(ingot, true, pcount, 10);
 			}
 		}
 		return templist;

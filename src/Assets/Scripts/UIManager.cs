@@ -692,57 +692,57 @@ public class UIManager : MonoBehaviour
 					if (num >= 119)
 					{
 						number = 70;
-						Item item2 = this.GetItem("龙鳞", 0);
-						this.knapsack.AddItem(item2, true, number, 2222);
-						HelloBmob.manager.ShowRollTip("得到内测第二档奖励" + component.QualityName(item2) + "*" + number);
-						item2 = this.GetItem("龙血石", 0);
-						this.knapsack.AddItem(item2, true, number, 2222);
-						HelloBmob.manager.ShowRollTip("得到内测第二档奖励" + component.QualityName(item2) + "*" + number);
-						item2 = this.GetItem("空冥石", 0);
-						this.knapsack.AddItem(item2, true, number, 2222);
-						HelloBmob.manager.ShowRollTip("得到内测第二档奖励" + component.QualityName(item2) + "*" + number);
+						Item item = this.GetItem("龙鳞", 0);
+						this.knapsack.AddItem(item, true, number, 2222);
+						HelloBmob.manager.ShowRollTip("得到内测第二档奖励" + component.QualityName(item) + "*" + number);
+						item = this.GetItem("龙血石", 0);
+						this.knapsack.AddItem(item, true, number, 2222);
+						HelloBmob.manager.ShowRollTip("得到内测第二档奖励" + component.QualityName(item) + "*" + number);
+						item = this.GetItem("空冥石", 0);
+						this.knapsack.AddItem(item, true, number, 2222);
+						HelloBmob.manager.ShowRollTip("得到内测第二档奖励" + component.QualityName(item) + "*" + number);
 					}
 					if (num >= 148)
 					{
 						number = 60;
-						Item item3 = this.GetItem("龙鳞", 0);
-						this.knapsack.AddItem(item3, true, number, 3333);
-						HelloBmob.manager.ShowRollTip("得到内测第三档奖励" + component.QualityName(item3) + "*" + number);
-						item3 = this.GetItem("龙血石", 0);
-						this.knapsack.AddItem(item3, true, number, 3333);
-						HelloBmob.manager.ShowRollTip("得到内测第三档奖励" + component.QualityName(item3) + "*" + number);
-						item3 = this.GetItem("空冥石", 0);
-						this.knapsack.AddItem(item3, true, number, 3333);
-						HelloBmob.manager.ShowRollTip("得到内测第三档奖励" + component.QualityName(item3) + "*" + number);
+						Item item = this.GetItem("龙鳞", 0);
+						this.knapsack.AddItem(item, true, number, 3333);
+						HelloBmob.manager.ShowRollTip("得到内测第三档奖励" + component.QualityName(item) + "*" + number);
+						item = this.GetItem("龙血石", 0);
+						this.knapsack.AddItem(item, true, number, 3333);
+						HelloBmob.manager.ShowRollTip("得到内测第三档奖励" + component.QualityName(item) + "*" + number);
+						item = this.GetItem("空冥石", 0);
+						this.knapsack.AddItem(item, true, number, 3333);
+						HelloBmob.manager.ShowRollTip("得到内测第三档奖励" + component.QualityName(item) + "*" + number);
 						number = 60;
-						item3 = this.GetItem("青龙宝珠", 0);
-						this.knapsack.AddItem(item3, true, number, 3333);
-						HelloBmob.manager.ShowRollTip("得到内测第三档奖励" + component.QualityName(item3) + "*" + number);
-						item3 = this.GetItem("朱雀宝珠", 0);
-						this.knapsack.AddItem(item3, true, number, 3333);
-						HelloBmob.manager.ShowRollTip("得到内测第三档奖励" + component.QualityName(item3) + "*" + number);
-						item3 = this.GetItem("白虎宝珠", 0);
-						this.knapsack.AddItem(item3, true, number, 3333);
-						HelloBmob.manager.ShowRollTip("得到内测第三档奖励" + component.QualityName(item3) + "*" + number);
-						item3 = this.GetItem("玄武宝珠", 0);
-						this.knapsack.AddItem(item3, true, number, 3333);
-						HelloBmob.manager.ShowRollTip("得到内测第三档奖励" + component.QualityName(item3) + "*" + number);
+						item = this.GetItem("青龙宝珠", 0);
+						this.knapsack.AddItem(item, true, number, 3333);
+						HelloBmob.manager.ShowRollTip("得到内测第三档奖励" + component.QualityName(item) + "*" + number);
+						item = this.GetItem("朱雀宝珠", 0);
+						this.knapsack.AddItem(item, true, number, 3333);
+						HelloBmob.manager.ShowRollTip("得到内测第三档奖励" + component.QualityName(item) + "*" + number);
+						item = this.GetItem("白虎宝珠", 0);
+						this.knapsack.AddItem(item, true, number, 3333);
+						HelloBmob.manager.ShowRollTip("得到内测第三档奖励" + component.QualityName(item) + "*" + number);
+						item = this.GetItem("玄武宝珠", 0);
+						this.knapsack.AddItem(item, true, number, 3333);
+						HelloBmob.manager.ShowRollTip("得到内测第三档奖励" + component.QualityName(item) + "*" + number);
 					}
 					if (num == 149)
 					{
 						number = 100;
-						Item item4 = this.GetItem("青龙宝珠", 0);
-						this.knapsack.AddItem(item4, true, number, 4444);
-						HelloBmob.manager.ShowRollTip("得到内测第四档奖励" + component.QualityName(item4) + "*" + number);
-						item4 = this.GetItem("朱雀宝珠", 0);
-						this.knapsack.AddItem(item4, true, number, 4444);
-						HelloBmob.manager.ShowRollTip("得到内测第四档奖励" + component.QualityName(item4) + "*" + number);
-						item4 = this.GetItem("白虎宝珠", 0);
-						this.knapsack.AddItem(item4, true, number, 4444);
-						HelloBmob.manager.ShowRollTip("得到内测第四档奖励" + component.QualityName(item4) + "*" + number);
-						item4 = this.GetItem("玄武宝珠", 0);
-						this.knapsack.AddItem(item4, true, number, 4444);
-						HelloBmob.manager.ShowRollTip("得到内测第四档奖励" + component.QualityName(item4) + "*" + number);
+						Item item = this.GetItem("青龙宝珠", 0);
+						this.knapsack.AddItem(item, true, number, 4444);
+						HelloBmob.manager.ShowRollTip("得到内测第四档奖励" + component.QualityName(item) + "*" + number);
+						item = this.GetItem("朱雀宝珠", 0);
+						this.knapsack.AddItem(item, true, number, 4444);
+						HelloBmob.manager.ShowRollTip("得到内测第四档奖励" + component.QualityName(item) + "*" + number);
+						item = this.GetItem("白虎宝珠", 0);
+						this.knapsack.AddItem(item, true, number, 4444);
+						HelloBmob.manager.ShowRollTip("得到内测第四档奖励" + component.QualityName(item) + "*" + number);
+						item = this.GetItem("玄武宝珠", 0);
+						this.knapsack.AddItem(item, true, number, 4444);
+						HelloBmob.manager.ShowRollTip("得到内测第四档奖励" + component.QualityName(item) + "*" + number);
 					}
 					break;
 				}
