@@ -93,9 +93,9 @@ public class UIManager : MonoBehaviour
 	public void UpdatePlayerInformation(bool details = false)
 	{
 		Player player = StartBattle.player;
-		string text = "</color>";
-		string str = string.Empty;
-		string str2 = string.Empty;
+		string closeColor = "</color>";
+		string leftText = string.Empty;
+		string rightText = string.Empty;
 		string nodename = string.Empty;
 		switch ((int)player.level)
 		{
@@ -158,7 +158,7 @@ public class UIManager : MonoBehaviour
 		}
 		if (details)
 		{
-			str = string.Concat(new object[]
+			leftText = string.Concat(new object[]
 			{
 				"昵称：",
 				player.nickName,
@@ -187,7 +187,7 @@ public class UIManager : MonoBehaviour
 				this.ToPercent(player.critTime),
 				"\n"
 			});
-			str2 = string.Concat(new object[]
+			rightText = string.Concat(new object[]
 			{
 				"ID：",
 				player.id,
@@ -216,12 +216,12 @@ public class UIManager : MonoBehaviour
 				"\n"
 			});
 		}
-		str += "精力：" + (int)player.energy + "/" + (int)player.maxenergy + "\n金攻：<color=#f1f100ff>" + (int)player.goldAttack + text + "\n木攻：<color=#00a000ff>" + (int)player.woodAttack + text + "\n水攻：<color=#00c0ffff>" + (int)player.waterAttack + text + "\n火攻：<color=#c40000ff>" + (int)player.fireAttack + text + "\n土攻：<color=#c76114ff>" + (int)player.earthAttack + text + "\n魔核：" + player.killbosscount + "\n金币：" + this.ConvertNum(player.gold) + "\n当前经验：" + this.ConvertNum(player.exp);
-		str2 += "精力恢复：" + player.excessenergy.ToString("F2") + "点/s\n金防：<color=#f1f100ff>" + (int)player.goldDefence + text + "\n木防：<color=#00a000ff>" + (int)player.woodDefence + text + "\n水防：<color=#00c0ffff>" + (int)player.waterDefence + text + "\n火防：<color=#c40000ff>" + (int)player.fireDefence + text + "\n土防：<color=#c76114ff>" + (int)player.earthDefence + text + "\n魂魄：" + (long)player.killcount + "\n宝石积分：" + (int)player.log.gemstoneScore + "\n升级经验：" + this.ConvertNum(player.maxExp);
+		leftText += "精力：" + (int)player.energy + "/" + (int)player.maxenergy + "\n金攻：<color=#f1f100ff>" + (int)player.goldAttack + closeColor + "\n木攻：<color=#00a000ff>" + (int)player.woodAttack + closeColor + "\n水攻：<color=#00c0ffff>" + (int)player.waterAttack + closeColor + "\n火攻：<color=#c40000ff>" + (int)player.fireAttack + closeColor + "\n土攻：<color=#c76114ff>" + (int)player.earthAttack + closeColor + "\n魔核：" + player.killbosscount + "\n金币：" + this.ConvertNum(player.gold) + "\n当前经验：" + this.ConvertNum(player.exp);
+		rightText += "精力恢复：" + player.excessenergy.ToString("F2") + "点/s\n金防：<color=#f1f100ff>" + (int)player.goldDefence + closeColor + "\n木防：<color=#00a000ff>" + (int)player.woodDefence + closeColor + "\n水防：<color=#00c0ffff>" + (int)player.waterDefence + closeColor + "\n火防：<color=#c40000ff>" + (int)player.fireDefence + closeColor + "\n土防：<color=#c76114ff>" + (int)player.earthDefence + closeColor + "\n魂魄：" + (long)player.killcount + "\n宝石积分：" + (int)player.log.gemstoneScore + "\n升级经验：" + this.ConvertNum(player.maxExp);
 		if (details)
 		{
-			this.UseText("Role/State/BGClick/Left", str);
-			this.UseText("Role/State/BGClick/Right", str2);
+			this.UseText("Role/State/BGClick/Left", leftText);
+			this.UseText("Role/State/BGClick/Right", rightText);
 			this.UseText("Role/State/BGClick/ver", Application.version);
 			this.tran.Find("Role/State/BGClick").gameObject.SetActive(true);
 			if (this.nowselectSign != 1)
@@ -241,8 +241,8 @@ public class UIManager : MonoBehaviour
 		}
 		else
 		{
-			this.UseText("Role/State/NormalPlayerInfo_Left", str);
-			this.UseText("Role/State/NormalPlayerInfo_Right", str2);
+			this.UseText("Role/State/NormalPlayerInfo_Left", leftText);
+			this.UseText("Role/State/NormalPlayerInfo_Right", rightText);
 		}
 		this.ShowEquipment(player, 3);
 		this.ShowEquipment(player, 2);
@@ -446,24 +446,24 @@ public class UIManager : MonoBehaviour
 		string text = JsonUtility.ToJson(player);
 		text = EncryptionCode.Encrypt(text);
 		PlayerPrefs.SetString("PlayerInformation", text);
-		string str = string.Empty;
+		string equipmentText = string.Empty;
 		for (int i = 0; i < this.knapsack.equipmentList.Count; i++)
 		{
-			str = str + JsonUtility.ToJson(this.knapsack.equipmentList[i]) + "#";
+			equipmentText = equipmentText + JsonUtility.ToJson(this.knapsack.equipmentList[i]) + "#";
 		}
-		str = EncryptionCode.Encrypt(str);
-		PlayerPrefs.SetString("equipmentList", str);
-		string str2 = string.Empty;
+		equipmentText = EncryptionCode.Encrypt(equipmentText);
+		PlayerPrefs.SetString("equipmentList", equipmentText);
+		string itemText = string.Empty;
 		for (int j = 0; j < this.knapsack.itemList.Count; j++)
 		{
-			str2 = str2 + JsonUtility.ToJson(this.knapsack.itemList[j]) + "#";
+			itemText = itemText + JsonUtility.ToJson(this.knapsack.itemList[j]) + "#";
 		}
-		str2 = EncryptionCode.Encrypt(str2);
-		PlayerPrefs.SetString("itemList", str2);
+		itemText = EncryptionCode.Encrypt(itemText);
+		PlayerPrefs.SetString("itemList", itemText);
 		if (cloud && (this.savetimer < 2f || this.tran.Find("TopPanel/SettingPanel").gameObject.activeSelf) && player.reward.Count >= 2)
 		{
 			this.savetimer = 10f;
-			HelloBmob.manager.SaveGame(text, str, str2);
+			HelloBmob.manager.SaveGame(text, equipmentText, itemText);
 		}
 	}
 
